@@ -1,0 +1,79 @@
+using System;
+using UnityEngine;
+using Boo.Lang;
+using UnityScript.Lang;
+
+[Serializable]
+public class AiBattleControl : MonoBehaviour {
+	public MainDamageReciever damageRec;
+	public GameObject[] camerasInScene;
+	public int lastCamera ;
+	public float lastTimeCameraChanged ;
+	public int cameraTime ;
+	public int deadCameras ;
+	public bool currentCamIsdead ;
+	public GameObject topCamera;
+	public bool changeCamera ;
+	public bool autoChange ;
+	public AiBattleControl () {
+		cameraTime = 10;
+		changeCamera = true;
+		autoChange = true;
+	}
+	public virtual void Start () {
+	}
+	public virtual void SetAutoChange (bool bo) {
+		autoChange = bo;
+	}
+	public virtual void RestartLevel () {
+		Application.LoadLevel (Application.loadedLevel);
+	}
+	public virtual void SetTopCamera () {
+		changeCamera = false;
+		CancelInvoke ();
+		for (int i = 0; i < camerasInScene.Length; i++) {
+			camerasInScene[i].SetActive(false);
+		}
+		topCamera.SetActive(true);
+	}
+	/// <summary>
+	/// Advances to the next camera in order, wrapping at the end; dead cameras are skipped
+	/// recursively.
+	/// </summary>
+	public virtual void GetRandomCamera () {
+		changeCamera = true;
+		CancelInvoke ();
+		camerasInScene[lastCamera].SetActive(false);
+		int newCamera = lastCamera + 1;
+		if (newCamera > camerasInScene.Length - 1) {
+			newCamera = 0;
+		}
+		lastCamera = newCamera;
+		if (!CameraIsDead(camerasInScene[newCamera])) {
+			camerasInScene[newCamera].SetActive(true);
+			lastTimeCameraChanged = Time.time;
+			// Integer Range excludes the maximum, so the hold time is 5 to 9.
+			cameraTime = UnityEngine.Random.Range(5, 10);
+		}
+		else if (CameraIsDead(camerasInScene[newCamera])) {
+			// deadCameras is never reset, so counts accumulate across calls.
+			deadCameras++;
+			// Switches to the top camera once one less than the total has been found dead.
+			if (deadCameras == camerasInScene.Length - 1) {
+				SetTopCamera();
+			}
+			else {
+				GetRandomCamera();
+			}
+		}
+	}
+	public virtual bool CameraIsDead (GameObject cam) {
+		bool res = true;
+		// Each camera's root object must carry a MainDamageReciever.
+		damageRec = ((Component)cam.transform.root).gameObject.GetComponent<MainDamageReciever>();
+		currentCamIsdead = damageRec.dead;
+		return damageRec.dead == res;
+	}
+	public virtual void Main () {
+	}
+}

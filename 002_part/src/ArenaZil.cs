@@ -1,0 +1,159 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityScript.Lang;
+
+/// <summary>
+/// Brawler: throws when at range, punches when within 1.5 units, and loses health when stabbed.
+/// </summary>
+[Serializable]
+public class ArenaZil : ArenaBot
+{
+    [Header("Zil Specials")]
+    public AnimationClip shootAnimation;
+    public AnimationClip punchAnimation;
+    public AudioSource sound;
+    [HideInInspector]
+    public float canShoot;
+    [HideInInspector]
+    public float disaccuracy;
+    [HideInInspector]
+    public float lastShotTime;
+    [NonSerialized]
+    public float customFireRate;
+    [Header("Grenade Setup")]
+    public GameObject bulletPrefab;
+    public Transform fireSpot;
+
+    public ArenaZil()
+    {
+        this.disaccuracy = 0.5f;
+        this.lastShotTime = -10f;
+        this.customFireRate = 1.5f;
+    }
+
+    public override void LegacyAwake()
+    {
+        UnityEngine.AnimationState animationState;
+        if ((bool)(UnityEngine.Object)this.shootAnimation)
+        {
+            this.thisAnimation.AddClip(this.shootAnimation, ((UnityEngine.Object)this.shootAnimation).name);
+            animationState = this.thisAnimation[((UnityEngine.Object)this.shootAnimation).name];
+            animationState.layer = 6;
+        }
+        if ((bool)(UnityEngine.Object)this.punchAnimation)
+        {
+            this.thisAnimation.AddClip(this.punchAnimation, ((UnityEngine.Object)this.punchAnimation).name);
+            animationState = this.thisAnimation[((UnityEngine.Object)this.punchAnimation).name];
+            animationState.layer = 7;
+        }
+        this.sound = ((UnityEngine.Component)this).GetComponent<AudioSource>();
+    }
+
+    public override void BotAttack() => this.ShootAction();
+
+    public override void ShootAction()
+    {
+        // Targets closer than 1.5 units are punched at once instead of being thrown at.
+        if ((double)Vector3.Distance(this.thisTransform.position, this.targetObject.position) < 1.5)
+        {
+            this.HitPlayer();
+        }
+        else
+        {
+            this.thisAnimation.CrossFade(((UnityEngine.Object)this.shootAnimation).name, 0.1f);
+            if (((UnityEngine.Behaviour)this.navAgent).enabled)
+                this.navAgent.Stop();
+            this.lastMoveTimer.Reset();
+            this.currentAction = this.ShootProcess;
+        }
+    }
+
+    public override void ShootProcess()
+    {
+        this.RotateToTarget();
+        // The bot stays turned toward the target for one throw clip, then follows again.
+        if ((double)this.lastMoveTimer.Seconds() <= (double)this.thisAnimation[((UnityEngine.Object)this.shootAnimation).name].length)
+            return;
+        this.Follow();
+    }
+
+    public override bool CanShoot()
+    {
+        this.canShoot = Time.time - this.lastShotTime;
+        if (this.canShoot <= this.customFireRate)
+            return false;
+        this.lastShotTime = Time.time;
+        return true;
+    }
+
+    public override void MainRevive()
+    {
+        this.AssignAnimations();
+        this.mainDamageRec.Revive();
+        ((UnityEngine.Behaviour)this.navAgent).enabled = true;
+        this.FindTarget();
+        this.Follow();
+    }
+
+    public override void GetHit(Transform shooter)
+    {
+        if (this.mainDamageRec.dead)
+            return;
+        // Picks a random hit clip. Range with an int leaves out the length, so every index is
+        // valid, but an empty array would fail.
+        this.thisAnimation.CrossFade(((UnityEngine.Object)this.getHitAnimations[UnityEngine.Random.Range(0, Extensions.get_length((Array)this.getHitAnimations))]).name, 0.1f);
+        this.soundManager.HitSound();
+    }
+
+    public override IEnumerator FrontStab(Transform shooter)
+    {
+        // A front stab is handled the same as a back stab.
+        this.StartCoroutine(BackStab(shooter));
+        return UnityRuntimeServices.EmptyEnumerator;
+    }
+
+    public override IEnumerator BackStab(Transform shooter)
+    {
+        if (((UnityEngine.Behaviour)this.navAgent).enabled)
+            this.navAgent.Stop();
+        // Each stab takes 30 health. Only a value below zero kills, so exactly zero leaves the bot
+        // alive and punching back.
+        this.mainDamageRec.health = this.mainDamageRec.health - 30f;
+        if (this.mainDamageRec.health < 0f)
+            this.mainDamageRec.Kill();
+        else
+            this.HitPlayer();
+        return UnityRuntimeServices.EmptyEnumerator;
+    }
+
+    public override void HitPlayer()
+    {
+        this.thisAnimation.CrossFade(((UnityEngine.Object)this.punchAnimation).name, 0.2f);
+        this.lastActionTimer.Reset();
+        this.currentAction = this.BreakingOutProcess;
+    }
+
+    public override void BreakingOutProcess()
+    {
+        this.RotateToTarget();
+        if ((double)this.lastActionTimer.Seconds() <= (double)this.thisAnimation[((UnityEngine.Object)this.punchAnimation).name].length)
+            return;
+        this.Follow();
+    }
+
+    public override void MakeSingleShot()
+    {
+        // Each throw costs this bot 10 health, and it can die from its own throw.
+        this.mainDamageRec.health = this.mainDamageRec.health - 10f;
+        if (this.mainDamageRec.health < 0f)
+            this.mainDamageRec.Kill();
+        // The grenade is still spawned after Kill.
+        GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.bulletPrefab, this.fireSpot.position, this.fireSpot.rotation);
+        ArenaZilGrenade component = gameObject.GetComponent<ArenaZilGrenade>();
+        component.MakeActive();
+        // Thrown slower than the grenade gunman's throw (7 against 10).
+        component.Throw(this.fireSpot.forward * 7f);
+    }
+}

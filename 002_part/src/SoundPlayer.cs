@@ -1,0 +1,13 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class SoundPlayer : MonoBehaviour
+{
+	public AudioSource ssrc;
+
+	public virtual void PlaySound()
+	{
+		ssrc.Play();
+	}
+}

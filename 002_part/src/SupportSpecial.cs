@@ -1,0 +1,115 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class SupportSpecial : SupportBot
+{
+	public override void LegacyAwake () {
+		this.bulletsLeft = 12;
+	}
+	
+	public override void BotAttack () {
+		AimWeapon();
+	}
+	
+	public virtual void AimWeapon () {
+		// Wait guards the switch while the agent stops and the aim clip starts.
+		currentAction = Wait;
+		if (navAgent.enabled) navAgent.Stop();
+		thisAnimation.CrossFade(aimAnimation.name, 0.2f);
+		lastMoveTimer.Reset();
+		currentAction = AimingProcess;
+	}
+	
+	public virtual void AimingProcess () {
+		RotateToTarget();
+		// Aiming lasts 1.5 times the aim clip length before shooting starts.
+		if (lastMoveTimer.Seconds() > thisAnimation[aimAnimation.name].length * 1.5f) currentAction = InAiming;
+	}
+	
+	public virtual void InAiming () {
+		if (Vector3.Distance(thisTransform.position, followTarget.position) > maxDistanceFromPlayer) FollowPlayerPos(); else if (InStraightView()) {
+			lastMoveTimer.Reset();
+			if (!InAttackRadius()) {
+				thisAnimation.Blend(aimAnimation.name, 0, 0.5f);
+				Idle();
+			} else {
+				RotateToTarget();
+				if (CanShoot()) {
+					thisAnimation.CrossFade(shootAnimation.name, 0);
+					Fire(targetObject.position - thisTransform.position);
+				}
+			}
+		} else {
+			thisAnimation.Blend(aimAnimation.name, 0, 0.5f);
+			Idle();
+		}
+	}
+	
+	public virtual bool CanShoot () {
+		canShoot = Time.time - lastShotTime;
+		if (canShoot > customFireRate) {
+			lastShotTime = Time.time;
+			return true;
+		} else return false;
+	}
+	
+	public virtual void Fire (Vector3 aimDirection) {
+		if (bulletsLeft > 0) {
+			// Bitmask covering layers 9 and 11; layer 9 hits are skipped.
+			int layer = 2560;
+			Quaternion rot = Quaternion.LookRotation(aimDirection);
+			Vector3 position = thisTransform.rotation * new Vector3(0, 1.6f, 0) + thisTransform.position;
+			Vector3 position1 = rot * new Vector3(0, 0, 0) + position;
+			RaycastHit hit = new RaycastHit();
+			this.directions[0] = thisTransform.TransformDirection(new Vector3(UnityEngine.Random.Range(-disaccuracy, disaccuracy), UnityEngine.Random.Range(-disaccuracy, disaccuracy), 1));
+			TurnCollidersOff();
+			// Only slot 0 exists here, so this fires a single ray jittered by disaccuracy.
+			for (int i = 0; i < this.directions.Length; i++) {
+				if (Physics.Raycast(position1, aimDirection + this.directions[i], out hit, 30, layer)) {
+					if (hit.collider.gameObject.layer == 9) {
+						continue;
+					}
+					DamageParams dams = new DamageParams(thisTransform, hit.point, 20, damage);
+					hit.collider.SendMessage("GetDamage", dams, SendMessageOptions.DontRequireReceiver);
+				}
+			}
+			TurnCollidersOn();
+			TurnLightOn();
+			if (weaponSound && sound) sound.PlayOneShot(weaponSound);
+			bulletsLeft -= 1;
+		} else Reload ();
+	}
+	
+	public virtual void Reload () {
+		if (weaponReloadSound && sound) sound.PlayOneShot(weaponReloadSound, 0.5f);
+		thisAnimation.CrossFade(reloadAnimation.name);
+		Animation weaponAni = weapon.GetComponent<Animation>();
+		if (weaponAni) weaponAni.CrossFade("Reload");
+		// Refills all twelve rounds at once; Reloading then waits out the clip.
+		this.bulletsLeft = 12;
+		lastActionTimer.Reset();
+		currentAction = Reloading;
+	}
+	
+	public virtual void Reloading () {
+		if (lastActionTimer.Seconds() > thisAnimation[reloadAnimation.name].length) Idle();
+	}
+	
+	public virtual void TurnLightOn () {
+		// Restarts the 0.05 second flash timer on every shot.
+		CancelInvoke();
+		flash.enabled = true;
+		int r = UnityEngine.Random.Range(0, 360);
+		Vector3 rot = muzzle.localEulerAngles;
+		rot.z = r;
+		muzzle.localEulerAngles = rot;
+		muzzleRenderer.enabled = true;
+		Invoke("TurnLightOff", 0.05f);
+	}
+	
+	public virtual void TurnLightOff () {
+		flash.enabled = false;
+		muzzleRenderer.enabled = false;
+	}
+}
