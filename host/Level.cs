@@ -6,15 +6,9 @@ public static partial class Scenes
 {
 	static void Level(bool arena)
 	{
-		GameObject player = null;
-		AddPlayerParts(player);
+		GameObject player = BuildPlayer();
 		AddEnemies(arena);
 		AddDoors(arena);
 		if (arena) AddArena();
 	}
-
-	static partial void AddPlayerParts(GameObject player);
-	static partial void AddEnemies(bool arena);
-	static partial void AddDoors(bool arena);
-	static partial void AddArena();
 }
