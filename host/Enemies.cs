@@ -1,7 +1,172 @@
-// Host builder part for scenes 1 and 2: enemies, spawners and ambushes. (Skeleton: its helper fills it in.)
+// Host builder part for scenes 1 and 2: enemies, spawners and ambushes. The enemy prefabs are
+// registered under Prefabs/Enemies/<gType>/<firstGen> (the EnemyLoadList lines); scene 1 holds, from
+// the player's start (the origin, facing +z) on: a support bot at his side, a SquareHead and a bomber
+// on patrol, a SpawnTrigger with its spawners and a sawmill ambush. The boss is made here for the
+// cutscene that brings him (host/Doors.cs). An enemy is a root on layer 13 (a trigger sphere the others
+// find it by) with hit colliders on layer 11 below it.
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.AI;
 
 public static partial class Scenes
 {
-	static void AddEnemies(bool arena) { }
+	/// <summary>The enemy prefabs by "gType/firstGen" path, the lines of the scene's EnemyLoadList.</summary>
+	public static readonly string[] EnemyPaths = { "Neutral/SquareHead", "Thug/SquareHeadBomber" };
+
+	static void AddEnemies(bool arena)
+	{
+		foreach (string path in new[] { "Prefabs/Particles/BloodOrigin", "Prefabs/Particles/BomberExplosion" })
+			if (Resources.Load(path) == null) Engine.Prefab(path);
+		SquareHead(Engine.Prefab("Prefabs/Enemies/" + EnemyPaths[0]));
+		Bomber(Engine.Prefab("Prefabs/Enemies/" + EnemyPaths[1]));
+		GameObject.Find("_SceneParameters").GetComponent<SceneParams>().levelPatrolPoints = PatrolPoints();
+		if (arena) return;
+
+		Place(Support(new GameObject("SupportStorm")), new Vector3(2, 0, -1));
+		Place(SquareHead(new GameObject("SquareHead")), new Vector3(-3, 0, 14), 180);
+		Place(Bomber(new GameObject("SquareHeadBomber")), new Vector3(10, 0, 24), 180);
+
+		SpawnTrigger trigger = Obj<SpawnTrigger>("SpawnTrigger");
+		Place(trigger.gameObject, new Vector3(0, 0, 32));
+		trigger.gameObject.AddComponent<BoxCollider>().size = new Vector3(10, 4, 1);
+		trigger.GetComponent<Collider>().isTrigger = true;
+		trigger.destroyLastGeneration = true;
+		trigger.spawners = new[] { Spawner(new Vector3(-5, 0, 42), firstGen.SquareHead, startAction.Idle), Spawner(new Vector3(5, 0, 42), firstGen.SquareHead, startAction.Wait) };
+		trigger.spawners2 = new[] { Spawner(new Vector3(0, 0, 46), firstGen.SquareHeadBomber, startAction.Run) };
+		trigger.spawners3 = new Transform[0];
+
+		SawmillAutospawn ambush = Obj<SawmillAutospawn>("SawmillAmbush");
+		Place(ambush.gameObject, new Vector3(0, 0, 60));
+		ambush.gameObject.AddComponent<BoxCollider>().size = new Vector3(10, 4, 1);
+		ambush.GetComponent<Collider>().isTrigger = true;
+		ambush.cellDoors = new Transform[0];
+		ambush.spawners = new[] { Spawner(new Vector3(-6, 0, 70), firstGen.SquareHead, startAction.Run), Spawner(new Vector3(6, 0, 70), firstGen.SquareHead, startAction.Run) };
+		ambush.spawnListName = "SawmillSpawnList";
+		ambush.bossImage = (Sprite)Resources.Load("Sprites/Gui/Ambush");
+		ambush.bossNameCode = "AMBUSH";
+	}
+
+	static void Place(GameObject g, Vector3 at, float yaw = 0)
+	{
+		g.transform.position = at;
+		g.transform.rotation = Quaternion.Euler(0, yaw, 0);
+	}
+
+	/// <summary>The level's patrol root: two groups of three points, one near the start, one beyond.</summary>
+	static Transform PatrolPoints()
+	{
+		Transform root = Obj("PatrolPoints").transform;
+		for (int g = 0; g < 2; g++)
+		{
+			Transform group = Obj("Group" + g, root).transform;
+			group.position = new Vector3(0, 0, 16 + 60 * g);
+			for (int i = 0; i < 3; i++) Obj("Point" + i, group).transform.position = group.position + new Vector3(6 * i - 6, 0, 4 * (i % 2));
+		}
+		return root;
+	}
+
+	static Transform Spawner(Vector3 at, firstGen enemy, startAction start)
+	{
+		EnemySpawner spawner = Obj<EnemySpawner>("EnemySpawner");
+		Place(spawner.gameObject, at, 180);
+		spawner.gameObject.AddComponent<MeshRenderer>();
+		spawner.generationType = enemy == firstGen.SquareHead ? gType.Neutral : gType.Thug;
+		spawner.firstGeneration = enemy;
+		spawner.enemyStartsFrom = start;
+		return spawner.transform;
+	}
+
+	/// <summary>Fills the clips and sounds an enemy's prefab holds, single or two of a kind, named after owner and field.</summary>
+	static void EnemyAssets(object script, string owner)
+	{
+		foreach (FieldInfo f in script.GetType().GetFields())
+			if (f.FieldType == typeof(AnimationClip)) f.SetValue(script, Clip(owner + " " + f.Name));
+			else if (f.FieldType == typeof(AnimationClip[])) f.SetValue(script, new[] { Clip(owner + " " + f.Name + "0"), Clip(owner + " " + f.Name + "1") });
+			else if (f.FieldType == typeof(AudioClip)) f.SetValue(script, Sound("Enemies/" + owner + " " + f.Name));
+			else if (f.FieldType == typeof(AudioClip[])) f.SetValue(script, new[] { Sound("Enemies/" + owner + " " + f.Name + "0"), Sound("Enemies/" + owner + " " + f.Name + "1") });
+	}
+
+	/// <summary>What every enemy has: the root on layer 13 with its animation, agent, sounds and health (but
+	/// the boss, who keeps his own), and metarig/hips/spine/head as hit colliders with kinematic ragdoll
+	/// bodies on layer 11.</summary>
+	static GameObject EnemyBody(GameObject e, string tag, string respawnPath)
+	{
+		e.layer = 13;
+		e.tag = tag;
+		SphereCollider finder = e.AddComponent<SphereCollider>();
+		finder.center = new Vector3(0, 0.9f, 0);
+		finder.isTrigger = true;
+		e.AddComponent<Animation>();
+		e.AddComponent<AudioSource>();
+		e.AddComponent<NavMeshAgent>();
+		AISoundManager sounds = e.AddComponent<AISoundManager>();
+		EnemyAssets(sounds, e.name);
+		Obj<MeshRenderer>("BootTrace", e.transform).sharedMaterial = new Material(new Shader());
+		if (respawnPath != null) e.AddComponent<MainDamageReciever>().respawnPath = respawnPath;
+		Transform rig = Obj("metarig", e.transform).transform;
+		Obj("BlobShadowProjector", rig);
+		Part("head", Part("spine", Part("hips", rig, 1, 0.3f), 0.35f, 0.3f), 0.45f, 0.15f);
+		return e;
+	}
+
+	static Transform Part(string name, Transform parent, float up, float half)
+	{
+		BoxCollider part = Obj<BoxCollider>(name, parent, 11);
+		part.transform.localPosition = new Vector3(0, up, 0);
+		part.size = new Vector3(half * 2, half * 2, half * 2);
+		Rigidbody body = part.gameObject.AddComponent<Rigidbody>();
+		body.isKinematic = true;
+		body.useGravity = false;
+		part.gameObject.AddComponent<DamageReciever>();
+		return part.transform;
+	}
+
+	static GameObject SquareHead(GameObject e)
+	{
+		EnemyBody(e, "EveryonesEnemyInactive", EnemyPaths[0]);
+		EnemyAssets(e.AddComponent<SquareHead>(), "SquareHead");
+		return e;
+	}
+
+	static GameObject Bomber(GameObject e)
+	{
+		EnemyBody(e, "Gangster", EnemyPaths[1]);
+		Obj<Light>("Light", e.transform).gameObject.SetActive(false);
+		EnemyAssets(e.AddComponent<SquareHeadBomber>(), "SquareHeadBomber");
+		return e;
+	}
+
+	/// <summary>A support bot (SupportStorm unless another type is given), as the arena's store also sells them.</summary>
+	static GameObject Support(GameObject e, System.Type type = null)
+	{
+		type = type ?? typeof(SupportStorm);
+		EnemyBody(e, "Swat", "Spec/" + type.Name);
+		Transform weapon = Obj("Weapon", e.transform).transform;
+		weapon.localPosition = new Vector3(0.2f, 1.4f, 0.4f);
+		Obj<MeshRenderer>("Muzzle", weapon).enabled = false;
+		Obj<Light>("Flash", weapon).enabled = false;
+		SupportBot bot = (SupportBot)e.AddComponent(type);
+		EnemyAssets(bot, type.Name);
+		bot.weapon = weapon;
+		bot.spine = e.transform.Find("metarig/hips/spine");
+		bot.lastMoveTimer = new Timer();
+		bot.viewDistance = 15;
+		bot.attackDistance = 12;
+		return e;
+	}
+
+	static GameObject Boss(GameObject e)
+	{
+		EnemyBody(e, "Gangster", null);
+		Michrutka boss = e.AddComponent<Michrutka>();
+		EnemyAssets(boss, "Michrutka");
+		boss.standartAnimations = new McAnimations();
+		EnemyAssets(boss.standartAnimations, "Michrutka");
+		boss.head = e.transform.Find("metarig/hips/spine/head");
+		boss.bossImage = (Sprite)Resources.Load("Sprites/Gui/Michrutka");
+		boss.bossNameCode = "MICHRUTKA";
+		boss.stepSoundSync = new AnimationCurve(new Keyframe(0, 0.6f), new Keyframe(6, 0.3f));
+		e.AddComponent<BossSettings>();
+		return e;
+	}
 }

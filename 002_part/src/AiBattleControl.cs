@@ -21,6 +21,16 @@ public class AiBattleControl : MonoBehaviour {
 		autoChange = true;
 	}
 	public virtual void Start () {
+		lastTimeCameraChanged = Time.time;
+	}
+	/// <summary>
+	/// GetRandomCamera had no caller, though its CancelInvoke and the hold time it draws mean a
+	/// timed change: each camera is held for cameraTime seconds.
+	/// </summary>
+	public virtual void Update () {
+		if (autoChange && changeCamera && Time.time - lastTimeCameraChanged > cameraTime) {
+			GetRandomCamera();
+		}
 	}
 	public virtual void SetAutoChange (bool bo) {
 		autoChange = bo;
@@ -51,12 +61,13 @@ public class AiBattleControl : MonoBehaviour {
 		lastCamera = newCamera;
 		if (!CameraIsDead(camerasInScene[newCamera])) {
 			camerasInScene[newCamera].SetActive(true);
+			deadCameras = 0;
 			lastTimeCameraChanged = Time.time;
 			// Integer Range excludes the maximum, so the hold time is 5 to 9.
 			cameraTime = UnityEngine.Random.Range(5, 10);
 		}
 		else if (CameraIsDead(camerasInScene[newCamera])) {
-			// deadCameras is never reset, so counts accumulate across calls.
+			// Counts the dead cameras passed since the last live one.
 			deadCameras++;
 			// Switches to the top camera once one less than the total has been found dead.
 			if (deadCameras == camerasInScene.Length - 1) {

@@ -536,4 +536,11 @@ public class AnimationController : MonoBehaviour
 	{
 		this.thisAnimation.CrossFade("UseHealthPackInj", 0.2f);
 	}
+
+	public virtual void AnimateGettingHit()
+	{
+		// Additive on the spine and played once, so the flinch lays over whatever else plays.
+		this.thisAnimation["GetHit0"].normalizedTime = (float)0;
+		this.thisAnimation.Blend("GetHit0", 1, 0.1f);
+	}
 }

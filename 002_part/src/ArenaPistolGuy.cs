@@ -71,7 +71,7 @@ public class ArenaPistolGuy : ArenaBot
 
     public override void BotAttack() => this.AimWeapon();
 
-    public override void AimWeapon()
+    public virtual void AimWeapon()
     {
         // Wait is set first so nothing runs the old action between stopping the agent and
         // switching to AimingProcess.
@@ -83,7 +83,7 @@ public class ArenaPistolGuy : ArenaBot
         this.currentAction = this.AimingProcess;
     }
 
-    public override void AimingProcess()
+    public virtual void AimingProcess()
     {
         this.RotateToTarget();
         // Waits 1.5 times the aim clip length after AimWeapon, e.g. a 0.4 s clip gives 0.6 s of
@@ -93,7 +93,7 @@ public class ArenaPistolGuy : ArenaBot
         this.currentAction = this.InAiming;
     }
 
-    public override void InAiming()
+    public virtual void InAiming()
     {
         if (this.InStraightView())
         {
@@ -122,7 +122,7 @@ public class ArenaPistolGuy : ArenaBot
         }
     }
 
-    public override bool CanShoot()
+    public virtual bool CanShoot()
     {
         // The elapsed time is kept in the field, and the timestamp moves only when a shot is
         // allowed.
@@ -133,7 +133,7 @@ public class ArenaPistolGuy : ArenaBot
         return true;
     }
 
-    public override void Fire(Vector3 aimDirection)
+    public virtual void Fire(Vector3 aimDirection)
     {
         int num1 = 2816;
         Quaternion quaternion = Quaternion.LookRotation(aimDirection);
@@ -168,7 +168,7 @@ public class ArenaPistolGuy : ArenaBot
         this.sound.PlayOneShot(this.weaponSound);
     }
 
-    public override void TurnLightOn()
+    public virtual void TurnLightOn()
     {
         // Cancels any pending TurnLightOff so quick repeat shots keep the flash on for a full 0.05
         // s after the latest one.
@@ -183,7 +183,7 @@ public class ArenaPistolGuy : ArenaBot
         this.Invoke("TurnLightOff", 0.05f);
     }
 
-    public override void TurnLightOff()
+    public virtual void TurnLightOff()
     {
         ((UnityEngine.Behaviour)this.flash).enabled = false;
         this.muzzleRenderer.enabled = false;

@@ -84,7 +84,7 @@ public class ArenaShotgunGuy : ArenaBot
 
     public override void BotAttack() => this.AimWeapon();
 
-    public override void AimWeapon()
+    public virtual void AimWeapon()
     {
         this.currentAction = this.Wait;
         if (((UnityEngine.Behaviour)this.navAgent).enabled)
@@ -94,7 +94,7 @@ public class ArenaShotgunGuy : ArenaBot
         this.currentAction = this.AimingProcess;
     }
 
-    public override void AimingProcess()
+    public virtual void AimingProcess()
     {
         this.RotateToTarget();
         if ((double)this.lastMoveTimer.Seconds() <= (double)this.thisAnimation[((UnityEngine.Object)this.aimAnimation).name].length * 1.5)
@@ -102,7 +102,7 @@ public class ArenaShotgunGuy : ArenaBot
         this.currentAction = this.InAiming;
     }
 
-    public override void InAiming()
+    public virtual void InAiming()
     {
         if (this.InStraightView())
         {
@@ -129,7 +129,7 @@ public class ArenaShotgunGuy : ArenaBot
         }
     }
 
-    public override bool CanShoot()
+    public virtual bool CanShoot()
     {
         this.canShoot = Time.time - this.lastShotTime;
         if (this.canShoot <= this.customFireRate)
@@ -138,7 +138,7 @@ public class ArenaShotgunGuy : ArenaBot
         return true;
     }
 
-    public override void Fire(Vector3 aimDirection)
+    public virtual void Fire(Vector3 aimDirection)
     {
         // With no shots left, a call does not fire but starts a reload. CanShoot has already used
         // up the cooldown.
@@ -189,7 +189,7 @@ public class ArenaShotgunGuy : ArenaBot
             this.Reload();
     }
 
-    public override void Reload()
+    public virtual void Reload()
     {
         if ((bool)(UnityEngine.Object)this.weaponReloadSound && (bool)(UnityEngine.Object)this.sound)
             this.sound.PlayOneShot(this.weaponReloadSound, 0.5f);
@@ -203,7 +203,7 @@ public class ArenaShotgunGuy : ArenaBot
         this.currentAction = this.Reloading;
     }
 
-    public override void Reloading()
+    public virtual void Reloading()
     {
         // The bot stays in Reloading for the full length of the reload clip, then goes back to
         // following.
@@ -212,7 +212,7 @@ public class ArenaShotgunGuy : ArenaBot
         this.Follow();
     }
 
-    public override void TurnLightOn()
+    public virtual void TurnLightOn()
     {
         this.CancelInvoke();
         ((UnityEngine.Behaviour)this.flash).enabled = true;
@@ -224,7 +224,7 @@ public class ArenaShotgunGuy : ArenaBot
         this.Invoke("TurnLightOff", 0.05f);
     }
 
-    public override void TurnLightOff()
+    public virtual void TurnLightOff()
     {
         ((UnityEngine.Behaviour)this.flash).enabled = false;
         this.muzzleRenderer.enabled = false;
@@ -262,7 +262,7 @@ public class ArenaShotgunGuy : ArenaBot
         return UnityRuntimeServices.EmptyEnumerator;
     }
 
-    public override void EndStab()
+    public virtual void EndStab()
     {
         this.thisAnimation.Blend(((UnityEngine.Object)this.frontStabAnimation).name, 0.0f, 0.3f);
         ((UnityEngine.Behaviour)this.navAgent).enabled = true;

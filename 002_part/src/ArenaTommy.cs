@@ -52,7 +52,7 @@ public class ArenaTommy : ArenaBot
 
     public override void BotAttack() => this.AimWeapon();
 
-    public override void AimWeapon()
+    public virtual void AimWeapon()
     {
         this.currentAction = this.Wait;
         if (((UnityEngine.Behaviour)this.navAgent).enabled)
@@ -62,7 +62,7 @@ public class ArenaTommy : ArenaBot
         this.currentAction = this.AimingProcess;
     }
 
-    public override void AimingProcess()
+    public virtual void AimingProcess()
     {
         this.RotateToTarget();
         if ((double)this.lastMoveTimer.Seconds() <= (double)this.thisAnimation[((UnityEngine.Object)this.aimAnimation).name].length * 1.5)
@@ -70,7 +70,7 @@ public class ArenaTommy : ArenaBot
         this.currentAction = this.InAiming;
     }
 
-    public override void InAiming()
+    public virtual void InAiming()
     {
         if (this.InStraightView())
         {
@@ -97,7 +97,7 @@ public class ArenaTommy : ArenaBot
         }
     }
 
-    public override bool CanShoot()
+    public virtual bool CanShoot()
     {
         this.canShoot = Time.time - this.lastShotTime;
         if (this.canShoot <= this.customFireRate)
@@ -116,7 +116,7 @@ public class ArenaTommy : ArenaBot
         this.Follow();
     }
 
-    public override void MakeSingleShot()
+    public virtual void MakeSingleShot()
     {
         // bulletPrefab must carry a ZilGrenade component, or the calls below fail.
         GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.bulletPrefab, this.fireSpot.position, this.fireSpot.rotation);

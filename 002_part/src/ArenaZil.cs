@@ -53,7 +53,7 @@ public class ArenaZil : ArenaBot
 
     public override void BotAttack() => this.ShootAction();
 
-    public override void ShootAction()
+    public virtual void ShootAction()
     {
         // Targets closer than 1.5 units are punched at once instead of being thrown at.
         if ((double)Vector3.Distance(this.thisTransform.position, this.targetObject.position) < 1.5)
@@ -67,10 +67,13 @@ public class ArenaZil : ArenaBot
                 this.navAgent.Stop();
             this.lastMoveTimer.Reset();
             this.currentAction = this.ShootProcess;
+            // Throws here, as nothing else calls MakeSingleShot; last, since the throw may kill the bot.
+            if (this.CanShoot())
+                this.MakeSingleShot();
         }
     }
 
-    public override void ShootProcess()
+    public virtual void ShootProcess()
     {
         this.RotateToTarget();
         // The bot stays turned toward the target for one throw clip, then follows again.
@@ -79,7 +82,7 @@ public class ArenaZil : ArenaBot
         this.Follow();
     }
 
-    public override bool CanShoot()
+    public virtual bool CanShoot()
     {
         this.canShoot = Time.time - this.lastShotTime;
         if (this.canShoot <= this.customFireRate)
@@ -128,14 +131,14 @@ public class ArenaZil : ArenaBot
         return UnityRuntimeServices.EmptyEnumerator;
     }
 
-    public override void HitPlayer()
+    public virtual void HitPlayer()
     {
         this.thisAnimation.CrossFade(((UnityEngine.Object)this.punchAnimation).name, 0.2f);
         this.lastActionTimer.Reset();
         this.currentAction = this.BreakingOutProcess;
     }
 
-    public override void BreakingOutProcess()
+    public virtual void BreakingOutProcess()
     {
         this.RotateToTarget();
         if ((double)this.lastActionTimer.Seconds() <= (double)this.thisAnimation[((UnityEngine.Object)this.punchAnimation).name].length)
@@ -143,7 +146,7 @@ public class ArenaZil : ArenaBot
         this.Follow();
     }
 
-    public override void MakeSingleShot()
+    public virtual void MakeSingleShot()
     {
         // Each throw costs this bot 10 health, and it can die from its own throw.
         this.mainDamageRec.health = this.mainDamageRec.health - 10f;

@@ -351,11 +351,12 @@ public class InGameGUI : MonoBehaviour
 		if (skipButton.gameObject.activeSelf && (Input.GetKeyDown(KeyCode.JoystickButton1)))
 			SkipCutscene();
 
-		if (Input.GetKeyDown("o"))
+		// The store keys work in an arena only: a story level has no store.
+		if (SceneParams.arenaStatus && Input.GetKeyDown("o"))
 		{
 			ArenaStore.OpenStore();
 		}
-		if (Input.GetKeyDown("p"))
+		if (SceneParams.arenaStatus && Input.GetKeyDown("p"))
 		{
 			ArenaStore.CloseStore();
 		}
@@ -656,6 +657,8 @@ public class InGameGUI : MonoBehaviour
 		if (SceneParams.arenaStatus)
 			Exp.SaveExp();
 
+		// Unpaused first, or the pause menu's slowed time would hold the reload back 100 times longer.
+		SetPause(false);
 		splash.ShowRestartSplash();
 		Invoke("ActualRestart", splash.fadeTime);
 	}
@@ -819,6 +822,8 @@ public class InGameGUI : MonoBehaviour
 		if (SceneParams.arenaStatus)
 			Exp.SaveExp();
 
+		// The slowed time of the pause menu would carry over to the main menu.
+		SetPause(false);
 		Application.LoadLevel(0);
 	}
 

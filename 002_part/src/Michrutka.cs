@@ -550,6 +550,50 @@ public class Michrutka : UnityEngine.MonoBehaviour
         if (this.lastActionTimer.Seconds() > this.ani["BackStab"].length) this.Idle();
     }
 
+    /// <summary>
+    /// Damage from the body parts' DamageRecievers. The last hit sends Kill, which BossSettings
+    /// hears too.
+    /// </summary>
+    public virtual void GetDamage(DamageParams damageParams)
+    {
+        if (this.health <= 0) return;
+        this.health -= damageParams.damage;
+        if (this.health <= 0) this.SendMessage("Kill");
+        else this.GetHit(damageParams.shootSource);
+    }
+
+    public virtual void GetHit(UnityEngine.Transform shooter)
+    {
+        this.GenerateBlood();
+    }
+
+    public virtual void FrontStab(UnityEngine.Transform shooter)
+    {
+        this.targetObject = shooter;
+        this.StabReaction("FrontStab", new CompilerGenerated.an(this.FSReaction), null);
+    }
+
+    public virtual void BackStab(UnityEngine.Transform shooter)
+    {
+        this.StabReaction("BackStab", new CompilerGenerated.an(this.BSReaction), this.backstabSound);
+    }
+
+    /// <summary>
+    /// A stab does not take health: the boss bleeds, plays the reaction clip and waits it out in
+    /// FSReaction or BSReaction.
+    /// </summary>
+    public virtual void StabReaction(string clip, CompilerGenerated.an reaction, UnityEngine.AudioClip sound)
+    {
+        if (this.health <= 0) return;
+        if (sound) this.soundMngr.audioSrc.PlayOneShot(sound);
+        this.ReleaseHeadTarget();
+        if (this.navAgent.enabled) this.navAgent.Stop();
+        this.ani.CrossFade(clip, 0.1f);
+        this.GenerateBlood();
+        this.lastActionTimer.Reset();
+        this.currentAction = reaction;
+    }
+
     public virtual void Kill()
     {
         this.ReleaseHeadTarget();

@@ -242,17 +242,17 @@ public class ScarL : MonoBehaviour
     }
 
     /// <summary>
-    /// Reserve is clamped to 0..pistolBullets, while the pool itself is the bullets counter.
+    /// Reserve is clamped to 0..autoBullets, the maximum of the bullets pool it draws from.
     /// </summary>
     public virtual void UpdateTotalBullets()
     {
         totalBulletsOfType = weaponController.bullets - bulletsInMag;
-        totalBulletsOfType = (int)Mathf.Clamp(totalBulletsOfType, 0f, weaponController.maximumBullets.pistolBullets);
+        totalBulletsOfType = (int)Mathf.Clamp(totalBulletsOfType, 0f, weaponController.maximumBullets.autoBullets);
         UpdateBulletGui();
     }
 
     /// <summary>
-    /// The pickup is refused once the pool reaches pistolBullets. A successful pickup consumes the
+    /// The pickup is refused once the pool reaches autoBullets. A successful pickup consumes the
     /// whole drop.
     /// </summary>
     public virtual void PickAmmo(GameObject picker)
@@ -260,7 +260,7 @@ public class ScarL : MonoBehaviour
         if (bulletsToPickUp > 0)
         {
             weaponController = picker.GetComponent<WeaponController>();
-            if (!(weaponController.bullets >= weaponController.maximumBullets.pistolBullets))
+            if (!(weaponController.bullets >= weaponController.maximumBullets.autoBullets))
             {
                 weaponController.AddBullets(bulletsToPickUp);
                 bulletsToPickUp = 0;

@@ -36,14 +36,14 @@ public class SoundManager : MonoBehaviour
 		stepVolumeBoost = 1;
 	}
 	
-	public  void Start ()
+	public virtual void Start ()
 	{
 		audioSrc = gameObject.GetComponent<AudioSource> ();
 		stepTimer = new Timer ();
 		lastHitSound = new Timer ();
 	}
 	
-	public  void Update (){
+	public virtual void Update (){
 		
 		if (autoplaySteps)
 			AutoplaySteps ();
@@ -67,7 +67,7 @@ public class SoundManager : MonoBehaviour
 	}
 
 	
-	public  void PlayRandomStep (){
+	public virtual void PlayRandomStep (){
 		// Final volume is the product of the three factors: 0.2*1*1 = 0.2 by default. The array
 		// must not be empty.
 		audioSrc.PlayOneShot (steps [(int)Random.Range (0, steps.Length)], 

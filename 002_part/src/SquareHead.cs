@@ -51,6 +51,8 @@ public class SquareHead : MonoBehaviour
 	public AudioClip[] deathSounds;
 	public AudioClip[] attackSounds;
 	public AudioClip[] hitSounds;
+	public bool enemyMustRun;
+	public bool enemyMustWait;
 
 	/// <summary>
 	/// Delegates are set here so Update has a valid action even before Start runs Idle.
@@ -77,6 +79,16 @@ public class SquareHead : MonoBehaviour
 		// thresholds in WalkAnimationController follow them.
 		walkSpeed = UnityEngine.Random.Range(0.8f,1.2f);
 		runSpeed = UnityEngine.Random.Range(3.4f,4.5f);
+	}
+
+	public virtual void makeEnemyRun ()
+	{
+		enemyMustRun = true;
+	}
+
+	public virtual void makeEnemyWait ()
+	{
+		enemyMustWait = true;
 	}
 
 	public virtual void Start ()
@@ -150,6 +162,23 @@ public class SquareHead : MonoBehaviour
 
 	public virtual void IdlingProcess ()
 	{
+		// A spawner's start order, taken once Start has run Idle: wait still until a sound or a hit,
+		// or run at the player.
+		if (enemyMustWait)
+		{
+			enemyMustWait = false;
+			currentAction = Wait;
+			return;
+		}
+		if (enemyMustRun)
+		{
+			enemyMustRun = false;
+			targetObject = GameObject.Find("Player").transform;
+			destinationPosition = targetObject.position;
+			StartPursuit();
+			Navigate(destinationPosition);
+			return;
+		}
 		// actionTime here comes from SetRandomActionTime(2,5), so idle lasts 2 to 5 seconds.
 		if (lastActionTimer.Seconds() > actionTime)
 		{

@@ -93,6 +93,7 @@ public class SquareHeadBomber : MonoBehaviour {
 	public AudioClip[] deathSounds;
 
 	public bool enemyMustRun;
+	public bool enemyMustWait;
 
 	/// <summary>
 	/// Set in the constructor so Update has a valid action even before Start runs.
@@ -120,6 +121,10 @@ public class SquareHeadBomber : MonoBehaviour {
 
 	public virtual void makeEnemyRun() {
 		enemyMustRun = true;
+	}
+
+	public virtual void makeEnemyWait() {
+		enemyMustWait = true;
 	}
 
 	public virtual void Start () {
@@ -189,6 +194,12 @@ public class SquareHeadBomber : MonoBehaviour {
 	}
 	
 	public virtual void IdlingProcess () {
+		// Waits still until a sound or a hit wakes it.
+		if (enemyMustWait) {
+			enemyMustWait = false;
+			currentAction = Wait;
+			return;
+		}
 		if (enemyMustRun) {
 			enemyMustRun = false;
 			// When sent after the player, a scene object named "Player" must exist, otherwise this

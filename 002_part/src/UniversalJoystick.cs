@@ -91,6 +91,8 @@ public partial class UniversalJoystick : MonoBehaviour
 	[System.NonSerialized]
 	public int aimTouchId = -1;
 	[System.NonSerialized]
+	public int lookTouchId = -1;
+	[System.NonSerialized]
 	public Vector2 direction;
 	public float sensivity = 2f;
 	public float viewSensivity = 2f;
@@ -447,5 +449,159 @@ public void HealAction ()
 		// Syncs aimingData to the new camera so the next touch frame doesn't undo the reset.
 		SetAimingData ();	//zero rotation changes
 		
+	}
+
+	/// <summary>
+	/// Touch: the stick (a finger put down on the joystick area), the look pad (a finger put down
+	/// off every control), the aim button (stab, or aim while held: with trigger mode on the shot
+	/// goes off when it is let go, without it the gun fires while it is held), the grenade button
+	/// (aim while held, throw when let go), and the action, weapon, heal, menu and view buttons.
+	/// The aim and grenade fingers steer the view at aim sensitivity.
+	/// </summary>
+	public void OnScreenJoystick ()
+	{
+		Rect frame = joystickFrame.GetComponent<GUITexture> ().pixelInset;
+		frameCenter = new Vector2 (frame.x + frame.width / 2, frame.y + frame.height / 2);
+		SetAimingData ();
+		for (int i = 0; i < Input.touchCount; i++) {
+			Touch touch = Input.GetTouch (i);
+			Vector2 pos = touch.position;
+			if (touch.phase == TouchPhase.Began) {
+				if (IsTouchInsideList (pos, joystickArea)) {
+					moveTouchId = touch.fingerId;
+					inMovement = true;
+				} else if (aimButtonGui.enabled && IsTouchInsideList (pos, aimArea)) {
+					aimTouchId = touch.fingerId;
+					CheckBeforeAim ();
+					inAiming = weaponScript.shootingAim;
+				} else if (grenadeButtonGui.enabled && IsTouchInsideList (pos, grenadeButton)) {
+					aimTouchId = touch.fingerId;
+					inTouchpad = true;
+					inActionAiming = true;
+				} else if (actionButtonGui.enabled && IsTouchInsideList (pos, actionArea))
+					CommitAction ();
+				else if (IsTouchInsideList (pos, weaponChangeButton))
+					state.WeaponSwitchState ();
+				else if (IsTouchInsideList (pos, controlKeys.healKey.buttonRect.transform))
+					HealAction ();
+				else if (IsTouchInsideList (pos, controlKeys.menuKey.buttonRect.transform))
+					mainGui.OpenMenu ();
+				else if (IsTouchInsideList (pos, controlKeys.resetView.buttonRect.transform))
+					LookByPlayerSight ();
+				else
+					lookTouchId = touch.fingerId;
+			} else if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) {
+				if (touch.fingerId == moveTouchId) {
+					moveTouchId = -1;
+					inMovement = false;
+					buttonCenter = frameCenter;
+					CalculateJoystickData ();
+					Resize.CenteredPosition (joystickButton, buttonCenter);
+				} else if (touch.fingerId == aimTouchId) {
+					aimTouchId = -1;
+					if (inActionAiming) {
+						inActionAiming = false;
+						inTouchpad = false;
+						state.CameraDisaim ();
+						state.GrenadeDisaim ();
+					} else if (inAiming) {
+						if (state.triggerIsOn)
+							state.FireState ();
+						inAiming = false;
+						state.CameraDisaim ();
+					}
+				} else if (touch.fingerId == lookTouchId)
+					lookTouchId = -1;
+			} else if (touch.fingerId == moveTouchId) {
+				// The knob follows the finger, held inside the frame.
+				buttonCenter = new Vector2 (Mathf.Clamp (pos.x, frame.x, frame.x + frame.width), Mathf.Clamp (pos.y, frame.y, frame.y + frame.height));
+				CalculateJoystickData ();
+				Resize.CenteredPosition (joystickButton, buttonCenter);
+			} else if (touch.phase == TouchPhase.Moved && (touch.fingerId == aimTouchId || touch.fingerId == lookTouchId)) {
+				sensivity = touch.fingerId == aimTouchId ? aimSensivity : viewSensivity;
+				direction = CalculateDelta (touch);
+				CalculateAimingData ();
+			}
+		}
+		if (inActionAiming && inTouchpad && !state.semiLockedState && weaponScript.grenades > 0) {
+			state.AimCamera ();
+			weaponScript.AimGrenade ();
+		} else if (inAiming && aimTouchId >= 0) {
+			state.AimCamera ();
+			if (!state.triggerIsOn)
+				state.FireState ();
+		}
+		sensivity = viewSensivity;
+		touchTheScreen = Input.touchCount > 0;
+	}
+
+	/// <summary>
+	/// Mouse: the axes turn the view (slower while aiming); a click first tries a stab; the right
+	/// button aims the gun; the left one fires while aimed or in the close camera.
+	/// </summary>
+	public void MouseInput ()
+	{
+		if (Input.GetMouseButtonDown (0) || Input.GetMouseButtonDown (1))
+			CheckBeforeAim ();
+		if (Input.GetMouseButton (1) && weaponScript.shootingAim && !inActionAiming) {
+			state.AimCamera ();
+			inAiming = true;
+		} else if (inAiming) {
+			inAiming = false;
+			state.CameraDisaim ();
+		}
+		sensivity = inAiming ? aimSensivity : viewSensivity;
+		motionInput.cameraVector.x += Input.GetAxis ("Mouse X") * sensivity;
+		motionInput.cameraVector.y -= Input.GetAxis ("Mouse Y") * sensivity;
+		if (Input.GetMouseButton (0) && (state.aimed || state.cameraIsLocked))
+			state.FireState ();
+	}
+
+	/// <summary>
+	/// Gamepad: the right stick ("Joystick Look X/Y") turns the view, button 4 aims, button 5 fires
+	/// (a press first tries a stab), 0 acts, 2 reloads, 3 switches weapon, and the controlKeys
+	/// buttons heal, open the menu and reset the view. Runs last: when nothing aims, the camera
+	/// moves back out.
+	/// </summary>
+	public void JoystickInput ()
+	{
+		if (Input.GetKeyDown (KeyCode.JoystickButton4) || Input.GetKeyDown (KeyCode.JoystickButton5))
+			CheckBeforeAim ();
+		if (Input.GetKey (KeyCode.JoystickButton4) && weaponScript.shootingAim && !inActionAiming) {
+			state.AimCamera ();
+			joyTriggerAim = true;
+		} else if (joyTriggerAim) {
+			joyTriggerAim = false;
+			state.CameraDisaim ();
+		}
+		float joySensivity = joyTriggerAim ? aimSensivity : viewSensivity;
+		motionInput.cameraVector.x += Input.GetAxis ("Joystick Look X") * joySensivity;
+		motionInput.cameraVector.y -= Input.GetAxis ("Joystick Look Y") * joySensivity;
+		if (Input.GetKey (KeyCode.JoystickButton5) && (state.aimed || state.cameraIsLocked))
+			state.FireState ();
+		if (Input.GetKeyDown (KeyCode.JoystickButton0))
+			CommitAction ();
+		if (Input.GetKeyDown (KeyCode.JoystickButton2) && !inActionAiming)
+			state.TryToReload ();
+		if (Input.GetKeyDown (KeyCode.JoystickButton3))
+			state.WeaponSwitchState ();
+		if (Input.GetKeyDown (controlKeys.healKey.joystickKey))
+			HealAction ();
+		if (Input.GetKeyDown (controlKeys.menuKey.joystickKey))
+			mainGui.OpenMenu ();
+		if (Input.GetKeyDown (controlKeys.resetView.joystickKey))
+			LookByPlayerSight ();
+		if (!inAiming && !inActionAiming && !joyTriggerAim && !state.cameraIsLocked)
+			motionInput.GetFar ();
+	}
+
+	/// <summary>
+	/// The action button: the object the weapon controller found (or holds pinned) gets StartAction,
+	/// also while the state is locked, so a carried battery can be put down and the closet left.
+	/// </summary>
+	public void CommitAction ()
+	{
+		if (weaponScript.actionButtonIsActive)
+			weaponScript.actionObject.SendMessage ("StartAction", player.transform);
 	}
 }

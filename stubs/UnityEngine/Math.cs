@@ -119,7 +119,7 @@ namespace UnityEngine
 			set { this = Euler(value); }
 		}
 
-		static float Wrap(float a) { a %= 360; if (a < 0) a += 360; return a >= 359.9999f && a - 360 > -1e-4f ? 0 : a; }
+		static float Wrap(float a) { a %= 360; if (a < 0) a += 360; return a >= 360 ? 0 : a + 0f; }
 
 		public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
 		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)

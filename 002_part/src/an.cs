@@ -1,0 +1,7 @@
+namespace CompilerGenerated
+{
+	/// <summary>
+	/// A per-frame step of a script's state machine.
+	/// </summary>
+	public delegate void an();
+}

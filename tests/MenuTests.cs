@@ -1,0 +1,115 @@
+// Job 1 (the main menu's settings) and job 20 (grass), run through the host's scene builder and frames.
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class MenuTests
+{
+	static T Control<T>(string name) { return GameObject.Find(name).GetComponent<T>(); }
+
+	static void Fresh()
+	{
+		Engine.ResetPrefs();
+		Scenes.Load(0);
+		Engine.Frame();
+	}
+
+	[Fact]
+	public void SettingsChangedInTheMenuAreSavedAndShownAgainAfterALanguageReload()
+	{
+		Fresh();
+		Engine.Frames(60); // LangSet ignores changes in its first second
+		Control<Slider>("LookSensSlider").value = 3.5f;
+		Control<Slider>("ResolutionSlider").value = 0.5f;
+		Control<Slider>("GlobalVolumeSlider").value = 0.8f;
+		Control<Slider>("MusicVolumeSlider").value = 0.2f;
+		Control<Toggle>("QualityToggle").isOn = false;
+		Control<Toggle>("LimFPSToggle").isOn = true;
+		Control<Toggle>("ShowFPSToggle").isOn = true;
+		PlayerPrefs.SetInt("fpsmode", 1);
+		PlayerPrefs.SetInt("triggermode", 0);
+		Dropdown lang = Control<Dropdown>("LanguageDropdown");
+		lang.value = 1;
+		Assert.Equal("Russian", PlayerPrefs.GetString("Language"));
+		Engine.Frame(); // the level reloads at the end of this frame
+		Assert.True(lang == null);
+		Engine.Frame();
+
+		Assert.Equal(3.5f, Control<Slider>("LookSensSlider").value);
+		Assert.Equal(0.5f, Control<Slider>("ResolutionSlider").value);
+		Assert.Equal(0.8f, Control<Slider>("GlobalVolumeSlider").value);
+		Assert.Equal(0.2f, Control<Slider>("MusicVolumeSlider").value);
+		Assert.False(Control<Toggle>("QualityToggle").isOn);
+		Assert.Equal(0, QualitySettings.level);
+		Assert.True(Control<Toggle>("LimFPSToggle").isOn);
+		Assert.Equal(40, PlayerPrefs.GetInt("LimFPS"));
+		Assert.True(Control<Toggle>("ShowFPSToggle").isOn);
+		Assert.Matches(@"ms \(\d+ fps\)", GUI.labels.Single());
+		Assert.True(Control<Toggle>("FPSModeToggle").isOn);
+		Assert.False(Control<Toggle>("TriggerModeToggle").isOn);
+		Assert.Equal(1, Control<Dropdown>("LanguageDropdown").value);
+		Assert.Equal("ver: 1.0", Control<Text>("VersionText").text);
+		Assert.Null(GameObject.Find("TouchControlsText")); // Android only
+		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error"));
+	}
+
+	[Fact]
+	public void FirstRunDefaultsAndTheLanguageGuardAndCursorKey()
+	{
+		Fresh();
+		Assert.Equal(1, PlayerPrefs.GetInt("Quality"));
+		Assert.Equal(60, PlayerPrefs.GetInt("LimFPS"));
+		Assert.Equal(0.3f, PlayerPrefs.GetFloat("MusicVolume"));
+		Assert.Equal(2f, Control<Slider>("LookSensSlider").value);
+
+		Dropdown lang = Control<Dropdown>("LanguageDropdown");
+		lang.value = 1; // within the first second: ignored, no reload
+		Engine.Frame();
+		Assert.True(lang != null);
+		Assert.False(PlayerPrefs.HasKey("Language"));
+		Control<Dropdown>("FirstLanguageDropdown").value = 1; // the first-run picker has no guard
+		Engine.Frame();
+		Assert.True(lang == null);
+		Assert.Equal("Russian", PlayerPrefs.GetString("Language"));
+
+		Engine.Frame();
+		Assert.False(Cursor.visible);
+		Engine.Hold("c");
+		Engine.Frames(4); // Cur reads the key as it goes down, once
+		Assert.True(Cursor.visible);
+		Engine.Release("c");
+		Engine.Frame();
+		Engine.Press("c");
+		Engine.Frames(2);
+		Assert.False(Cursor.visible);
+	}
+
+	[Fact]
+	public void GrassPlantsFourVerticesAndSixIndicesABladeOnTheTerrainHeight()
+	{
+		Fresh();
+		GameObject ground = Scenes.Obj("Terrain");
+		ground.transform.position = new Vector3(10, 2, 0);
+		ground.AddComponent<Terrain>().terrainData = new TerrainData { size = new Vector3(40, 10, 20), height = (x, z) => 0.1f * x + 0.2f * z };
+		Scenes.Obj<Camera>("Camera").tag = "MainCamera";
+		Grass grass = Scenes.Obj<Grass>("Grass");
+		grass.material = new Material();
+		grass.BladesCount = 25;
+		grass.size = new Vector2(1, 2);
+		Engine.Frames(2);
+
+		Mesh mesh = grass.GetComponent<MeshFilter>().mesh;
+		Assert.Equal(100, mesh.vertices.Length);
+		Assert.Equal(150, mesh.triangles.Length);
+		Assert.All(mesh.triangles, i => Assert.InRange(i, 0, 99));
+		for (int b = 0; b < 100; b += 4)
+		{
+			Vector3 v = mesh.vertices[b];
+			Assert.True(mesh.vertices.Skip(b).Take(4).All(w => w.Equals(v)));
+			Assert.Equal(Terrain.activeTerrain.SampleHeight(v), v.y, 4);
+		}
+		Assert.Same(grass.material, grass.GetComponent<Renderer>().material);
+		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error"));
+	}
+}
