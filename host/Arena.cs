@@ -12,7 +12,7 @@ public static partial class Scenes
 	/// <summary>The arena bots in wave order (wave n places n of them, in turn), with their attack reach.</summary>
 	static readonly (Type script, float reach)[] arenaBots =
 	{
-		(typeof(Slave), 1.2f), (typeof(ArenaMelee), 1.4f), (typeof(ArenaPistolGuy), 8), (typeof(ArenaLumberjack), 1.2f),
+		(typeof(Slave), 1.2f), (typeof(ArenaMelee), 3), (typeof(ArenaPistolGuy), 8), (typeof(ArenaLumberjack), 1.2f),
 		(typeof(ArenaShotgunGuy), 6), (typeof(ArenaTommy), 9), (typeof(ArenaZil), 6),
 	};
 
@@ -105,7 +105,7 @@ public static partial class Scenes
 			slot.currentWeaponId = i == 0 ? level.giveSecondaryWeapon : level.givePrimaryWeapon;
 		}
 		string[] list = ((TextAsset)Resources.Load("Settings/ArenaWeapon")).text.Split('\n');
-		for (int id = 2; id < list.Length; id++)
+		for (int id = 1; id < list.Length; id++)
 		{
 			int weapon = id;
 			MenuButton("Buy" + list[id].Split(':')[1], weapons, list[id].Split(':')[1], () => ArenaStore.BuyWeapon(weapon));

@@ -2,6 +2,7 @@
 // streets gates with two battery places, the doors and gates, the tutorial, the level triggers and
 // pickups, and the battle cameras. Each set piece stands on its own spot along z = 20, 6 m apart, out of
 // the player's reach at his start (the origin); cutscenes, slides and prefabs have no spot.
+// Cutscenes end by the skip key (their clips' events, which would end them, are not played).
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -39,7 +40,9 @@ public static partial class Scenes
 		walkIn.spawners = none;
 		walkIn.cutscene = Cutscene("WalkInCutscene", null).gameObject;
 		HospitalSector4OpenGates gates = Spot<HospitalSector4OpenGates>("GatesSwitch", 4, false, "GATESSWITCH");
-		gates.cutscene = Cutscene("GatesCutscene", gates.gameObject).gameObject;
+		CutsceneManager gatesCutscene = Cutscene("GatesCutscene", gates.gameObject);
+		gatesCutscene.destroyAtTheEnd = false; // played on every use while the power is on
+		gates.cutscene = gatesCutscene.gameObject;
 		gates.code = "GATESCODE";
 		gates.door = Spot<SectorDoor>("HospitalGates", 5);
 		gates.actionAnimation = Clip("GatesSwitch actionAnimation", 0.5f);
@@ -76,7 +79,8 @@ public static partial class Scenes
 		hello.boss.GetComponent<Michrutka>().cutscene = bossDeath.gameObject;
 
 		// Streets sector 4: the first use of the gates' switch shows the two batteries; installed at
-		// the two battery places they power it, and then it opens the gates.
+		// the two battery places they power it, and then it opens the gates. A battery dropped on the
+		// drop zone breaks the floor there.
 		StreetsSector4OpenGates streets = Spot<StreetsSector4OpenGates>("StreetsSwitch", 13, false, "STREETSSWITCH");
 		streets.gameObject.AddComponent<MeshFilter>();
 		streets.offMesh = new Mesh();
@@ -102,6 +106,12 @@ public static partial class Scenes
 			battery.gameObject.SetActive(false);
 			streets.objectsToActivate[i] = battery.gameObject;
 		}
+
+		Transform floor = Spot("BreakableFloor", 15).transform;
+		floor.position += new Vector3(0, 0, 6);
+		DropZone drop = Obj<DropZone>("DropZone", floor, 10);
+		drop.gameObject.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
+		drop.floor = floor.gameObject;
 
 		// Job 16: a door opened by its switch, gates by theirs and by a trigger, a cell by the knife,
 		// two doors by the lock the pistol breaks.
@@ -149,15 +159,13 @@ public static partial class Scenes
 		sound.ssrc = sound.gameObject.AddComponent<AudioSource>();
 		sound.ssrc.clip = (AudioClip)Resources.Load("Sounds/Level/Siren");
 
-		// Job 19: three cameras on bodies that can die, and the top camera.
+		// Job 19: cameras on three fighters of host/Enemies.cs, and the top camera.
 		AiBattleControl battle = Obj<AiBattleControl>("BattleControl");
 		battle.camerasInScene = new GameObject[3];
+		string[] fighters = { "SupportStorm", "SquareHead", "SquareHeadBomber" };
 		for (int i = 0; i < 3; i++)
 		{
-			GameObject body = Spot("CameraBot" + i, 38 + i);
-			body.AddComponent<Animation>();
-			body.AddComponent<MainDamageReciever>();
-			battle.camerasInScene[i] = Obj<Camera>("BattleCamera", body.transform).gameObject;
+			battle.camerasInScene[i] = Obj<Camera>("BattleCamera", GameObject.Find(fighters[i]).transform).gameObject;
 			battle.camerasInScene[i].SetActive(i == 0);
 		}
 		battle.topCamera = Obj<Camera>("TopCamera").gameObject;

@@ -54,12 +54,11 @@ public static partial class Scenes
 		return t;
 	}
 
-	static GUIText HudText(string name, Transform parent, float x, float y, string text = "")
+	static GUIText HudText(string name, Transform parent, float x, float y)
 	{
 		GUIText t = Obj<GUIText>(name, parent);
 		t.pixelOffset = new Vector2(x, y);
 		t.fontSize = 24;
-		t.text = text;
 		return t;
 	}
 

@@ -126,11 +126,11 @@ public static partial class Scenes
 		return usable;
 	}
 
-	/// <summary>Beside the start: an ammo box (right), a gun on the floor (left), a wall to search (ahead) and a closet (ahead left).</summary>
+	/// <summary>Beside the start: an ammo box and a gun on the floor (left), a wall to search (ahead) and a closet (ahead left).</summary>
 	static void PlayerSurroundings()
 	{
 		AmmoPickup box = Obj<AmmoPickup>("AmmoBox", null, 12);
-		box.transform.position = new Vector3(2, 0.3f, 0);
+		box.transform.position = new Vector3(-2, 0.3f, -2);
 		box.ammoType = ammoTypes.pistol;
 		box.gameObject.AddComponent<BoxCollider>().isTrigger = true;
 		GameObject gun = (GameObject)Object.Instantiate(Resources.Load("Prefabs/Weapons/Tompson"), new Vector3(-2, 0.2f, 0), Quaternion.identity);

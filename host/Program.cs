@@ -11,7 +11,7 @@
 // Every command but frames runs one frame after it. After each line the host prints what the player
 // would see that changed: texts, labels and control values ("Object/Path: value") and new log lines.
 // Usage: dotnet run --project host -- <scene>   (0 the main menu, 1 a story level, 2 an arena).
-// PlayerPrefs are kept in PlayerPrefs.txt in the working folder between runs.
+// PlayerPrefs are kept in PlayerPrefs.prefs in the working folder between runs.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -70,7 +70,7 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		int scene = args.Length > 0 ? int.Parse(args[0]) : 0;
-		Engine.PrefsFile = Path.Combine(Directory.GetCurrentDirectory(), "PlayerPrefs.txt");
+		Engine.PrefsFile = Path.Combine(Directory.GetCurrentDirectory(), "PlayerPrefs.prefs");
 		Engine.LoadPrefs();
 		try
 		{

@@ -1,28 +1,131 @@
+// Jobs 11 and 13 (arena bots, arena economy), run through scene 2 as the host builds it: the player
+// stands at the origin facing +z, bots come from their prefabs, the store's buttons are clicked as the
+// host's "click" line does.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
-using Xunit.Abstractions;
 
 public class ArenaTests
 {
-	readonly ITestOutputHelper o;
-	public ArenaTests(ITestOutputHelper o) { this.o = o; }
+	static readonly string[] bots = { "Slave", "ArenaMelee", "ArenaPistolGuy", "ArenaLumberjack", "ArenaShotgunGuy", "ArenaTommy", "ArenaZil" };
+
+	static ArenaWaveGenerator Waves { get { return GameObject.Find("ArenaWaveGenerator").GetComponent<ArenaWaveGenerator>(); } }
+
+	/// <summary>Scene 2 with the wave pause cut to nothing, or with no waves (the bots are the test's).</summary>
+	static void Arena(bool waves)
+	{
+		Scenes.Load(2);
+		Waves.wavePause = 0;
+		Waves.enabled = waves;
+		Engine.Frame();
+	}
+
+	/// <summary>A bot from its prefab, the given distance from the player in the given direction, facing him.</summary>
+	static ArenaBot Spawn(string bot, float distance, float angle = 0)
+	{
+		Vector3 at = Quaternion.Euler(0, angle, 0) * new Vector3(0, 0, distance);
+		var e = (GameObject)Object.Instantiate(Resources.Load("Prefabs/Enemies/Thug/" + bot), at, Quaternion.Euler(0, angle + 180, 0));
+		return e.GetComponent<ArenaBot>();
+	}
+
+	static void Hit(ArenaBot bot, float damage)
+	{
+		bot.transform.Find("metarig/hips").GetComponent<DamageReciever>().GetDamage(new DamageParams(LevelControl.player.transform, bot.transform.position, 1, damage));
+	}
+
+	static bool Played(Component c, string clip) { return c.GetComponent<AudioSource>().played.Any(a => a.name.Contains(clip)); }
+
+	static void Click(string button)
+	{
+		GameObject.Find(button).GetComponent<Button>().onClick.Invoke();
+		Engine.Frame();
+	}
 
 	[Fact]
-	public void Scratch()
+	public void EachArenaBotFollowsAttacksInReachFlinchesWhenHitAndPaysWhenKilled()
 	{
 		Engine.ResetPrefs();
-		Scenes.Load(2);
+		Arena(false);
+		ArenaBot[] spawned = bots.Select((b, i) => Spawn(b, ((GameObject)Resources.Load("Prefabs/Enemies/Thug/" + b)).GetComponent<ArenaBot>().attackDistance + 1, i * 360f / bots.Length)).ToArray();
+		ArenaWaveGenerator.enemiesLeft = spawned.Length;
+		Engine.Frames(110);
+		foreach (ArenaBot bot in spawned)
+		{
+			string name = bot.GetType().Name;
+			Assert.True(bot.transform.position.magnitude < bot.attackDistance + 0.9f, name + " follows");
+			if (bot is ArenaTommy) Assert.NotNull(GameObject.Find("TommyGrenade(Clone)"));
+			else if (bot is ArenaZil) Assert.True(GameObject.Find("ZilGrenade(Clone)") && bot.mainDamageRec.health == 90, name + " throws");
+			else Assert.True(Played(bot, bot is ArenaPistolGuy || bot is ArenaShotgunGuy ? "weaponSound" : "meleeHits"), name + " attacks");
+			Hit(bot, 1);
+			Animation clips = bot.GetComponent<Animation>();
+			Assert.True(clips[name + " getHitAnimations0"].enabled || clips[name + " getHitAnimations1"].enabled, name + " flinches");
+			float cache = Exp.cache, exp = Exp.currentExp;
+			int left = ArenaWaveGenerator.enemiesLeft;
+			Hit(bot, 200);
+			Assert.Equal(cache + bot.cacheCost, Exp.cache);
+			Assert.Equal(exp + bot.expCost, Exp.currentExp);
+			Assert.Equal(left - 1, ArenaWaveGenerator.enemiesLeft);
+			Assert.Equal("" + (left - 1), InGameGUI.enemyLeftText.text);
+		}
+	}
+
+	[Fact]
+	public void KillsPayAndLevelUpTheStoreSellsInSlowTimeAndTheTenthWaveWins()
+	{
+		Engine.ResetPrefs();
+		Arena(true);
+		Assert.Equal("wave\n1/10", InGameGUI.waveText.text);
+		Assert.Equal("wave\n1/10", InGameGUI.waveMessage.text);
+		LevelControl level = LevelControl.gameGui.GetComponent<LevelControl>();
+		ArenaBot first = level.enemiesOnSector.Single().GetComponent<ArenaBot>();
+		first.mainDamageRec.Kill();
+		Assert.Equal(105, Exp.cache);
+		Assert.Equal("$105", InGameGUI.cacheText.text);
+		Assert.True(false, ArenaWaveGenerator.enemiesLeft + " " + ArenaWaveGenerator.currentWave + " " + (ArenaWaveGenerator.generator == Waves) + string.Join("|", Engine.Log));
 		Engine.Frame();
-		GameObject.Find("ArenaWaveGenerator").GetComponent<ArenaWaveGenerator>().CancelInvoke();
-		GameObject b = (GameObject)Object.Instantiate(Resources.Load("Prefabs/Enemies/Thug/Slave"), new Vector3(0, 0, 6), Quaternion.Euler(0, 180, 0));
-		b.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled = false;
-		o.WriteLine("cam " + LevelControl.playerCamera.transform.position + " fwd " + LevelControl.playerCamera.transform.forward);
-		Engine.Hold("mouse 1"); Engine.Frames(30);
-		o.WriteLine("cam " + LevelControl.playerCamera.transform.position + " fwd " + LevelControl.playerCamera.transform.forward + " aimed " + LevelControl.playerStateMachine.aimed);
-		Engine.Hold("mouse 0"); Engine.Frames(60);
-		o.WriteLine("bot hp " + b.GetComponent<MainDamageReciever>().health + " ammo " + LevelControl.playerWeapon.mm42 + " cw " + LevelControl.playerWeapon.currentWeapon);
-		o.WriteLine(string.Join("\n", Engine.Log.Distinct()));
+		Assert.Equal("wave\n2/10", InGameGUI.waveText.text);
+		Assert.Equal("2", InGameGUI.enemyLeftText.text);
+		Exp.currentExp = 95;
+		level.enemiesOnSector[0].GetComponent<MainDamageReciever>().Kill();
+		Assert.Equal(1, Exp.currentLvl);
+		Assert.Equal(1, PlayerPrefs.GetInt("ExpLvlW4"));
+		Assert.Equal(60, LevelControl.playerWeapon.maximumBullets.pistolBullets);
+		Assert.Equal(GetTranslate.ByCode("LEVELUP"), InGameGUI.waveMessage.text);
+
+		Engine.Press("o");
+		Engine.Frame();
+		Assert.Equal(0.01f, Time.timeScale);
+		Exp.cache = 400;
+		Click("BuyColt");
+		Click("BuyColt");
+		Assert.Equal(300, Exp.cache);
+		Assert.StartsWith("Colt MK5", LevelControl.playerWeapon.weapons[1].name);
+		Click("WeaponSlot2");
+		Click("BuyUSP");
+		Assert.Equal(300, Exp.cache);
+		Assert.StartsWith("USP Tactical", LevelControl.playerWeapon.weapons[2].name);
+		Click("AmmoTab");
+		for (int i = 0; i < 3; i++) Click("BuyPB");
+		Assert.Equal(48, LevelControl.playerWeapon.mm42);
+		Assert.Equal(280, Exp.cache);
+		Click("SupportTab");
+		Click("BuyStorm");
+		Assert.Equal(30, Exp.cache);
+		Assert.True(Vector3.Distance(GameObject.Find("SupportStorm(Clone)").transform.position, ArenaWaveGenerator.supportSpawn.position) < 0.1f);
+		Engine.Press("p");
+		Engine.Frame();
+		Assert.Equal(1, Time.timeScale);
+
+		for (int wave = 2; wave <= 10; wave++)
+		{
+			foreach (Transform e in level.enemiesOnSector) e.GetComponent<MainDamageReciever>().Kill();
+			Engine.Frame();
+			if (wave < 10) Assert.Equal("wave\n" + (wave + 1) + "/10", InGameGUI.waveText.text);
+		}
+		Transform win = GameObject.Find("_global").transform.Find("Menu Canvas/ArenaEndPanel");
+		Assert.False(win.gameObject.activeSelf);
+		Engine.Frames(101);
+		Assert.True(win.gameObject.activeSelf);
 	}
 }

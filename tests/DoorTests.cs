@@ -76,6 +76,7 @@ public class DoorTests
 		Key("space");
 		Assert.True(Find("BossDoor"));
 		GameObject boss = Engine.objects.Single(g => g.name.StartsWith("Michrutka") && g.transform.position == Find("BossSpawn").transform.position);
+		Engine.Frame();
 		boss.SendMessage("Kill");
 		Run(4.5f);
 		Assert.True(Find("EndCutscene").GetComponent<CutsceneManager>().cutsceneCameras[0].gameObject.activeSelf);
@@ -127,6 +128,7 @@ public class DoorTests
 		Run(0.6f);
 		Assert.Equal(110, Yaw("HospitalGates"), 1);
 		Assert.Equal(110, Yaw("HospitalCell"), 1);
+		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error"));
 	}
 
 	[Fact]
@@ -201,6 +203,7 @@ public class DoorTests
 
 		Walk("KillingWood");
 		Assert.True(LevelControl.playerDamage.dead);
+		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error"));
 	}
 
 	[Fact]
@@ -223,5 +226,85 @@ public class DoorTests
 		battle.GetRandomCamera();
 		Assert.True(Find("TopCamera"));
 		Assert.All(cameras, c => Assert.False(c.activeSelf));
+	}
+
+	static string[] Objectives()
+	{
+		Transform list = LevelControl.gameGui.objectivesScroll;
+		return Enumerable.Range(0, list.childCount).Select(i => list.GetChild(i).GetComponent<ObjectiveItem>().objectiveCode).ToArray();
+	}
+
+	/// <summary>Picks the battery up, carries it onto the place or zone and puts it there.</summary>
+	static void Carry(GameObject battery, Component to)
+	{
+		Player.transform.position = battery.transform.position - new Vector3(0, 0, 1);
+		Engine.Frame();
+		Key("f");
+		Run(1.1f);
+		Player.transform.position = to.transform.position;
+		Engine.Frame();
+		Key("f");
+		Run(1.1f);
+	}
+
+	[Fact]
+	public void TheStreetsGatesOpenWithTwoBatteriesInstalledNotOneTwiceAndADroppedBatteryBreaksTheFloor()
+	{
+		Level();
+		StreetsSector4OpenGates power = Find("StreetsSwitch").GetComponent<StreetsSector4OpenGates>();
+		GameObject[] batteries = power.objectsToActivate;
+		BatteryPlace[] places = Engine.objects.Select(g => g.GetComponent<BatteryPlace>()).Where(p => p).ToArray();
+		Use("StreetsSwitch");
+		Run(0.6f);
+		Assert.Equal(new[] { "FINDBATTERIES" }, Objectives());
+		Assert.True(batteries[0].activeSelf && batteries[1].activeSelf);
+		Carry(batteries[0], places[0]);
+		Assert.Equal(places[0].transform.position, batteries[0].transform.position);
+		Assert.Contains("ONEMOREBATTERY", Objectives());
+		Carry(batteries[0], places[0]); // taken out and put back: still one
+		Assert.False(power.isActive);
+		Carry(batteries[1], places[1]);
+		Assert.True(power.isActive);
+		Assert.Equal(new[] { "OPENTHEGATES" }, Objectives());
+		Use("StreetsSwitch");
+		Run(1.2f);
+		Assert.Equal(110, Yaw("StreetsGates"), 1);
+
+		Carry(batteries[1], Find("DropZone").transform);
+		Assert.Null(Find("BreakableFloor"));
+		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error"));
+	}
+
+	[Fact]
+	public void ADoorTurnedMidwaySwingsBackFromWhereItIsAndTheAlphaEndRestartsTheLevel()
+	{
+		Level();
+		GameObject gates = Find("SideGates");
+		gates.SendMessage("OpenSectorDoor");
+		Run(0.25f);
+		float midway = Yaw("SideGates");
+		Assert.InRange(midway, 40, 70);
+		gates.SendMessage("CloseDoor");
+		Engine.Frame();
+		Assert.InRange(Yaw("SideGates"), midway - 10, midway);
+		Run(0.6f);
+		Assert.Equal(0, Yaw("SideGates"), 1);
+		gates.SendMessage("OpenSectorDoor");
+		Run(0.25f);
+		gates.GetComponent<SectorDoor>().CloseDoorFast(); // as the sawmill ambush shuts the player in
+		Assert.Equal(0, Yaw("SideGates"), 1);
+		Run(0.6f);
+		Assert.Equal(0, Yaw("SideGates"), 1);
+
+		Walk("AlphaEnd");
+		Assert.False(LevelControl.playerStateMachine.motion.enabled);
+		Assert.False(LevelControl.guiHolder.gameObject.activeSelf);
+		GameObject trigger = Find("IntroTrigger");
+		Run(4.5f);
+		Assert.True(trigger);
+		Run(2);
+		Assert.True(trigger == null);
+		Assert.True(Find("IntroTrigger"));
+		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error"));
 	}
 }

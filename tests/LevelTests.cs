@@ -58,6 +58,7 @@ public class LevelTests
 		Level("Russian");
 		Engine.Frames(2);
 		Assert.Equal("hp: 100", Hud("HealthText"));
+		Assert.Equal(630f * Screen.width / 1280, Gui.crossGui.pixelInset.x, 2); // laid out for the screen
 		WeaponController weapons = LevelControl.playerWeapon;
 		Assert.Equal(new[] { "USP Tactical", "Mp5" }, new[] { weapons.weapons[1].name, weapons.weapons[2].name });
 		Assert.Equal(2, weapons.currentWeapon);

@@ -56,9 +56,10 @@ namespace UnityEngine
 		/// on an active scene object unless a scene load or an Instantiate is still building.</summary>
 		public Component AddComponent(Type type)
 		{
-			foreach (CustomAttributeData a in type.GetCustomAttributesData().Where(a => a.AttributeType.Name.StartsWith("RequireComponent")))
-				foreach (CustomAttributeTypedArgument arg in a.ConstructorArguments)
-					if (arg.Value is Type need && GetComponent(need) == null) AddComponent(need);
+			for (Type t = type; t != typeof(Component); t = t.BaseType)
+				foreach (CustomAttributeData a in t.GetCustomAttributesData().Where(a => a.AttributeType.Name.StartsWith("RequireComponent")))
+					foreach (CustomAttributeTypedArgument arg in a.ConstructorArguments)
+						if (arg.Value is Type need && GetComponent(need) == null) AddComponent(need);
 			Component c = AddComponentRaw(type);
 			if (Engine.deferAwake == 0 && InScene && activeInHierarchy) Engine.Awake(c);
 			return c;
