@@ -1,7 +1,7 @@
 // Host builder part for scene 1: the cutscenes with their starters, the hospital sectors 4 and 5, the
 // streets gates with two battery places, the doors and gates, the tutorial, the level triggers and
-// pickups, and the battle cameras. Each set piece stands on its own spot along z = 20, 6 m apart, out of
-// the player's reach at his start (the origin); cutscenes, slides and prefabs have no spot.
+// pickups, and the battle cameras. Each set piece stands on its own spot along z = -40, 6 m apart, behind
+// the player's start (the origin) and the enemies; cutscenes, slides and prefabs have no spot.
 // Cutscenes end by the skip key (their clips' events, which would end them, are not played).
 using UnityEngine;
 using UnityEngine.UI;
@@ -159,8 +159,11 @@ public static partial class Scenes
 		sound.ssrc = sound.gameObject.AddComponent<AudioSource>();
 		sound.ssrc.clip = (AudioClip)Resources.Load("Sounds/Level/Siren");
 
-		// Job 19: cameras on three fighters of host/Enemies.cs, and the top camera.
+		// Job 19: cameras on three fighters of host/Enemies.cs, and the top camera. In this level they
+		// change only once SetAutoChange(true) turns the timed change on (a fighter blown up would
+		// take its camera with it).
 		AiBattleControl battle = Obj<AiBattleControl>("BattleControl");
+		battle.autoChange = false;
 		battle.camerasInScene = new GameObject[3];
 		string[] fighters = { "SupportStorm", "SquareHead", "SquareHeadBomber" };
 		for (int i = 0; i < 3; i++)
@@ -172,11 +175,11 @@ public static partial class Scenes
 		battle.topCamera.SetActive(false);
 	}
 
-	/// <summary>An object at spot n along z = 20 (x = 6n - 120).</summary>
+	/// <summary>An object at spot n along z = -40 (x = 6n - 120).</summary>
 	static GameObject Spot(string name, int n)
 	{
 		GameObject go = Obj(name);
-		go.transform.position = new Vector3(6 * n - 120, 0, 20);
+		go.transform.position = new Vector3(6 * n - 120, 0, -40);
 		return go;
 	}
 

@@ -105,7 +105,7 @@ public static class Program
 			case "press": Engine.Press(rest); break;
 			case "hold": Engine.Hold(rest); break;
 			case "release": Engine.Release(rest); break;
-			case "axis": Engine.SetAxis(w[1], Number(w[2])); break;
+			case "axis": Engine.SetAxis(string.Join(" ", w.Skip(1).Take(w.Length - 2)), Number(w[w.Length - 1])); break;
 			case "set": if (!Set(w[1], w[2])) return; break;
 			case "click":
 				Button b = Control<Button>(w[1]);

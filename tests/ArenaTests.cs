@@ -68,6 +68,7 @@ public class ArenaTests
 			Assert.Equal(left - 1, ArenaWaveGenerator.enemiesLeft);
 			Assert.Equal("" + (left - 1), InGameGUI.enemyLeftText.text);
 		}
+		Assert.Empty(Engine.Log.Where(l => l.StartsWith("Error")).Distinct());
 	}
 
 	[Fact]
@@ -75,6 +76,7 @@ public class ArenaTests
 	{
 		Engine.ResetPrefs();
 		Arena(true);
+		Engine.Frame();
 		Assert.Equal("wave\n1/10", InGameGUI.waveText.text);
 		Assert.Equal("wave\n1/10", InGameGUI.waveMessage.text);
 		LevelControl level = LevelControl.gameGui.GetComponent<LevelControl>();
@@ -82,8 +84,7 @@ public class ArenaTests
 		first.mainDamageRec.Kill();
 		Assert.Equal(105, Exp.cache);
 		Assert.Equal("$105", InGameGUI.cacheText.text);
-		Assert.True(false, ArenaWaveGenerator.enemiesLeft + " " + ArenaWaveGenerator.currentWave + " " + (ArenaWaveGenerator.generator == Waves) + string.Join("|", Engine.Log));
-		Engine.Frame();
+		Engine.Frames(2);
 		Assert.Equal("wave\n2/10", InGameGUI.waveText.text);
 		Assert.Equal("2", InGameGUI.enemyLeftText.text);
 		Exp.currentExp = 95;
@@ -106,12 +107,12 @@ public class ArenaTests
 		Assert.Equal(300, Exp.cache);
 		Assert.StartsWith("USP Tactical", LevelControl.playerWeapon.weapons[2].name);
 		Click("AmmoTab");
-		for (int i = 0; i < 3; i++) Click("BuyPB");
-		Assert.Equal(48, LevelControl.playerWeapon.mm42);
-		Assert.Equal(280, Exp.cache);
+		for (int i = 0; i < 4; i++) Click("BuyPB");
+		Assert.Equal(60, LevelControl.playerWeapon.mm42);
+		Assert.Equal(270, Exp.cache);
 		Click("SupportTab");
 		Click("BuyStorm");
-		Assert.Equal(30, Exp.cache);
+		Assert.Equal(20, Exp.cache);
 		Assert.True(Vector3.Distance(GameObject.Find("SupportStorm(Clone)").transform.position, ArenaWaveGenerator.supportSpawn.position) < 0.1f);
 		Engine.Press("p");
 		Engine.Frame();
@@ -120,12 +121,80 @@ public class ArenaTests
 		for (int wave = 2; wave <= 10; wave++)
 		{
 			foreach (Transform e in level.enemiesOnSector) e.GetComponent<MainDamageReciever>().Kill();
-			Engine.Frame();
+			Engine.Frames(2);
 			if (wave < 10) Assert.Equal("wave\n" + (wave + 1) + "/10", InGameGUI.waveText.text);
 		}
 		Transform win = GameObject.Find("_global").transform.Find("Menu Canvas/ArenaEndPanel");
 		Assert.False(win.gameObject.activeSelf);
 		Engine.Frames(101);
 		Assert.True(win.gameObject.activeSelf);
+		Assert.Empty(Engine.Log.Where(l => l.StartsWith("Error")).Distinct());
+	}
+
+	[Fact]
+	public void ASavedLastLevelPaysMoneyOnlyAtItsMultiplierAndADeadBotPaysAndCountsOnce()
+	{
+		Engine.ResetPrefs();
+		PlayerPrefs.SetInt("ExpLvlW4", 3);
+		PlayerPrefs.SetFloat("ExpExpW4", 40);
+		Arena(false);
+		Assert.Equal(300, Exp.cache);
+		Assert.Equal(100, LevelControl.playerWeapon.maximumBullets.pistolBullets);
+		ArenaBot slave = Spawn("Slave", 5);
+		Engine.Frame();
+		ArenaWaveGenerator.enemiesLeft = 2;
+		Hit(slave, 200);
+		Hit(slave, 200);
+		slave.KillMain();
+		Assert.Equal(310, Exp.cache);
+		Assert.Equal(40, Exp.currentExp);
+		Assert.Equal(1, ArenaWaveGenerator.enemiesLeft);
+	}
+
+	[Fact]
+	public void TheStoreSellsOneHealthPackAtATimeAndNoGrenadeOverTheCap()
+	{
+		Engine.ResetPrefs();
+		Arena(false);
+		Engine.Press("o");
+		Engine.Frame();
+		Click("AmmoTab");
+		Click("BuyHP");
+		Click("BuyHP");
+		Click("BuyGREN");
+		Assert.Equal(1, LevelControl.playerWeapon.gotHealthPack);
+		Assert.Equal(2, LevelControl.playerWeapon.grenades);
+		Assert.Equal(50, Exp.cache);
+		Assert.Equal("1/1", ArenaStore.medPackText.text);
+	}
+
+	[Fact]
+	public void TheLumberjackRagesOnAQuarterLostSinceCalmAndZilPunchesBackUntilAStabTakesItBelowZero()
+	{
+		Engine.ResetPrefs();
+		Arena(false);
+		var jack = (ArenaLumberjack)Spawn("ArenaLumberjack", 30);
+		var zil = (ArenaZil)Spawn("ArenaZil", 30, 90);
+		Engine.Frame();
+		Hit(jack, 20);
+		Engine.Frame();
+		Assert.False(jack.rageMode);
+		Hit(jack, 10);
+		Engine.Frame();
+		Assert.True(jack.rageMode);
+		Assert.Equal(jack.runSpeed, jack.navAgent.speed);
+		Assert.Equal(45, jack.damage);
+		jack.rageTimer.lastTimerReset -= 20;
+		Engine.Frame();
+		Assert.False(jack.rageMode);
+		Hit(jack, 20);
+		Engine.Frame();
+		Assert.False(jack.rageMode);
+		for (int stab = 0; stab < 3; stab++) zil.SendMessage("BackStab", LevelControl.player.transform);
+		Assert.Equal(10, zil.mainDamageRec.health);
+		Assert.False(zil.mainDamageRec.dead);
+		Assert.Equal("BreakingOutProcess", zil.currentAction.Method.Name);
+		zil.SendMessage("FrontStab", LevelControl.player.transform);
+		Assert.True(zil.mainDamageRec.dead);
 	}
 }

@@ -2,7 +2,6 @@
 // run through scene 1 as the host builds it: the player is put on a set piece, keys go in, frames run.
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 public class DoorTests
@@ -60,6 +59,7 @@ public class DoorTests
 		intro.SendMessage("TurnLightOn", 0); // the clip's events
 		intro.SendMessage("GenerateBlood", 0);
 		Assert.True(intro.GetComponent<CutsceneEffects>().actorMuzzles[0].muzzleLight.enabled);
+		Assert.Contains(Engine.objects, g => g.name == "BloodOrigin(Clone)");
 		Run(0.1f);
 		Assert.False(intro.GetComponent<CutsceneEffects>().actorMuzzles[0].muzzleLight.enabled);
 		Key("space");
@@ -70,6 +70,12 @@ public class DoorTests
 		Assert.Equal(Find("IntroExit").transform.position, Player.transform.position);
 		Run(2.5f);
 		Assert.Equal(volume, MusicPlayer.aud.volume, 2);
+
+		Walk("WalkIn");
+		Assert.Null(Find("WalkIn"));
+		Assert.Contains("HARMLESS", Objectives());
+		Assert.False(LevelControl.guiHolder.gameObject.activeSelf);
+		Key("space");
 
 		Walk("HelloThere");
 		Assert.False(Find("BossDoor"));
@@ -84,6 +90,7 @@ public class DoorTests
 		Assert.Equal(1, PlayerPrefs.GetInt("DryStart"));
 		Run(2);
 		Assert.Equal(2, Application.loadedLevel);
+		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error"));
 	}
 
 	[Fact]
@@ -212,6 +219,7 @@ public class DoorTests
 		Level();
 		AiBattleControl battle = Find("BattleControl").GetComponent<AiBattleControl>();
 		GameObject[] cameras = battle.camerasInScene;
+		battle.SetAutoChange(true);
 		Run(10.1f);
 		Assert.False(cameras[0].activeSelf);
 		Assert.True(cameras[1].activeSelf);
@@ -226,6 +234,7 @@ public class DoorTests
 		battle.GetRandomCamera();
 		Assert.True(Find("TopCamera"));
 		Assert.All(cameras, c => Assert.False(c.activeSelf));
+		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error"));
 	}
 
 	static string[] Objectives()

@@ -42,7 +42,7 @@ public class PlayerTests
 	}
 
 	[Fact]
-	public void AMoveKeyWalksWithStepsAndTheMouseTurnsTheView()
+	public void MoveKeyWalksWithStepsAndTheMouseTurnsTheView()
 	{
 		Level();
 		AudioSource audio = player.GetComponent<AudioSource>();
@@ -60,7 +60,7 @@ public class PlayerTests
 	}
 
 	[Fact]
-	public void BPlayerReloadsSwitchesStabsThrowsHealsAndOpensADoor()
+	public void PlayerReloadsSwitchesStabsThrowsHealsAndOpensADoor()
 	{
 		Level();
 		Mp5 mp5 = Held<Mp5>();
@@ -104,5 +104,217 @@ public class PlayerTests
 		Engine.Frames(60);
 		Assert.Equal(door.limitAngle, door.doorTransform.localEulerAngles.y, 0);
 		Assert.True(state.charMot.canControl);
+	}
+
+	static int Field(Component gun, string name) { return (int)gun.GetType().GetField(name).GetValue(gun); }
+
+	[Fact]
+	public void EachGunHitsEmptiesItsMagazineAndReloadsAndAPickupGivesAmmoOnce()
+	{
+		Level();
+		MainDamageReciever target = Dummy(new Vector3(0, -100, 0));
+		target.health = 100000;
+		string[] names = { "USP Tactical", "Colt MK5", "Mp5", "Tompson", "DoubleGun", "Spas 12", "ScarL", "MicroUZI" };
+		string[] scripts = { "USP", "ColtMK5", "Mp5", "Tompson", "DoubleGun", "Spas12", "ScarL", "MicroUZI" };
+		for (int i = 0; i < names.Length; i++)
+		{
+			string name = names[i];
+			weapons.mm42 = weapons.bullets = weapons.shells = 2;
+			weapons.LoadWeapon(((GameObject)Object.Instantiate(Resources.Load("Prefabs/Weapons/" + name))).transform);
+			Component gun = weapons.weapons[weapons.currentWeapon].GetComponent(scripts[i]);
+			Engine.Hold("mouse 1");
+			Engine.Frames(15);
+			Transform cam = MotorMotionInput.cameraObject;
+			target.transform.position = cam.position + cam.forward * 3 - new Vector3(0, 1.35f, 0);
+			float health = target.health;
+			Keep("mouse 0", 50);
+			Engine.Release("mouse 1");
+			Assert.True(target.health < health, name + " hits");
+			Assert.Equal(0, Field(gun, "bulletsInMag"));
+			weapons.AddMm42(5);
+			weapons.AddBullets(5);
+			weapons.AddShells(5);
+			Engine.Press("r");
+			Engine.Frames(40);
+			Assert.Equal(Mathf.Min(5, Field(gun, "magazineSize")), Field(gun, "bulletsInMag"));
+		}
+
+		int bullets = weapons.bullets, mm42 = weapons.mm42;
+		player.position = new Vector3(-2, 0, 0);
+		Engine.Frames(10);
+		Assert.Equal(bullets + 15, weapons.bullets);
+		player.position = new Vector3(-2, 0, -2);
+		Engine.Frames(10);
+		Assert.Equal(mm42 + 15, weapons.mm42);
+		Assert.Null(GameObject.Find("AmmoBox"));
+	}
+
+	/// <summary>A shot of the given damage at the player from a shooter at the given bearing off the camera's view.</summary>
+	static void Shoot(float damage, float bearing)
+	{
+		Transform cam = MotorMotionInput.cameraObject;
+		Transform shooter = new GameObject("Shooter").transform;
+		shooter.position = cam.position + Quaternion.Euler(0, bearing, 0) * cam.forward * 5;
+		player.gameObject.SendMessage("GetDamage", new DamageParams(shooter, player.position, 10, damage));
+	}
+
+	[Fact]
+	public void DamageDependsOnTheAngleRegeneratesHoldsAtCriticalAndKills()
+	{
+		Level();
+		PlayerDamageReciever damage = LevelControl.playerDamage;
+		Shoot(20, 0);
+		Assert.Equal(80, damage.health, 1);
+		Shoot(20, 90);
+		Assert.Equal(70, damage.health, 1);
+		Shoot(20, 180);
+		Assert.Equal(70, damage.health, 1);
+		Shoot(60, 0);
+		Engine.Frames(90);
+		Assert.Equal(10, damage.health, 1);
+		Engine.Frames(60);
+		Assert.True(damage.health > 11 && damage.health < damage.restoreHealthUpon);
+		Shoot(50, 0);
+		Assert.Equal(damage.critHealth, damage.health);
+		Assert.True(damage.criticalDamageMode);
+		Shoot(50, 0);
+		Assert.Equal(damage.critHealth, damage.health);
+		Engine.Frames(110);
+		Shoot(50, 0);
+		Assert.True(damage.dead);
+		Assert.False(state.joystick.enabled);
+		Engine.Frames(110);
+		Assert.True(GameObject.Find("/_global/Menu Canvas/DeathPanel").activeSelf);
+	}
+
+	[Fact]
+	public void ActionsWorkWhileTheStateIsLockedInTheClosetAndCarryingABattery()
+	{
+		Level();
+		HideInCloset closet = GameObject.Find("Closet").GetComponent<HideInCloset>();
+		player.position = new Vector3(-3, 0, 1.8f);
+		Engine.Frames(2);
+		Engine.Press("f");
+		Engine.Frames(70);
+		Assert.True(closet.occupied && state.semiLockedState && !state.charMot.canControl);
+		Engine.Press("f");
+		Engine.Frames(70);
+		Assert.False(closet.occupied || state.semiLockedState || state.lockedState);
+		Assert.True(state.charMot.canControl);
+		Assert.Equal("Player", player.tag);
+
+		Battery battery = GameObject.Find("StreetsSwitch").GetComponent<StreetsSector4OpenGates>().objectsToActivate[0].GetComponent<Battery>();
+		battery.gameObject.SetActive(true);
+		player.position = battery.transform.position + new Vector3(0, 0, 1.5f);
+		Engine.Frames(2);
+		Engine.Press("f");
+		Engine.Frames(60);
+		Assert.Equal(weapons.handTransform, battery.transform.parent);
+		BatteryPlace place = GameObject.Find("BatteryPlace").GetComponent<BatteryPlace>();
+		player.position = place.transform.position + new Vector3(0, 0, 1.5f);
+		Engine.Frames(2);
+		Engine.Press("f");
+		Engine.Frames(60);
+		Assert.Null(battery.transform.parent);
+		Assert.Equal(place.transform.position, battery.transform.position);
+		Assert.True(place.powerGiven);
+		Assert.False(state.lockedState || state.semiLockedState);
+	}
+
+	static Vector2 Middle(string control)
+	{
+		Rect r = GameObject.Find(control).GetComponent<GUITexture>().pixelInset;
+		return new Vector2(r.x + r.width / 2, r.y + r.height / 2);
+	}
+
+	static void Tap(int finger, Vector2 at, int frames)
+	{
+		Engine.Touch(finger, at.x, at.y);
+		Engine.Frames(frames);
+		Engine.Lift(finger);
+		Engine.Frames(2);
+	}
+
+	[Fact]
+	public void TouchMovesLooksAimsFiresOnReleaseAndThrows()
+	{
+		Level();
+		Vector2 stick = Middle("JoystickFrame");
+		Engine.Touch(1, stick.x, stick.y + 100);
+		Engine.Frames(30);
+		Assert.True(player.position.z > 1.5f, "walked ahead: " + player.position);
+		Engine.Lift(1);
+		Engine.Frames(2);
+		Assert.Equal(0, state.joystick.joystickData.magnitude);
+
+		float yaw = state.motion.cameraVector.x;
+		Engine.Touch(2, 500, 600);
+		Engine.Frame();
+		Engine.Touch(2, 530, 600);
+		Engine.Frames(2);
+		Assert.True(state.motion.cameraVector.x > yaw + 5);
+		Engine.Lift(2);
+
+		Mp5 mp5 = Held<Mp5>();
+		Engine.Touch(3, Middle("AimButton").x, Middle("AimButton").y);
+		Engine.Frames(10);
+		Assert.True(state.aimed);
+		Assert.Equal(30, mp5.bulletsInMag);
+		Engine.Lift(3);
+		Engine.Frames(2);
+		Assert.Equal(29, mp5.bulletsInMag);
+		Assert.False(state.aimed);
+
+		Tap(4, Middle("GrenadeButton"), 10);
+		Assert.Equal(1, weapons.grenades);
+	}
+
+	[Fact]
+	public void GamepadLooksAimsFiresReloadsAndSwitches()
+	{
+		Level();
+		Mp5 mp5 = Held<Mp5>();
+		float yaw = state.motion.cameraVector.x;
+		Engine.SetAxis("Joystick Look X", 1);
+		Engine.Frames(5);
+		Engine.SetAxis("Joystick Look X", 0);
+		Assert.Equal(yaw + 5 * state.joystick.viewSensivity, state.motion.cameraVector.x, 3);
+		Engine.Hold("joystick button 5");
+		Engine.Frames(10);
+		Assert.Equal(30, mp5.bulletsInMag);
+		Engine.Hold("joystick button 4");
+		Engine.Frames(10);
+		Assert.True(state.aimed && mp5.bulletsInMag < 30);
+		Engine.Release("joystick button 5");
+		Engine.Release("joystick button 4");
+		Engine.Frame();
+		Engine.Press("joystick button 2");
+		Engine.Frames(40);
+		Assert.Equal(30, mp5.bulletsInMag);
+		Engine.Press("joystick button 3");
+		Engine.Frames(2);
+		Assert.Equal(0, weapons.currentWeapon);
+		Assert.False(state.aimed);
+	}
+
+	[Fact]
+	public void TheKnifeReachesOnlyALiveEnemyCloseAheadAndStabsItFromTheFront()
+	{
+		Level();
+		MainDamageReciever enemy = Dummy(new Vector3(0, 0, -1.2f));
+		Assert.False(weapons.FoundEnemyToStab());
+		enemy.transform.position = new Vector3(0, 0, 2.5f);
+		Assert.False(weapons.FoundEnemyToStab());
+		enemy.transform.position = new Vector3(0.3f, 0, 1.2f);
+		enemy.transform.rotation = Quaternion.Euler(0, 180, 0);
+		Assert.True(weapons.FoundEnemyToStab());
+		Engine.Press("mouse 1");
+		Engine.Frames(2);
+		Assert.True(state.lockedState);
+		Assert.Equal(0, weapons.currentWeapon);
+		Engine.Frames(80);
+		Assert.True(enemy.dead);
+		Assert.Equal(2, weapons.currentWeapon);
+		Assert.False(weapons.FoundEnemyToStab());
 	}
 }

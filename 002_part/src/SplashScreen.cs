@@ -17,8 +17,6 @@ public class SplashScreen : MonoBehaviour
 	public Sprite[] levelSplashes;
 	[NonSerialized]
 	public Timer fadeTimer;
-	[NonSerialized]
-	public bool fading;
 
 	public virtual void Awake()
 	{
@@ -27,7 +25,7 @@ public class SplashScreen : MonoBehaviour
 
 	public virtual void Update()
 	{
-		if (fading)
+		if (splashImage.gameObject.activeSelf)
 		{
 			Color color = splashImage.color;
 			color.a = Mathf.Lerp(0, 1, fadeTimer.Seconds() / fadeTime);
@@ -45,6 +43,5 @@ public class SplashScreen : MonoBehaviour
 		splashImage.sprite = levelSplashes[level];
 		splashImage.gameObject.SetActive(true);
 		fadeTimer.Reset();
-		fading = true;
 	}
 }

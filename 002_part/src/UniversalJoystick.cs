@@ -470,10 +470,6 @@ public void HealAction ()
 				if (IsTouchInsideList (pos, joystickArea)) {
 					moveTouchId = touch.fingerId;
 					inMovement = true;
-				} else if (aimButtonGui.enabled && IsTouchInsideList (pos, aimArea)) {
-					aimTouchId = touch.fingerId;
-					CheckBeforeAim ();
-					inAiming = weaponScript.shootingAim;
 				} else if (grenadeButtonGui.enabled && IsTouchInsideList (pos, grenadeButton)) {
 					aimTouchId = touch.fingerId;
 					inTouchpad = true;
@@ -488,7 +484,12 @@ public void HealAction ()
 					mainGui.OpenMenu ();
 				else if (IsTouchInsideList (pos, controlKeys.resetView.buttonRect.transform))
 					LookByPlayerSight ();
-				else
+				else if (aimButtonGui.enabled && IsTouchInsideList (pos, aimArea)) {
+					// The aim area lies around the other buttons: they come first.
+					aimTouchId = touch.fingerId;
+					CheckBeforeAim ();
+					inAiming = weaponScript.shootingAim;
+				} else
 					lookTouchId = touch.fingerId;
 			} else if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) {
 				if (touch.fingerId == moveTouchId) {
@@ -602,6 +603,6 @@ public void HealAction ()
 	public void CommitAction ()
 	{
 		if (weaponScript.actionButtonIsActive)
-			weaponScript.actionObject.SendMessage ("StartAction", player.transform);
+			weaponScript.actionObject.SendMessage ("StartAction", player.transform, SendMessageOptions.DontRequireReceiver);
 	}
 }

@@ -3,9 +3,8 @@ using UnityEngine;
 /// <summary>
 /// The player's weapons and what he carries: slot 0 the knife, 1 and 2 the guns, driven by the
 /// "Setup", "Disable" and "Fire" messages; the ammo pools, grenades and the health pack; the knife
-/// stab target and the object the action button uses. Usable objects have a collider on the items
-/// layer (10) and get StartAction(player) on the object holding their Description (the collider's
-/// object or a parent), else on the collider's object.
+/// stab target and the object the action button uses: a collider on the items layer (10) whose
+/// object or a parent holds a Description; that object gets StartAction(player).
 /// </summary>
 [System.Serializable]
 public class WeaponController : MonoBehaviour
@@ -232,18 +231,14 @@ public class WeaponController : MonoBehaviour
 		GameObject found = null;
 		float nearest = float.MaxValue;
 		foreach (Collider col in Physics.OverlapSphere (transform.position, actionRadius, 1 << 10)) {
+			Transform usable = col.transform;
+			while (usable && !usable.GetComponent<Description> ())
+				usable = usable.parent;
 			float distance = Vector3.Distance (col.transform.position, transform.position);
-			if (distance <= nearest) {
+			if (usable && distance < nearest) {
 				nearest = distance;
-				found = col.gameObject;
+				found = usable.gameObject;
 			}
-		}
-		if (found) {
-			Transform described = found.transform;
-			while (described && !described.GetComponent<Description> ())
-				described = described.parent;
-			if (described)
-				found = described.gameObject;
 		}
 		SetActionObject (found);
 	}
