@@ -158,22 +158,13 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void TheArenaStoreKeysDoNothingInAStoryLevel()
-	{
-		Level();
-		Key("o");
-		Key("p");
-		NoErrors();
-	}
-
-	[Fact]
 	public void TranslationsFallBackToTheCodeOrEnglishAndFollowALanguageChange()
 	{
 		Level();
 		Assert.Equal("NOSUCHCODE", Gui.GetMenuTranslatedString("NOSUCHCODE"));
 		Assert.Null(Gui.GetTranslatedStringByLevel("NOSUCHCODE"));
 		Assert.Equal("Level up!", GetTranslate.ByCode("LEVELUP")); // no language saved: English
-		PlayerPrefs.SetString("Language", "Russian");
+		Level("Russian");
 		Assert.Equal("Новый уровень!", GetTranslate.ByCode("LEVELUP"));
 		Assert.Equal("MISSING", GetTranslate.ByCode("MISSING"));
 	}

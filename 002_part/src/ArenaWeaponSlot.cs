@@ -950,9 +950,8 @@ public class GetTranslate
 
 	public static string ByCode (string code)
 	{
-		// Loads the language on first use, so calls made before SetUP still work, and again when
-		// another language has been chosen since.
-		if(translate == null || currentLanguage != PlayerPrefs.GetString("Language"))
+		// Loads the language on first use, so calls made before SetUP still work.
+		if(translate == null)
 		{
 			SetUP();
 		}

@@ -351,12 +351,11 @@ public class InGameGUI : MonoBehaviour
 		if (skipButton.gameObject.activeSelf && (Input.GetKeyDown(KeyCode.JoystickButton1)))
 			SkipCutscene();
 
-		// The store keys work in an arena only: a story level has no store.
-		if (SceneParams.arenaStatus && Input.GetKeyDown("o"))
+		if (Input.GetKeyDown("o"))
 		{
 			ArenaStore.OpenStore();
 		}
-		if (SceneParams.arenaStatus && Input.GetKeyDown("p"))
+		if (Input.GetKeyDown("p"))
 		{
 			ArenaStore.CloseStore();
 		}

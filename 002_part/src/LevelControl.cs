@@ -63,6 +63,8 @@ public class LevelControl : MonoBehaviour
 		currentPatrolPoints = sceneParams.levelPatrolPoints.gameObject;
 		currentLevelCodename = sceneParams.sceneName;
 		enemiesOnSector = new Transform[0];
+		// A language change reloads the level, so the arena's table is read again here.
+		GetTranslate.SetUP();
 	}
 
 	/// <summary>
