@@ -26,19 +26,13 @@ public static partial class Scenes
 		Place(SquareHead(new GameObject("SquareHead")), new Vector3(-3, 0, 14), 180);
 		Place(Bomber(new GameObject("SquareHeadBomber")), new Vector3(10, 0, 24), 180);
 
-		SpawnTrigger trigger = Obj<SpawnTrigger>("SpawnTrigger");
-		Place(trigger.gameObject, new Vector3(0, 0, 32));
-		trigger.gameObject.AddComponent<BoxCollider>().size = new Vector3(10, 4, 1);
-		trigger.GetComponent<Collider>().isTrigger = true;
+		SpawnTrigger trigger = Across<SpawnTrigger>("SpawnTrigger", 32);
 		trigger.destroyLastGeneration = true;
 		trigger.spawners = new[] { Spawner(new Vector3(-5, 0, 42), firstGen.SquareHead, startAction.Idle), Spawner(new Vector3(5, 0, 42), firstGen.SquareHead, startAction.Wait) };
 		trigger.spawners2 = new[] { Spawner(new Vector3(0, 0, 46), firstGen.SquareHeadBomber, startAction.Run) };
 		trigger.spawners3 = new Transform[0];
 
-		SawmillAutospawn ambush = Obj<SawmillAutospawn>("SawmillAmbush");
-		Place(ambush.gameObject, new Vector3(0, 0, 60));
-		ambush.gameObject.AddComponent<BoxCollider>().size = new Vector3(10, 4, 1);
-		ambush.GetComponent<Collider>().isTrigger = true;
+		SawmillAutospawn ambush = Across<SawmillAutospawn>("SawmillAmbush", 60);
 		ambush.cellDoors = new Transform[0];
 		ambush.spawners = new[] { Spawner(new Vector3(-6, 0, 70), firstGen.SquareHead, startAction.Run), Spawner(new Vector3(6, 0, 70), firstGen.SquareHead, startAction.Run) };
 		ambush.spawnListName = "SawmillSpawnList";
@@ -50,6 +44,16 @@ public static partial class Scenes
 	{
 		g.transform.position = at;
 		g.transform.rotation = Quaternion.Euler(0, yaw, 0);
+	}
+
+	/// <summary>Script T on a trigger across the player's way at z.</summary>
+	static T Across<T>(string name, float z) where T : Component
+	{
+		BoxCollider box = Obj<BoxCollider>(name);
+		box.transform.position = new Vector3(0, 0, z);
+		box.size = new Vector3(10, 4, 1);
+		box.isTrigger = true;
+		return box.gameObject.AddComponent<T>();
 	}
 
 	/// <summary>The level's patrol root: two groups of three points, one near the start, one beyond.</summary>

@@ -1,7 +1,8 @@
-// Host builder part for scenes 1 and 2: the player with his knife and grenades, the weapon prefabs the
-// scripts load, and near his start an ammo box, a gun to pick ammo from, a wall to search (HitTheWall), a closet
-// to hide in and a battery with its place and a drop zone. Usable objects: a collider on the items
-// layer (10) and a Description; the player stands at the origin facing +z.
+// Host builder part for scenes 1 and 2: the player with his knife and grenades (his guns and ammo come
+// from _SceneParameters), the weapon prefabs the scripts load, and near his start an ammo box, a gun to
+// pick ammo from, a wall to search (HitTheWall) and a closet to hide in (the batteries and their places
+// are host/Doors.cs's). Usable objects: a collider on the items layer (10) and a Description. The
+// player stands at the origin facing +z.
 using System.Reflection;
 using UnityEngine;
 
@@ -136,7 +137,9 @@ public static partial class Scenes
 		GameObject gun = (GameObject)Object.Instantiate(Resources.Load("Prefabs/Weapons/Tompson"), new Vector3(-2, 0.2f, 0), Quaternion.identity);
 		gun.name = "Tompson";
 
-		HitTheWall wall = Usable("Wall", new Vector3(0, 1, 4), "SEARCHWALL").AddComponent<HitTheWall>();
+		GameObject wallBody = Usable("Wall", new Vector3(0, 1, 4), "SEARCHWALL");
+		wallBody.GetComponent<BoxCollider>().size = new Vector3(3, 3, 1);
+		HitTheWall wall = wallBody.AddComponent<HitTheWall>();
 		wall.actionAnimation = Clip("SearchWall", 1.5f);
 		wall.objCode = "SEARCHWALL";
 		wall.sprite = (Sprite)Resources.Load("Sprites/Objectives/Wall");
@@ -148,5 +151,4 @@ public static partial class Scenes
 		mesh.AddComponent<BoxCollider>().size = new Vector3(1, 2, 1);
 		mesh.AddComponent<Animation>().AddClip(Clip("LetIn"), "LetIn");
 	}
-
 }

@@ -7,6 +7,8 @@
 //   set OBJECT VALUE   changes the Slider (number), Toggle (1/0, on/off, true/false) or Dropdown (option
 //                      index) of the active object named OBJECT; its handler runs as the scene wired it
 //   click OBJECT       clicks the Button of the active object named OBJECT
+//   touch ID X Y       puts finger ID on the screen at pixel (X, Y) from the lower left, or moves it there
+//   lift ID            lifts finger ID (mouse: keys "mouse 0" and "mouse 1", axes "Mouse X" and "Mouse Y")
 //   frames N           runs N frames (0.02 s of game time each, scaled by Time.timeScale)
 // Every command but frames runs one frame after it. After each line the host prints what the player
 // would see that changed: texts, labels and control values ("Object/Path: value") and new log lines.
@@ -107,6 +109,8 @@ public static class Program
 			case "release": Engine.Release(rest); break;
 			case "axis": Engine.SetAxis(string.Join(" ", w.Skip(1).Take(w.Length - 2)), Number(w[w.Length - 1])); break;
 			case "set": if (!Set(w[1], w[2])) return; break;
+			case "touch": Engine.Touch(int.Parse(w[1]), Number(w[2]), Number(w[3])); break;
+			case "lift": Engine.Lift(int.Parse(w[1])); break;
 			case "click":
 				Button b = Control<Button>(w[1]);
 				if (b == null) return;

@@ -1,7 +1,6 @@
 // The player's jobs (6 to 9) in the host's story level: moving and looking, his actions, the guns,
 // damage and death; then the rules under them (touch and gamepad input, the knife's reach, actions
 // while the state is locked).
-using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -109,9 +108,13 @@ public class PlayerTests
 	static int Field(Component gun, string name) { return (int)gun.GetType().GetField(name).GetValue(gun); }
 
 	[Fact]
-	public void EachGunHitsEmptiesItsMagazineAndReloadsAndAPickupGivesAmmoOnce()
+	public void EachGunHitsOrHolesTheWallEmptiesItsMagazineAndReloadsAndAPickupGivesAmmoOnce()
 	{
 		Level();
+		Engine.Hold("mouse 1");
+		Keep("mouse 0", 3);
+		Engine.Release("mouse 1");
+		Assert.Equal(3.5f, LevelControl.objPools.wallHoles[0].transform.position.z, 2);
 		MainDamageReciever target = Dummy(new Vector3(0, -100, 0));
 		target.health = 100000;
 		string[] names = { "USP Tactical", "Colt MK5", "Mp5", "Tompson", "DoubleGun", "Spas 12", "ScarL", "MicroUZI" };
@@ -165,6 +168,7 @@ public class PlayerTests
 		PlayerDamageReciever damage = LevelControl.playerDamage;
 		Shoot(20, 0);
 		Assert.Equal(80, damage.health, 1);
+		Assert.True(player.GetComponent<Animation>()["GetHit0"].enabled);
 		Shoot(20, 90);
 		Assert.Equal(70, damage.health, 1);
 		Shoot(20, 180);
@@ -316,5 +320,16 @@ public class PlayerTests
 		Assert.True(enemy.dead);
 		Assert.Equal(2, weapons.currentWeapon);
 		Assert.False(weapons.FoundEnemyToStab());
+	}
+
+	[Fact]
+	public void TheRiflesPoolIsCappedByTheAutomaticMaximumNotThePistolOne()
+	{
+		Level();
+		weapons.bullets = (int)weapons.maximumBullets.pistolBullets + 5;
+		Object.Instantiate(Resources.Load("Prefabs/Weapons/ScarL"), new Vector3(3, 0.2f, 3), Quaternion.identity);
+		player.position = new Vector3(3, 0, 3);
+		Engine.Frames(5);
+		Assert.Equal(weapons.maximumBullets.pistolBullets + 5 + 8, weapons.bullets);
 	}
 }

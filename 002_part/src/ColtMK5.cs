@@ -214,13 +214,14 @@ public class ColtMK5 : MonoBehaviour
                         (DamageReciever) ( (Collider) hit.collider ).gameObject
                             .GetComponent( typeof(DamageReciever) );
 
-                // Colliders without a DamageReciever absorb the shot without taking damage.
+                // Colliders without a DamageReciever take no damage and get a bullet hole.
                 if ( (bool) (UnityEngine.Object)reciever )
                     {
                         DamageParams damageParams = new DamageParams( playerCam, hit.point, 30f,
                             damage * weaponController.overallDamage );
                         reciever.GetDamage( damageParams );
                     }
+                else LevelControl.objPools.PlaceNewHole( hit.point, Quaternion.LookRotation( direction ) );
                 }
 
           weaponController.LoudSphere( loudRadius, 2 );

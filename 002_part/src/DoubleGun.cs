@@ -213,6 +213,7 @@ public class DoubleGun : MonoBehaviour
 						DamageParams damageParams = new DamageParams(playerCam, hit.point, (float)30, damage * weaponController.overallDamage);
 						damageRec.GetDamage(damageParams);
 					}
+					else LevelControl.objPools.PlaceNewHole(hit.point, Quaternion.LookRotation(directions[i]));
 				}
 				weaponController.LoudSphere(loudRadius, 30);
 				lastShotTime = Time.time;

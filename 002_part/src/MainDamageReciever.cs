@@ -75,7 +75,8 @@ public class MainDamageReciever : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Back to a live body: the root on layer 13, the hit colliders on layer 11, the bones held.
+	/// Back to a live body: the root on layer 13, the hit colliders on layer 11, the bones held. The
+	/// colliders stay solid, as the guns' rays take them.
 	/// </summary>
 	public virtual void SetPhysicsOff ()
 	{
@@ -90,7 +91,7 @@ public class MainDamageReciever : MonoBehaviour
 		{
 			Rigidbody body = bone.GetComponent<Rigidbody>();
 			if (!body) continue;
-			body.GetComponent<Collider>().isTrigger = held;
+			body.GetComponent<Collider>().isTrigger = false;
 			body.useGravity = !held;
 			body.isKinematic = held;
 			bone.gameObject.layer = layer;

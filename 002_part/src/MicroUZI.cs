@@ -161,6 +161,7 @@ public class MicroUZI : MonoBehaviour
 						DamageParams damageParams = new DamageParams(playerCam, hitInfo.point, 10f, damage * weaponController.overallDamage);
 						component.GetDamage(damageParams);
 					}
+					else LevelControl.objPools.PlaceNewHole(hitInfo.point, Quaternion.LookRotation(vector));
 				}
 				// The noise radius is only 2, so firing alerts almost nobody, unlike the shotgun's
 				// 40.

@@ -210,13 +210,14 @@ public class Mp5 : MonoBehaviour
                         damageRec = hitInfo.collider.gameObject.GetComponent<DamageReciever>();
                         lastHitCollider = hitInfo.collider;
                     }
-                    // Colliders without a DamageReciever still get the noise, sound and ammo use
-                    // below, but take no damage.
+                    // Colliders without a DamageReciever get a bullet hole instead of damage; the
+                    // noise, sound and ammo use below happen either way.
                     if (damageRec)
                     {
                         DamageParams @params = new DamageParams(playerCam, hitInfo.point, 10, damage * weaponController.overallDamage);
                         damageRec.GetDamage(@params);
                     }
+                    else LevelControl.objPools.PlaceNewHole(hitInfo.point, Quaternion.LookRotation(direction));
                 }
                 // Alerts within loudRadius happen on every shot, hit or miss.
                 weaponController.LoudSphere(loudRadius, 2);

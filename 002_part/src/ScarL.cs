@@ -172,6 +172,7 @@ public class ScarL : MonoBehaviour
                         DamageParams @params = new DamageParams(playerCam, hitInfo.point, 10, damage * weaponController.overallDamage);
                         component.GetDamage(@params);
                     }
+                    else LevelControl.objPools.PlaceNewHole(hitInfo.point, Quaternion.LookRotation(direction));
                 }
                 // Noise radius is 2.
                 weaponController.LoudSphere(loudRadius, 2);

@@ -231,6 +231,7 @@ public class Spas12 : MonoBehaviour
                             DamageParams @params = new DamageParams(playerCam, hit.point, 20, damage * weaponController.overallDamage);
                             damageRec.GetDamage(@params);
                         }
+                        else LevelControl.objPools.PlaceNewHole(hit.point, Quaternion.LookRotation(directions[num2]));
                     }
                 }
                 // One noise event and one shell per shot, regardless of pellet count.

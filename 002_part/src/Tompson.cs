@@ -184,6 +184,7 @@ public class Tompson : MonoBehaviour {
 				DamageParams damageParameters = new DamageParams(playerCam, hit.point, 15, damage * weaponController.overallDamage);
 				damageRec.GetDamage(damageParameters);
 			}
+			else LevelControl.objPools.PlaceNewHole(hit.point, Quaternion.LookRotation(direction));
 		}
 		
 		weaponController.LoudSphere(loudRadius, 5);			

@@ -156,6 +156,7 @@ public	virtual	void Awake() {
 				DamageParams damageParameters = new DamageParams(playerCam, hit.point, 10, damage * weaponController.overallDamage);
 				damageRec.GetDamage(damageParameters);
 			}
+			else LevelControl.objPools.PlaceNewHole(hit.point, Quaternion.LookRotation(direction));
 		}
 		
 		weaponController.LoudSphere(loudRadius, 2);			

@@ -243,15 +243,15 @@ public class WeaponController : MonoBehaviour
 		SetActionObject (found);
 	}
 
+	/// <summary>The action button shows for the object, and the message bar tells what it is.</summary>
 	public virtual void SetActionObject (GameObject obj)
 	{
 		actionButtonIsActive = obj;
 		if (obj == actionObject)
 			return;
 		actionObject = obj;
-		Description description = obj ? obj.GetComponent<Description> () : null;
-		if (description)
-			state.inGameGui.SetMessageText (state.inGameGui.GetMenuTranslatedString (description.GetText ()));
+		if (obj)
+			state.inGameGui.SetMessageText (state.inGameGui.GetMenuTranslatedString (obj.GetComponent<Description> ().GetText ()));
 		else
 			state.inGameGui.DisableMessage ();
 	}
@@ -266,7 +266,6 @@ public class WeaponController : MonoBehaviour
 	public virtual void UnlockSearch ()
 	{
 		searchLocked = false;
-		actionObject = null;
-		state.inGameGui.DisableMessage ();
+		SetActionObject (null);
 	}
 }

@@ -24,7 +24,6 @@ namespace UnityEngine
 
 		public static bool GetMouseButton(int button) { return GetKey("mouse " + button); }
 		public static bool GetMouseButtonDown(int button) { return GetKeyDown("mouse " + button); }
-		public static bool GetMouseButtonUp(int button) { return GetKeyUp("mouse " + button); }
 
 		static List<Finger> Current()
 		{
