@@ -184,15 +184,15 @@ public class EnemyTests
 	public void TheBossReactsToStabsWithoutLosingHealthAndHisDeathByDamageStartsTheLevelEnd()
 	{
 		Level();
-		GameObject boss = Spawn("Boss/Michrutka", new Vector3(0, 0, 3), 180);
+		GameObject boss = Spawn("Boss/Michrutka", new Vector3(0, 0, 1.2f), 180);
 		boss.GetComponent<BossSettings>().postbossObj = Find("PostBoss");
 		Engine.Frame();
 		Michrutka ai = boss.GetComponent<Michrutka>();
 		boss.SendMessage("BackStab", LevelControl.player.transform);
 		Assert.Equal("BSReaction", ai.currentAction.Method.Name);
 		Assert.Contains(ai.backstabSound, boss.GetComponent<AudioSource>().played);
-		boss.SendMessage("FrontStab", LevelControl.player.transform);
-		Assert.Equal("FSReaction", ai.currentAction.Method.Name);
+		Engine.Press("mouse 0"); // the player's knife, face to face
+		Assert.True(Until(() => ai.currentAction.Method.Name == "FSReaction", 2));
 		Assert.Same(LevelControl.player.transform, ai.targetObject);
 		Assert.Equal(100, ai.health);
 		Assert.NotNull(Find("BloodOrigin(Clone)"));

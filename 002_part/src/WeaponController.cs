@@ -191,7 +191,7 @@ public class WeaponController : MonoBehaviour
 
 //KNIFE
 
-	/// <summary>A live enemy or a cell door lock within stabDistance, less than 60 degrees off the player's facing.</summary>
+	/// <summary>A live enemy (or the boss) or a cell door lock within stabDistance, less than 60 degrees off the player's facing.</summary>
 	public virtual bool FoundEnemyToStab ()
 	{
 		stabTarget = null;
@@ -199,7 +199,10 @@ public class WeaponController : MonoBehaviour
 		Collider[] near = Physics.OverlapSphere (transform.position, stabDistance, ~(1 << 8));
 		foreach (Collider col in near) {
 			MainDamageReciever enemy = col.GetComponent<MainDamageReciever> ();
-			if (!(col.gameObject.layer == 13 && enemy && !enemy.dead) && !col.GetComponent<CellDoorsKnife> ())
+			// The boss keeps his own health instead of a MainDamageReciever.
+			Michrutka boss = col.GetComponent<Michrutka> ();
+			bool alive = enemy ? !enemy.dead : boss && boss.health > 0;
+			if (!(col.gameObject.layer == 13 && alive) && !col.GetComponent<CellDoorsKnife> ())
 				continue;
 			Vector3 toTarget = col.transform.position - transform.position;
 			toTarget.y = 0;
