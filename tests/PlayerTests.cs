@@ -108,7 +108,7 @@ public class PlayerTests
 	static int Field(Component gun, string name) { return (int)gun.GetType().GetField(name).GetValue(gun); }
 
 	[Fact]
-	public void EachGunHitsOrHolesTheWallEmptiesItsMagazineAndReloadsAndAPickupGivesAmmoOnce()
+	public void EachGunHitsOrHolesTheWallEmptiesItsMagazineAndReloadsAndAPickupOrPooledDropGivesAmmoOnce()
 	{
 		Level();
 		Engine.Hold("mouse 1");
@@ -150,6 +150,10 @@ public class PlayerTests
 		Engine.Frames(10);
 		Assert.Equal(mm42 + 15, weapons.mm42);
 		Assert.Null(GameObject.Find("AmmoBox"));
+		LevelControl.objPools.DropWeapon(3, new Vector3(2, 0.1f, -2)); // a pooled Tompson, renewed
+		player.position = new Vector3(2, 0, -2);
+		Engine.Frames(10);
+		Assert.Equal(bullets + 15 + 8, weapons.bullets);
 	}
 
 	/// <summary>A shot of the given damage at the player from a shooter at the given bearing off the camera's view.</summary>
