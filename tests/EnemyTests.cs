@@ -143,6 +143,36 @@ public class EnemyTests
 	}
 
 	[Fact]
+	public void AGasStationAmbushRespawnsItsDeadAndLoadsItsLevelWhenTheTimeRunsOut()
+	{
+		Level();
+		LevelControl level = LevelControl.gameGui.levelControl;
+		SawmillAutospawn sawmill = Find("SawmillAmbush").GetComponent<SawmillAutospawn>();
+		GameObject station = new GameObject("GasStation");
+		station.transform.position = new Vector3(0, 0, -20);
+		station.AddComponent<BoxCollider>().isTrigger = true;
+		GasStationAutospawn ambush = station.AddComponent<GasStationAutospawn>();
+		ambush.spawners = sawmill.spawners;
+		ambush.spawnListName = sawmill.spawnListName;
+		ambush.bossNameCode = "AMBUSH";
+		ambush.ambushTime = 20;
+		ambush.levelToLoad = 1;
+		Engine.Frame();
+		LevelControl.player.transform.position = station.transform.position;
+		Engine.Frame();
+		Assert.True(ambush.ambushStarted);
+		Transform dead = level.enemiesOnSector[0];
+		dead.SendMessage("Kill");
+		Run(5.1f);
+		Assert.Equal(1, ambush.nextSpawnId);
+		Assert.False(dead.GetComponent<MainDamageReciever>().dead); // revived from the list
+		Assert.InRange(LevelControl.gameGui.bossHealth.fillAmount, 0.6f, 0.8f);
+		Run(15);
+		Assert.True(station == null); // the level to load was built anew
+		NoErrors();
+	}
+
+	[Fact]
 	public void AHitStaggersADeadEnemyTakesNoMoreAndARevivedOneIsWholeHearsAndIsHitAgain()
 	{
 		Level("SquareHead");
