@@ -14,7 +14,7 @@ public static partial class Scenes
 		level.sceneName = arena ? "Arena" : "Hospital";
 		level.sectorModules = new[] { Obj("Sector1") };
 		level.giveSecondaryWeapon = 1;
-		level.givePrimaryWeapon = 3;
+		level.givePrimaryWeapon = arena ? 0 : 3; // the arena starts with the pistol only, as its store does
 		level.startmm42 = 24;
 		level.startbullets = 60;
 		level.startshells = 10;
