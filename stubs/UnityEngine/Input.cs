@@ -80,10 +80,4 @@ namespace UnityEngine
 		/// <summary>Lets go of every key and axis.</summary>
 		public static void ReleaseAll() { Input.Clear(); }
 	}
-
-	public partial struct Touch
-	{
-		public float deltaTime { get; set; }
-		public Vector2 deltaPosition { get; set; }
-	}
 }

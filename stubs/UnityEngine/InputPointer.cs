@@ -8,8 +8,10 @@ namespace UnityEngine
 {
 	public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
 
-	public partial struct Touch
+	public struct Touch
 	{
+		public float deltaTime { get; set; }
+		public Vector2 deltaPosition { get; set; }
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 		public TouchPhase phase { get; set; }
