@@ -95,7 +95,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void EscapeOpensTheMenuAndSlowsTimeAgainClosesItAndIsRefusedWhileAimed()
+	public void EscapeOpensTheMenuAndSlowsTimeItsSettingsApplyAndSaveAgainClosesItAndIsRefusedWhileAimed()
 	{
 		Level();
 		Key("escape");
@@ -103,6 +103,16 @@ public class LevelTests
 		Assert.True(Gui.mainPanel.gameObject.activeSelf);
 		Assert.True(Gui.notesPanel.gameObject.activeSelf);
 		Assert.False(LevelControl.guiHolder.gameObject.activeSelf);
+		GameObject.Find("SettingsButton").GetComponent<Button>().onClick.Invoke();
+		GameObject.Find("LookSlider").GetComponent<Slider>().value = 4;
+		GameObject.Find("AimSlider").GetComponent<Slider>().value = 0.5f;
+		GameObject.Find("TriggerToggle").GetComponent<Toggle>().isOn = false;
+		GameObject.Find("FPSToggle").GetComponent<Toggle>().isOn = true;
+		UniversalJoystick joystick = Gui.joystick;
+		Assert.Equal(new[] { 4f, 4f, 0.5f }, new[] { joystick.sensivity, PlayerPrefs.GetFloat("LookSens"), PlayerPrefs.GetFloat("AimSens") });
+		Assert.False(LevelControl.playerStateMachine.triggerIsOn);
+		Assert.True(LevelControl.playerStateMachine.motion.fpsMode);
+		Assert.Equal(new[] { 0, 1 }, new[] { PlayerPrefs.GetInt("triggermode"), PlayerPrefs.GetInt("fpsmode") });
 		Key("escape");
 		Assert.Equal(1f, Time.timeScale);
 		Assert.False(Gui.mainPanel.gameObject.activeSelf);
