@@ -72,6 +72,23 @@ public class ArenaTests
 	}
 
 	[Fact]
+	public void TheBotsGrenadesExplodeOnTheirFuseAndHurtThePlayerNearby()
+	{
+		foreach (string grenade in new[] { "TommyGrenade", "ZilGrenade" })
+		{
+			Engine.ResetPrefs();
+			Arena(false);
+			GameObject thrown = (GameObject)Object.Instantiate(Resources.Load("Prefabs/Enemies/Thug/" + grenade), new Vector3(0, 1, 1.5f), Quaternion.identity);
+			thrown.SendMessage("Throw", Vector3.up * 5); // lobbed, to come down beside him as the fuse ends
+			Engine.Frames(45);
+			Assert.Equal(100, LevelControl.playerDamage.health);
+			Engine.Frames(10);
+			Assert.True(LevelControl.playerDamage.health < 100, grenade);
+			Assert.NotNull(GameObject.Find("GrenadeExplosion(Clone)"));
+		}
+	}
+
+	[Fact]
 	public void KillsPayAndLevelUpTheStoreSellsInSlowTimeAndTheTenthWaveWins()
 	{
 		Engine.ResetPrefs();

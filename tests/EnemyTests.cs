@@ -90,7 +90,7 @@ public class EnemyTests
 	}
 
 	[Fact]
-	public void ASupportBotShootsAnEnemyInView()
+	public void EachSupportBotShootsAnEnemyInView()
 	{
 		Level("SupportStorm");
 		GameObject bomber = Spawn("Thug/SquareHeadBomber", new Vector3(2, 0, 8), 0);
@@ -100,6 +100,17 @@ public class EnemyTests
 		Assert.Same(bomber.transform, bot.targetObject);
 		Assert.Contains(bot.weaponSound, bot.GetComponent<AudioSource>().played);
 		NoErrors();
+		foreach (string unit in new[] { "SupportHeavy", "SupportSpecial" }) // the arena's store sells these
+		{
+			Scenes.Load(2);
+			Engine.Frame();
+			bot = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Support/" + unit), new Vector3(2, 0, -1), Quaternion.identity)).GetComponent<SupportBot>();
+			bomber = Spawn("Thug/SquareHeadBomber", new Vector3(2, 0, 8), 0);
+			bomber.SendMessage("makeEnemyWait");
+			Assert.True(Until(() => bomber.GetComponent<MainDamageReciever>().health < 100, 10), unit);
+			Assert.Same(bomber.transform, bot.targetObject);
+			NoErrors();
+		}
 	}
 
 	[Fact]

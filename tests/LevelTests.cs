@@ -73,7 +73,7 @@ public class LevelTests
 	}
 
 	[Fact]
-	public void AnInfoTriggerAddsATranslatedObjectiveOnceAndRemovingItTakesItAway()
+	public void ObjectivesComeOnceFromTriggersAndTheSearchedWallAndGoWhenRemovedOrDone()
 	{
 		Level();
 		for (int i = 0; i < 2; i++)
@@ -91,6 +91,31 @@ public class LevelTests
 		Assert.True(Gui.blink);
 		NoteHelper.RemoveNote("FINDEXIT");
 		Engine.Frame();
+		Assert.Equal(0, Gui.objectivesScroll.childCount);
+
+		// An AddObjective trigger adds its objective once; the wall ahead shows in the message bar and,
+		// searched, adds its pictured objective until the search ends.
+		BoxCollider zone = new GameObject("ObjectiveZone").AddComponent<BoxCollider>();
+		zone.isTrigger = true;
+		zone.transform.position = new Vector3(-4, 0, 0);
+		zone.gameObject.AddComponent<AddObjective>().objCode = "FINDEXIT";
+		for (int i = 0; i < 2; i++)
+		{
+			LevelControl.player.transform.position = zone.transform.position;
+			Engine.Frames(2);
+			LevelControl.player.transform.position = Vector3.zero;
+			Engine.Frame();
+		}
+		Assert.Equal(1, Gui.objectivesScroll.childCount);
+		NoteHelper.RemoveAllNotes();
+		LevelControl.player.transform.position = new Vector3(0, 0, 3);
+		Engine.Frame();
+		Assert.Equal("Search the wall", Hud("Message"));
+		Key("f");
+		item = Gui.objectivesScroll.GetChild(0).GetComponent<ObjectiveItem>();
+		Assert.Equal("SEARCHWALL", item.objectiveCode);
+		Assert.NotNull(item.objectiveIcon.sprite);
+		Run(2);
 		Assert.Equal(0, Gui.objectivesScroll.childCount);
 	}
 

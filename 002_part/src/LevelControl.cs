@@ -60,7 +60,8 @@ public class LevelControl : MonoBehaviour
 		loadAtStart = false;
 		enemiesWaitingForRespawn = 0;
 		sceneParams = GameObject.Find("_SceneParameters").GetComponent<SceneParams>();
-		currentPatrolPoints = sceneParams.levelPatrolPoints.gameObject;
+		// An arena may have no patrol points.
+		currentPatrolPoints = sceneParams.levelPatrolPoints ? sceneParams.levelPatrolPoints.gameObject : null;
 		currentLevelCodename = sceneParams.sceneName;
 		enemiesOnSector = new Transform[0];
 		// A language change reloads the level, so the arena's table is read again here.
