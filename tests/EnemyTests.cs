@@ -44,10 +44,13 @@ public class EnemyTests
 	static string Action(GameObject enemy) { return enemy.GetComponent<SquareHead>().currentAction.Method.Name; }
 
 	[Fact]
-	public void ASquareHeadHearsChasesAndHitsDiesOnceTheBomberExplodesAndTheBossBarFalls()
+	public void ASquareHeadPatrolsHearsChasesAndHitsDiesOnceTheBomberExplodesAndTheBossBarFalls()
 	{
 		Level("SquareHead");
 		GameObject head = Find("SquareHead");
+		Vector3 post = head.transform.position;
+		Run(6);
+		Assert.NotEqual(post, head.transform.position); // calm, it walks its patrol
 		head.transform.rotation = Quaternion.identity; // its back to the player
 		Engine.Hold("mouse 1");
 		Run(0.5f);
