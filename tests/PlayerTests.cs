@@ -75,6 +75,7 @@ public class PlayerTests
 		Engine.Press("q");
 		Engine.Frames(3);
 		Assert.Equal(0, weapons.currentWeapon);
+		Assert.Same(weapons.backHolder, mp5.transform.parent); // holstered on the back
 
 		MainDamageReciever enemy = Dummy(player.position + new Vector3(0, 0, 1.2f));
 		Engine.Press("mouse 0");
