@@ -208,6 +208,9 @@ public class DoorTests
 		Assert.False(Find("TripWire").GetComponent<MeshRenderer>().enabled);
 		Assert.Equal(10, Find("TripWire").layer);
 
+		GameObject enemy = (GameObject)Object.Instantiate(Resources.Load("Prefabs/Enemies/Neutral/SquareHead"), Find("KillingWood").transform.position, Quaternion.identity);
+		Engine.Frames(2);
+		Assert.True(enemy.GetComponent<MainDamageReciever>().dead);
 		Walk("KillingWood");
 		Assert.True(LevelControl.playerDamage.dead);
 		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error"));
