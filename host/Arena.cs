@@ -4,7 +4,6 @@
 // bot, and the wave generator with the support spawn point beside the player (at the origin, facing +z).
 using System;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 public static partial class Scenes
@@ -40,14 +39,11 @@ public static partial class Scenes
 	static void ArenaBotPrefab(Type script, float reach)
 	{
 		GameObject e = EnemyBody(Engine.Prefab("Prefabs/Enemies/Thug/" + script.Name), "Gangster", "Thug/" + script.Name);
-		Transform weapon = Obj("Weapon", e.transform).transform;
-		weapon.localPosition = new Vector3(0.2f, 1.4f, 0.4f);
-		Obj<MeshRenderer>("Muzzle", weapon).enabled = false;
-		Obj<Light>("Flash", weapon).enabled = false;
+		Transform weapon = BotWeapon(e);
 		Transform fireSpot = Obj("FireSpot", e.transform).transform;
 		fireSpot.localPosition = new Vector3(0, 1.5f, 0.5f);
 		ArenaBot bot = (ArenaBot)e.AddComponent(script);
-		EnemyAssets(bot, script.Name);
+		Assets(bot, script.Name, "Enemies");
 		bot.lastMoveTimer = new Timer();
 		bot.stepSoundSync = new AnimationCurve(new Keyframe(0, 0.6f), new Keyframe(6, 0.3f));
 		bot.attackDistance = reach;
@@ -58,26 +54,14 @@ public static partial class Scenes
 		{
 			tommy.fireSpot = fireSpot;
 			fireSpot.localRotation = Quaternion.Euler(-20, 0, 0);
-			tommy.bulletPrefab = BotGrenade<ZilGrenade>("Prefabs/Enemies/Thug/TommyGrenade");
+			tommy.bulletPrefab = GrenadePrefab<ZilGrenade>("Prefabs/Enemies/Thug/TommyGrenade");
 		}
 		if (bot is ArenaZil zil)
 		{
 			zil.fireSpot = fireSpot;
 			fireSpot.localRotation = Quaternion.Euler(-29, 0, 0);
-			zil.bulletPrefab = BotGrenade<ArenaZilGrenade>("Prefabs/Enemies/Thug/ZilGrenade");
+			zil.bulletPrefab = GrenadePrefab<ArenaZilGrenade>("Prefabs/Enemies/Thug/ZilGrenade");
 		}
-	}
-
-	static GameObject BotGrenade<T>(string path) where T : Component
-	{
-		GameObject g = Engine.Prefab(path);
-		g.AddComponent<Rigidbody>();
-		g.AddComponent<MeshRenderer>().enabled = false;
-		g.AddComponent<AudioSource>();
-		Obj("Light", g.transform).SetActive(false);
-		Obj("Spotter", g.transform).SetActive(false);
-		g.AddComponent<T>();
-		return g;
 	}
 
 	/// <summary>The store terminal: money, level and exp, the weapon, ammo and support pages with their buy

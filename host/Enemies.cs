@@ -4,7 +4,6 @@
 // on patrol, a SpawnTrigger with its spawners and a sawmill ambush. The boss is made here for the
 // cutscene that brings him (host/Doors.cs). An enemy is a root on layer 13 (a trigger sphere the others
 // find it by) with hit colliders on layer 11 below it.
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.AI;
 
@@ -15,8 +14,7 @@ public static partial class Scenes
 
 	static void AddEnemies(bool arena)
 	{
-		foreach (string path in new[] { "Prefabs/Particles/BloodOrigin", "Prefabs/Particles/BomberExplosion" })
-			if (Resources.Load(path) == null) Engine.Prefab(path);
+		Engine.Prefab("Prefabs/Particles/BomberExplosion");
 		SquareHead(Engine.Prefab("Prefabs/Enemies/" + EnemyPaths[0]));
 		Bomber(Engine.Prefab("Prefabs/Enemies/" + EnemyPaths[1]));
 		GameObject.Find("_SceneParameters").GetComponent<SceneParams>().levelPatrolPoints = PatrolPoints();
@@ -80,16 +78,6 @@ public static partial class Scenes
 		return spawner.transform;
 	}
 
-	/// <summary>Fills the clips and sounds an enemy's prefab holds, single or two of a kind, named after owner and field.</summary>
-	static void EnemyAssets(object script, string owner)
-	{
-		foreach (FieldInfo f in script.GetType().GetFields())
-			if (f.FieldType == typeof(AnimationClip)) f.SetValue(script, Clip(owner + " " + f.Name));
-			else if (f.FieldType == typeof(AnimationClip[])) f.SetValue(script, new[] { Clip(owner + " " + f.Name + "0"), Clip(owner + " " + f.Name + "1") });
-			else if (f.FieldType == typeof(AudioClip)) f.SetValue(script, Sound("Enemies/" + owner + " " + f.Name));
-			else if (f.FieldType == typeof(AudioClip[])) f.SetValue(script, new[] { Sound("Enemies/" + owner + " " + f.Name + "0"), Sound("Enemies/" + owner + " " + f.Name + "1") });
-	}
-
 	/// <summary>What every enemy has: the root on layer 13 with its animation, agent, sounds and health (but
 	/// the boss, who keeps his own), and metarig/hips/spine/head as hit colliders with kinematic ragdoll
 	/// bodies on layer 11.</summary>
@@ -104,7 +92,7 @@ public static partial class Scenes
 		e.AddComponent<AudioSource>();
 		e.AddComponent<NavMeshAgent>();
 		AISoundManager sounds = e.AddComponent<AISoundManager>();
-		EnemyAssets(sounds, e.name);
+		Assets(sounds, e.name, "Enemies");
 		Obj<MeshRenderer>("BootTrace", e.transform).sharedMaterial = new Material(new Shader());
 		if (respawnPath != null) e.AddComponent<MainDamageReciever>().respawnPath = respawnPath;
 		Transform rig = Obj("metarig", e.transform).transform;
@@ -128,7 +116,7 @@ public static partial class Scenes
 	static GameObject SquareHead(GameObject e)
 	{
 		EnemyBody(e, "EveryonesEnemyInactive", EnemyPaths[0]);
-		EnemyAssets(e.AddComponent<SquareHead>(), "SquareHead");
+		Assets(e.AddComponent<SquareHead>(), "SquareHead", "Enemies");
 		return e;
 	}
 
@@ -136,7 +124,7 @@ public static partial class Scenes
 	{
 		EnemyBody(e, "Gangster", EnemyPaths[1]);
 		Obj<Light>("Light", e.transform).gameObject.SetActive(false);
-		EnemyAssets(e.AddComponent<SquareHeadBomber>(), "SquareHeadBomber");
+		Assets(e.AddComponent<SquareHeadBomber>(), "SquareHeadBomber", "Enemies");
 		return e;
 	}
 
@@ -145,12 +133,9 @@ public static partial class Scenes
 	{
 		type = type ?? typeof(SupportStorm);
 		EnemyBody(e, "Swat", "Spec/" + type.Name);
-		Transform weapon = Obj("Weapon", e.transform).transform;
-		weapon.localPosition = new Vector3(0.2f, 1.4f, 0.4f);
-		Obj<MeshRenderer>("Muzzle", weapon).enabled = false;
-		Obj<Light>("Flash", weapon).enabled = false;
+		Transform weapon = BotWeapon(e);
 		SupportBot bot = (SupportBot)e.AddComponent(type);
-		EnemyAssets(bot, type.Name);
+		Assets(bot, type.Name, "Enemies");
 		bot.weapon = weapon;
 		bot.spine = e.transform.Find("metarig/hips/spine");
 		bot.lastMoveTimer = new Timer();
@@ -159,13 +144,23 @@ public static partial class Scenes
 		return e;
 	}
 
+	/// <summary>A bot's weapon at its chest, with a hidden muzzle and an unlit flash.</summary>
+	static Transform BotWeapon(GameObject e)
+	{
+		Transform weapon = Obj("Weapon", e.transform).transform;
+		weapon.localPosition = new Vector3(0.2f, 1.4f, 0.4f);
+		Obj<MeshRenderer>("Muzzle", weapon).enabled = false;
+		Obj<Light>("Flash", weapon).enabled = false;
+		return weapon;
+	}
+
 	static GameObject Boss(GameObject e)
 	{
 		EnemyBody(e, "Gangster", null);
 		Michrutka boss = e.AddComponent<Michrutka>();
-		EnemyAssets(boss, "Michrutka");
+		Assets(boss, "Michrutka", "Enemies");
 		boss.standartAnimations = new McAnimations();
-		EnemyAssets(boss.standartAnimations, "Michrutka");
+		Assets(boss.standartAnimations, "Michrutka", "Enemies");
 		boss.head = e.transform.Find("metarig/hips/spine/head");
 		boss.bossImage = (Sprite)Resources.Load("Sprites/Gui/Michrutka");
 		boss.bossNameCode = "MICHRUTKA";

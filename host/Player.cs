@@ -19,13 +19,32 @@ public static partial class Scenes
 
 	static AudioClip Sound(string path) { return (AudioClip)Resources.Load("Sounds/" + path); }
 
-	/// <summary>Fills a script's clips, sounds and textures the scene would have set, named after the owner and field.</summary>
-	static void Assets(Component script, string owner)
+	/// <summary>Fills the clips, sounds (from Sounds/folder) and textures a script's prefab holds, single or two of a
+	/// kind, named after the owner and field.</summary>
+	static void Assets(object script, string owner, string folder, float clipLength = 1)
 	{
 		foreach (FieldInfo f in script.GetType().GetFields())
-			if (f.FieldType == typeof(AnimationClip)) f.SetValue(script, Clip(owner + " " + f.Name, 0.5f));
-			else if (f.FieldType == typeof(AudioClip)) f.SetValue(script, Sound("Weapons/" + owner + " " + f.Name));
+		{
+			string name = owner + " " + f.Name;
+			if (f.FieldType == typeof(AnimationClip)) f.SetValue(script, Clip(name, clipLength));
+			else if (f.FieldType == typeof(AnimationClip[])) f.SetValue(script, new[] { Clip(name + "0", clipLength), Clip(name + "1", clipLength) });
+			else if (f.FieldType == typeof(AudioClip)) f.SetValue(script, Sound(folder + "/" + name));
+			else if (f.FieldType == typeof(AudioClip[])) f.SetValue(script, new[] { Sound(folder + "/" + name + "0"), Sound(folder + "/" + name + "1") });
 			else if (f.FieldType == typeof(Texture2D)) f.SetValue(script, Resources.Load("Textures/Gui/" + owner));
+		}
+	}
+
+	/// <summary>A grenade prefab: a body, a hidden mesh, a sound source, Light and Spotter children (off) and its script T.</summary>
+	static GameObject GrenadePrefab<T>(string path) where T : Component
+	{
+		GameObject g = Engine.Prefab(path);
+		g.AddComponent<Rigidbody>();
+		g.AddComponent<MeshRenderer>().enabled = false;
+		g.AddComponent<AudioSource>();
+		Obj("Light", g.transform).SetActive(false);
+		Obj("Spotter", g.transform).SetActive(false);
+		g.AddComponent<T>();
+		return g;
 	}
 
 	static void PlayerPrefabs()
@@ -40,20 +59,14 @@ public static partial class Scenes
 			Obj<MeshRenderer>("Muzzle", g.transform).enabled = false;
 			Obj("WeaponSpot", g.transform);
 			Obj("AmmoIcon", g.transform);
-			Assets(g.AddComponent(gun.script), gun.name);
+			Assets(g.AddComponent(gun.script), gun.name, "Weapons", 0.5f);
 		}
-		GameObject grenade = Engine.Prefab("Prefabs/Weapons/GrenadeMockup");
-		grenade.AddComponent<Rigidbody>().useGravity = false;
-		grenade.AddComponent<MeshRenderer>().enabled = false;
-		grenade.AddComponent<AudioSource>();
-		Obj("Light", grenade.transform).SetActive(false);
-		Obj("Spotter", grenade.transform).SetActive(false);
-		grenade.AddComponent<Grenade>();
+		GrenadePrefab<Grenade>("Prefabs/Weapons/GrenadeMockup").GetComponent<Rigidbody>().useGravity = false;
 		foreach (string path in new[] { "Meshes/Misc/PistolHoleDecal", "Prefabs/Particles/GrenadeExplosion", "Prefabs/Particles/BloodOrigin" })
-			if (Resources.Load(path) == null) Engine.Prefab(path);
+			Engine.Prefab(path);
 	}
 
-	static GameObject BuildPlayer()
+	static void BuildPlayer()
 	{
 		PlayerPrefabs();
 		GameObject player = Obj("Player", null, 8);
@@ -112,7 +125,6 @@ public static partial class Scenes
 		// The guns, ammo and limits come from _SceneParameters through LevelControl.
 		weapons.grenades = 2;
 		PlayerSurroundings();
-		return player;
 	}
 
 	/// <summary>A usable object: a box collider on the items layer and a Description (the code the action message shows).</summary>

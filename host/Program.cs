@@ -10,8 +10,9 @@
 //   touch ID X Y       puts finger ID on the screen at pixel (X, Y) from the lower left, or moves it there
 //   lift ID            lifts finger ID (mouse: keys "mouse 0" and "mouse 1", axes "Mouse X" and "Mouse Y")
 //   frames N           runs N frames (0.02 s of game time each, scaled by Time.timeScale)
-// Every command but frames runs one frame after it. After each line the host prints what the player
-// would see that changed: texts, labels and control values ("Object/Path: value") and new log lines.
+// Every command but frames runs one frame after it. After each line, echoed as "> line", the host prints
+// what the player would see that changed: texts, labels and control values ("Object/Path: value", a line
+// break as \n, "(hidden)" once no longer shown) and new log lines.
 // Usage: dotnet run --project host -- <scene>   (0 the main menu, 1 a story level, 2 an arena).
 // PlayerPrefs are kept in PlayerPrefs.prefs in the working folder between runs.
 using System;
@@ -66,8 +67,7 @@ public static partial class Scenes
 public static class Program
 {
 	static readonly Dictionary<string, string> shown = new Dictionary<string, string>();
-	static int logShown;
-	static GameObject sceneMark;
+	static int logShown, loadsShown;
 
 	public static int Main(string[] args)
 	{
@@ -83,8 +83,9 @@ public static class Program
 			while ((line = Console.ReadLine()) != null)
 			{
 				if (line.Trim().Length == 0) continue;
+				Console.WriteLine("> " + line.Trim());
 				Run(line.Trim().Split(' '));
-				if (sceneMark == null) Engine.Frame();
+				if (Engine.sceneLoads != loadsShown) Engine.Frame(); // a new scene gets its first frame too
 				Engine.SavePrefs();
 				Show();
 			}
@@ -143,33 +144,36 @@ public static class Program
 
 	static string PathOf(Transform t) { return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name; }
 
-	/// <summary>Prints the texts, labels and control values that changed since the last print, and the new log lines
-	/// (a line logged again in the same stretch once, with its count).</summary>
+	static string OneLine(string s) { return s.Replace("\n", "\\n"); }
+
+	/// <summary>Prints the texts, labels and control values that changed since the last print ("(hidden)" for one no
+	/// longer shown), and the new log lines (a line logged again in the same stretch once, with its count).</summary>
 	static void Show()
 	{
-		if (sceneMark == null)
+		if (Engine.sceneLoads != loadsShown)
 		{
 			shown.Clear();
 			Console.WriteLine("-- scene " + Application.loadedLevel);
-			sceneMark = Engine.objects.FirstOrDefault();
+			loadsShown = Engine.sceneLoads;
 		}
 		var now = new Dictionary<string, string>();
 		foreach (GameObject g in Engine.objects.Where(g => g.activeInHierarchy))
 			foreach (Component c in g.components)
 			{
-				string v = c is Text x ? x.text : c is GUIText gt && gt.enabled ? gt.text : c is Slider s ? s.value.ToString("0.##", CultureInfo.InvariantCulture)
+				string v = c is Text x && x.enabled ? x.text : c is GUIText gt && gt.enabled ? gt.text : c is Slider s ? s.value.ToString("0.##", CultureInfo.InvariantCulture)
 					: c is Toggle t ? (t.isOn ? "on" : "off") : c is Dropdown d ? (d.value < d.options.Count ? d.options[d.value].text : d.value.ToString()) : null;
 				if (v == null) continue;
-				now[PathOf(g.transform)] = v;
+				now[PathOf(g.transform)] = OneLine(v);
 			}
-		for (int i = 0; i < GUI.labels.Count; i++) now["label " + i] = GUI.labels[i];
+		for (int i = 0; i < GUI.labels.Count; i++) now["label " + i] = OneLine(GUI.labels[i]);
 		foreach (var p in now)
 			if (!shown.TryGetValue(p.Key, out string old) || old != p.Value) Console.WriteLine(p.Key + ": " + p.Value);
+		foreach (string gone in shown.Keys.Where(k => !now.ContainsKey(k))) Console.WriteLine(gone + ": (hidden)");
 		shown.Clear();
 		foreach (var p in now) shown[p.Key] = p.Value;
 		if (logShown > Engine.Log.Count) logShown = 0;
 		foreach (var same in Engine.Log.Skip(logShown).GroupBy(l => l))
-			Console.WriteLine("log: " + same.Key + (same.Count() > 1 ? " (x" + same.Count() + ")" : ""));
+			Console.WriteLine("log: " + OneLine(same.Key) + (same.Count() > 1 ? " (x" + same.Count() + ")" : ""));
 		logShown = Engine.Log.Count;
 	}
 }

@@ -51,6 +51,7 @@ public class EnemyTests
 		Vector3 post = head.transform.position;
 		Run(6);
 		Assert.NotEqual(post, head.transform.position); // calm, it walks its patrol
+		head.transform.position = post;
 		head.transform.rotation = Quaternion.identity; // its back to the player
 		Engine.Hold("mouse 1");
 		Run(0.5f);

@@ -25,13 +25,13 @@ namespace UnityEngine
 		public bool enabled;
 		public WrapMode wrapMode;
 		public AnimationBlendMode blendMode;
-		public readonly List<Transform> mixingTransforms = new List<Transform>();
 		float targetWeight, fadeRate;
 		bool stopWhenFaded;
 
 		public float normalizedTime { get { return length > 0 ? time / length : 0; } set { time = value * length; } }
 
-		public void AddMixingTransform(Transform mix, bool recursive = true) { mixingTransforms.Add(mix); }
+		/// <summary>Limits the state to a part of the body's pose: no pose is computed here.</summary>
+		public void AddMixingTransform(Transform mix, bool recursive = true) { }
 
 		internal void Stop() { enabled = false; time = 0; weight = 0; fadeRate = 0; }
 

@@ -6,8 +6,6 @@ namespace UnityEngine
 	public class AudioClip : Object
 	{
 		public float length;
-		public AudioClip() { }
-		public AudioClip(string name) { this.name = name; }
 	}
 
 	public class AudioSource : Behaviour
@@ -16,7 +14,7 @@ namespace UnityEngine
 		public float volume = 1;
 		public bool isPlaying;
 		/// <summary>Every clip played, by Play or PlayOneShot, in order.</summary>
-		public readonly List<AudioClip> played = new List<AudioClip>();
+		internal readonly List<AudioClip> played = new List<AudioClip>();
 
 		public void Play() { isPlaying = true; if (clip != null) played.Add(clip); }
 		public void Stop() { isPlaying = false; }

@@ -29,6 +29,8 @@ namespace UnityEngine
 		internal static bool makingPrefab;
 		internal static int deferAwake;
 		static int levelToLoad = -1;
+		/// <summary>How many scenes LoadScene has built (the host sees a new scene by it).</summary>
+		internal static int sceneLoads;
 
 		/// <summary>All scene objects, inactive ones too, in the order they were made.</summary>
 		internal static List<GameObject> objects { get { return all.Where(g => g.InScene).ToList(); } }
@@ -52,6 +54,7 @@ namespace UnityEngine
 			invokes.Clear(); coroutines.Clear(); destroyQueue.Clear(); Physics.Clear();
 			levelToLoad = -1;
 			Application.loadedLevel = n;
+			sceneLoads++;
 			deferAwake++;
 			try { Builder(n); }
 			finally { deferAwake--; }
@@ -97,6 +100,7 @@ namespace UnityEngine
 				if (coroutines.Remove(p) && !p.owner.Dead && p.owner.go.activeInHierarchy) Step(p);
 			Physics.Triggers();
 			Message(Live(), "LateUpdate");
+			GUI.labels.Clear();
 			Message(Live(), "OnGUI");
 			foreach (var d in destroyQueue.Where(d => Due(d.Item2)).ToList())
 			{
@@ -114,12 +118,13 @@ namespace UnityEngine
 			return all.Where(g => g.InScene && g.activeInHierarchy).SelectMany(g => g.components).Where(c => c.awoken).ToList();
 		}
 
+		// Update, LateUpdate and OnGUI: only for components that have had their Start.
 		static void Message(List<Component> live, string message)
 		{
 			foreach (Component c in live)
 			{
 				MethodInfo m = Find(c.GetType(), message, 0);
-				if (m != null && Runs(c)) Invoke(c, m, new object[0]);
+				if (m != null && c.started && Runs(c)) Invoke(c, m, new object[0]);
 			}
 		}
 
@@ -217,7 +222,8 @@ namespace UnityEngine
 			catch (ArgumentException e) { Report(e); }
 		}
 
-		static void Report(Exception e)
+		/// <summary>Logs an exception a script threw, as the engine does, and goes on.</summary>
+		internal static void Report(Exception e)
 		{
 			string where = (e.StackTrace ?? "").Split('\n').FirstOrDefault()?.Trim();
 			Debug.LogError(e.GetType().Name + ": " + e.Message + " " + where);

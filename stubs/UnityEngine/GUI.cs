@@ -1,5 +1,5 @@
 // A stand-in for the Unity engine's legacy GUI (not the engine): the elements hold their values, and
-// GUI.Label records the texts drawn in the current frame for the host to print.
+// GUI.Label records the texts drawn in the last frame for the host to print.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -38,14 +38,9 @@ namespace UnityEngine
 
 	public static class GUI
 	{
-		/// <summary>The texts GUI.Label drew in the frame that last drew any.</summary>
-		public static readonly List<string> labels = new List<string>();
-		static int labelFrame = -1;
+		/// <summary>The texts GUI.Label drew in the last frame's OnGUI pass (the frame loop empties it first).</summary>
+		internal static readonly List<string> labels = new List<string>();
 
-		public static void Label(Rect position, string text, GUIStyle style)
-		{
-			if (labelFrame != Time.frameCount) { labels.Clear(); labelFrame = Time.frameCount; }
-			labels.Add(text);
-		}
+		public static void Label(Rect position, string text, GUIStyle style) { labels.Add(text); }
 	}
 }

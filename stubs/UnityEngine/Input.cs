@@ -9,7 +9,7 @@ namespace UnityEngine
 	public static partial class Input
 	{
 		static readonly HashSet<string> held = new HashSet<string>(), down = new HashSet<string>(), up = new HashSet<string>(), tapped = new HashSet<string>();
-		static readonly HashSet<string> nextDown = new HashSet<string>(), nextUp = new HashSet<string>();
+		static readonly HashSet<string> nextDown = new HashSet<string>(), nextUp = new HashSet<string>(), nextTapped = new HashSet<string>();
 		internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
 		public static bool GetKey(string name) { return held.Contains(name); }
@@ -39,27 +39,29 @@ namespace UnityEngine
 			return Regex.Replace(s, "(?<=[a-z])(?=[A-Z0-9])", " ").ToLowerInvariant();
 		}
 
-		internal static void Press(string key) { nextDown.Add(key); tapped.Add(key); }
-		internal static void Hold(string key) { nextDown.Add(key); tapped.Remove(key); }
-		internal static void Release(string key) { if (held.Contains(key) || nextDown.Contains(key)) nextUp.Add(key); tapped.Remove(key); }
+		internal static void Press(string key) { nextDown.Add(key); nextTapped.Add(key); }
+		internal static void Hold(string key) { nextDown.Add(key); nextTapped.Remove(key); tapped.Remove(key); }
+		internal static void Release(string key) { if (held.Contains(key) || nextDown.Contains(key)) nextUp.Add(key); nextTapped.Remove(key); tapped.Remove(key); }
 
 		// Key changes take effect at the next frame: down (and held) for one frame, up the frame after release.
+		// A tap (tapped: down this frame by Press) goes up the next frame, before that frame's presses go down.
 		/// <summary>For another part of Input (mouse, touch) to start its frame too.</summary>
 		static partial void OnBeginFrame();
 
 		internal static void BeginFrame()
 		{
 			OnBeginFrame();
-			foreach (string k in down) if (tapped.Remove(k)) nextUp.Add(k);
 			down.Clear(); up.Clear();
-			foreach (string k in nextDown) if (held.Add(k)) down.Add(k);
+			foreach (string k in tapped) if (held.Remove(k)) up.Add(k);
+			tapped.Clear();
+			foreach (string k in nextDown) if (held.Add(k)) { down.Add(k); if (nextTapped.Contains(k)) tapped.Add(k); }
 			foreach (string k in nextUp) if (held.Remove(k)) up.Add(k);
-			nextDown.Clear(); nextUp.Clear();
+			nextDown.Clear(); nextUp.Clear(); nextTapped.Clear();
 		}
 
 		internal static void Clear()
 		{
-			foreach (var set in new[] { held, down, up, tapped, nextDown, nextUp }) set.Clear();
+			foreach (var set in new[] { held, down, up, tapped, nextDown, nextUp, nextTapped }) set.Clear();
 			axes.Clear();
 		}
 	}

@@ -26,33 +26,20 @@ namespace UnityEngine
 
 		public Material() { }
 		public Material(Shader shader) { this.shader = shader; }
-		public Material(string name) { this.name = name; }
 
 		public void SetFloat(string name, float value) { floats[name] = value; }
 		public void SetVector(string name, Vector4 value) { vectors[name] = value; }
-		public float GetFloat(string name) { return floats.TryGetValue(name, out float v) ? v : 0; }
-		public Vector4 GetVector(string name) { return vectors.TryGetValue(name, out Vector4 v) ? v : default; }
 	}
 
 	public class Mesh : Object
 	{
-		public Vector3[] vertices = new Vector3[0], normals = new Vector3[0];
+		public Vector3[] vertices = new Vector3[0];
 		public Vector2[] uv = new Vector2[0], uv2 = new Vector2[0];
 		public int[] triangles = new int[0];
 		public Bounds bounds;
 
-		/// <summary>Each vertex's normal: the normalized sum of its triangles' face normals.</summary>
-		public void RecalculateNormals()
-		{
-			normals = new Vector3[vertices.Length];
-			for (int i = 0; i + 2 < triangles.Length; i += 3)
-			{
-				int a = triangles[i], b = triangles[i + 1], c = triangles[i + 2];
-				Vector3 face = Vector3.Cross(vertices[b] - vertices[a], vertices[c] - vertices[a]);
-				normals[a] += face; normals[b] += face; normals[c] += face;
-			}
-			for (int i = 0; i < normals.Length; i++) normals[i] = normals[i].normalized;
-		}
+		/// <summary>The normals serve only the drawing: nothing is drawn here.</summary>
+		public void RecalculateNormals() { }
 	}
 
 	public class MeshFilter : Component
@@ -64,17 +51,9 @@ namespace UnityEngine
 
 	public class Texture : Object { }
 
-	public class Texture2D : Texture
-	{
-		public Texture2D() { }
-		public Texture2D(string name) { this.name = name; }
-	}
+	public class Texture2D : Texture { }
 
-	public class Sprite : Object
-	{
-		public Sprite() { }
-		public Sprite(string name) { this.name = name; }
-	}
+	public class Sprite : Object { }
 
 	public class Font : Object { }
 
@@ -82,7 +61,7 @@ namespace UnityEngine
 	{
 		public Vector3 size;
 		/// <summary>The ground height at a point (x, z) of the terrain's own space; unset, the terrain is flat at 0.</summary>
-		public Func<float, float, float> height;
+		internal Func<float, float, float> height;
 	}
 
 	public class Terrain : Behaviour

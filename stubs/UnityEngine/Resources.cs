@@ -19,6 +19,8 @@ namespace UnityEngine
 		{
 			{ "Sounds", typeof(AudioClip) }, { "Textures", typeof(Texture2D) }, { "Sprites", typeof(Sprite) }, { "Materials", typeof(Material) },
 		};
+		// The engine gives the same asset for a path each time: one placeholder per path and type.
+		static readonly Dictionary<(string, Type), Object> placeholders = new Dictionary<(string, Type), Object>();
 
 		public static Object Load(string path)
 		{
@@ -33,9 +35,11 @@ namespace UnityEngine
 			if (File.Exists(TextPath(path)) && systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
 				return new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(TextPath(path)) };
 			if (systemTypeInstance == typeof(Object) || systemTypeInstance == typeof(GameObject) || systemTypeInstance == typeof(TextAsset)) return null;
-			var placeholder = (Object)(systemTypeInstance.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(systemTypeInstance)
-				: System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(systemTypeInstance));
-			placeholder.name = path;
+			if (!placeholders.TryGetValue((path, systemTypeInstance), out Object placeholder))
+			{
+				placeholders[(path, systemTypeInstance)] = placeholder = (Object)Activator.CreateInstance(systemTypeInstance);
+				placeholder.name = path;
+			}
 			return placeholder;
 		}
 

@@ -21,8 +21,6 @@ namespace UnityEngine
 
 		public Transform GetChild(int index) { return children[index]; }
 
-		internal static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
-
 		internal Vector3 lossyScale
 		{
 			get { return parentValue == null ? localScale : Mul(parentValue.lossyScale, localScale); }
@@ -37,7 +35,7 @@ namespace UnityEngine
 
 		internal Vector3 TransformPoint(Vector3 p) { return position + rotation * Mul(lossyScale, p); }
 
-		internal Vector3 InverseTransformPoint(Vector3 p) { return Div(Inverse(rotation) * (p - position), lossyScale); }
+		internal Vector3 InverseTransformPoint(Vector3 p) { return Div(Quaternion.Inverse(rotation) * (p - position), lossyScale); }
 
 		public Vector3 position
 		{
@@ -48,7 +46,7 @@ namespace UnityEngine
 		public Quaternion rotation
 		{
 			get { return parentValue == null ? localRotation : parentValue.rotation * localRotation; }
-			set { localRotation = parentValue == null ? value : Inverse(parentValue.rotation) * value; }
+			set { localRotation = parentValue == null ? value : Quaternion.Inverse(parentValue.rotation) * value; }
 		}
 
 		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value.x, value.y, value.z); } }
@@ -102,7 +100,7 @@ namespace UnityEngine
 			foreach (string part in name.Split('/'))
 			{
 				if (part.Length == 0) continue;
-				IEnumerable<Transform> pool = t == null ? RootsNamed(part) : t.children;
+				IEnumerable<Transform> pool = t == null ? Roots() : t.children;
 				t = null;
 				foreach (Transform c in pool) if (c.name == part) { t = c; break; }
 				if (t == null) return null;
@@ -110,7 +108,7 @@ namespace UnityEngine
 			return t;
 		}
 
-		IEnumerable<Transform> RootsNamed(string part)
+		static IEnumerable<Transform> Roots()
 		{
 			foreach (GameObject g in Engine.objects) if (g.transform.parentValue == null) yield return g.transform;
 		}

@@ -1,5 +1,6 @@
 // A stand-in for Unity's UI and its events (not the engine): the controls hold their values; a value
 // change made by a script or by the host fires onValueChanged, as in the engine.
+using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
 
@@ -12,14 +13,23 @@ namespace UnityEngine.Events
 	{
 		List<UnityAction> calls = new List<UnityAction>();
 		public void AddListener(UnityAction call) { calls.Add(call); }
-		public void Invoke() { foreach (UnityAction c in calls.ToArray()) c(); }
+		/// <summary>Calls the listeners; one that throws is logged, as the engine does, and ends the call.</summary>
+		public void Invoke()
+		{
+			try { foreach (UnityAction c in calls.ToArray()) c(); }
+			catch (Exception e) { Engine.Report(e); }
+		}
 	}
 
 	public class UnityEvent<T0>
 	{
 		List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
 		public void AddListener(UnityAction<T0> call) { calls.Add(call); }
-		public void Invoke(T0 arg0) { foreach (UnityAction<T0> c in calls.ToArray()) c(arg0); }
+		public void Invoke(T0 arg0)
+		{
+			try { foreach (UnityAction<T0> c in calls.ToArray()) c(arg0); }
+			catch (Exception e) { Engine.Report(e); }
+		}
 	}
 }
 
