@@ -45,7 +45,7 @@ public static partial class Scenes
 		ArenaBot bot = (ArenaBot)e.AddComponent(script);
 		Assets(bot, script.Name, "Enemies");
 		bot.lastMoveTimer = new Timer();
-		bot.stepSoundSync = new AnimationCurve(new Keyframe(0, 0.6f), new Keyframe(6, 0.3f));
+		bot.stepSoundSync = StepSync();
 		bot.attackDistance = reach;
 		bot.viewDistance = 12;
 		if (bot is ArenaPistolGuy pistol) pistol.weapon = weapon;
@@ -92,7 +92,8 @@ public static partial class Scenes
 		for (int id = 1; id < list.Length; id++)
 		{
 			int weapon = id;
-			MenuButton("Buy" + list[id].Split(':')[1], weapons, list[id].Split(':')[1], () => ArenaStore.BuyWeapon(weapon));
+			string label = list[id].Split(':')[1];
+			MenuButton("Buy" + label, weapons, label, () => ArenaStore.BuyWeapon(weapon));
 		}
 		Transform stats = MenuPanel("CurrentStats", ammo);
 		var rounds = new (string name, float cost, int count)[] { ("PB", 10, 12), ("SMG", 20, 30), ("SG", 20, 8), ("GREN", 30, 1), ("HP", 50, 1) };
@@ -106,7 +107,8 @@ public static partial class Scenes
 		for (int id = 0; id < list.Length; id++)
 		{
 			int unit = id;
-			MenuButton("Buy" + list[id].Split(':')[1], support, list[id].Split(':')[1], () => ArenaStore.BuySupport(unit));
+			string label = list[id].Split(':')[1];
+			MenuButton("Buy" + label, support, label, () => ArenaStore.BuySupport(unit));
 		}
 	}
 

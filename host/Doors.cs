@@ -4,7 +4,6 @@
 // the player's start (the origin) and the enemies; cutscenes, slides and prefabs have no spot.
 // Cutscenes end by the skip key (their clips' events, which would end them, are not played).
 using UnityEngine;
-using UnityEngine.UI;
 
 public static partial class Scenes
 {
@@ -190,13 +189,7 @@ public static partial class Scenes
 		BoxCollider box = go.AddComponent<BoxCollider>();
 		box.size = new Vector3(2, 2, 2);
 		box.isTrigger = trigger;
-		if (description != null)
-		{
-			go.layer = 10;
-			Description text = go.AddComponent<Description>();
-			text.realName = "";
-			text.descriptionCode = description;
-		}
+		if (description != null) Describe(go, description);
 		return go.AddComponent<T>();
 	}
 
@@ -217,7 +210,7 @@ public static partial class Scenes
 	static Transform Slide(string name, Transform parent, string code)
 	{
 		Transform slide = Obj(name, parent).transform;
-		Obj<Text>("Text", slide).text = code;
+		Caption("Text", slide, code);
 		slide.gameObject.SetActive(false);
 		return slide;
 	}

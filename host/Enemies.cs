@@ -164,7 +164,7 @@ public static partial class Scenes
 		boss.head = e.transform.Find("metarig/hips/spine/head");
 		boss.bossImage = (Sprite)Resources.Load("Sprites/Gui/Michrutka");
 		boss.bossNameCode = "MICHRUTKA";
-		boss.stepSoundSync = new AnimationCurve(new Keyframe(0, 0.6f), new Keyframe(6, 0.3f));
+		boss.stepSoundSync = StepSync();
 		e.AddComponent<BossSettings>();
 		return e;
 	}

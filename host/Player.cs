@@ -19,6 +19,9 @@ public static partial class Scenes
 
 	static AudioClip Sound(string path) { return (AudioClip)Resources.Load("Sounds/" + path); }
 
+	/// <summary>The step delay by walking speed that the player's and the enemies' step sounds follow.</summary>
+	static AnimationCurve StepSync() { return new AnimationCurve(new Keyframe(0, 0.6f), new Keyframe(6, 0.3f)); }
+
 	/// <summary>Fills the clips, sounds (from Sounds/folder) and textures a script's prefab holds, single or two of a
 	/// kind, named after the owner and field.</summary>
 	static void Assets(object script, string owner, string folder, float clipLength = 1)
@@ -92,7 +95,7 @@ public static partial class Scenes
 		animations.weaponRunAnimation = Clip("KnifeRun");
 		foreach (AnimationClip clip in new[] { animations.weaponStayAnimation, animations.weaponWalkAnimation, animations.weaponRunAnimation })
 			ani.AddClip(clip, clip.name);
-		animations.stepSoundSync = new AnimationCurve(new Keyframe(0, 0.6f), new Keyframe(6, 0.3f));
+		animations.stepSoundSync = StepSync();
 		PlayerDamageReciever damage = player.AddComponent<PlayerDamageReciever>();
 		damage.heartbeatSound = Sound("Player/Heartbeat");
 		damage.healSound = Sound("Player/Heal");
@@ -130,13 +133,20 @@ public static partial class Scenes
 	/// <summary>A usable object: a box collider on the items layer and a Description (the code the action message shows).</summary>
 	static GameObject Usable(string name, Vector3 position, string descriptionCode)
 	{
-		GameObject usable = Obj(name, null, 10);
+		GameObject usable = Obj(name);
 		usable.transform.position = position;
 		usable.AddComponent<BoxCollider>();
+		Describe(usable, descriptionCode);
+		return usable;
+	}
+
+	/// <summary>Puts the object on the items layer (10) with a Description whose code the action message shows.</summary>
+	static void Describe(GameObject usable, string descriptionCode)
+	{
+		usable.layer = 10;
 		Description description = usable.AddComponent<Description>();
 		description.realName = "";
 		description.descriptionCode = descriptionCode;
-		return usable;
 	}
 
 	/// <summary>Beside the start: an ammo box and a gun on the floor (left), a wall to search (ahead) and a closet (ahead left).</summary>

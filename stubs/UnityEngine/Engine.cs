@@ -82,13 +82,11 @@ namespace UnityEngine
 		{
 			Time.Advance();
 			Input.BeginFrame();
-			List<Component> live;
-			do
-			{
-				live = Live();
-				foreach (Component c in live)
+			// Start again for what a Start made, until every live component has started.
+			List<Component> live = Live();
+			for (List<Component> waiting; (waiting = live.Where(c => !c.started && Runs(c)).ToList()).Count > 0; live = Live())
+				foreach (Component c in waiting)
 					if (!c.started && Runs(c)) { c.started = true; Call(c, "Start"); }
-			} while (Live().Any(c => !c.started && Runs(c)));
 			Physics.Step();
 			Message(live, "Update");
 			foreach (Pending p in invokes.Where(p => Due(p.due)).ToList())
