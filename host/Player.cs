@@ -8,7 +8,7 @@ using UnityEngine;
 
 public static partial class Scenes
 {
-	/// <summary>The weapon prefabs by path and script: the pools load the first six, the tests the last two.</summary>
+	/// <summary>The weapon prefabs by path and script: the pools load the first six, the arena store sells all eight.</summary>
 	static readonly (string name, System.Type script)[] guns =
 	{
 		("USP Tactical", typeof(USP)), ("Colt MK5", typeof(ColtMK5)), ("Mp5", typeof(Mp5)), ("Tompson", typeof(Tompson)),

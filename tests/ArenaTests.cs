@@ -36,7 +36,7 @@ public class ArenaTests
 
 	static bool Played(Component c, string clip) { return c.GetComponent<AudioSource>().played.Any(a => a.name.Contains(clip)); }
 
-	static void Click(string button)
+	internal static void Click(string button)
 	{
 		GameObject.Find(button).GetComponent<Button>().onClick.Invoke();
 		Engine.Frame();

@@ -168,6 +168,7 @@ public class DoorTests
 		Use("TutorialAmmo");
 		Run(0.7f);
 		Assert.Equal(ammo + 15, weapons.mm42);
+		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error"));
 	}
 
 	[Fact]

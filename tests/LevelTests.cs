@@ -63,6 +63,7 @@ public class LevelTests
 		Assert.Equal(new[] { "USP Tactical", "Mp5" }, new[] { weapons.weapons[1].name, weapons.weapons[2].name });
 		Assert.Equal(2, weapons.currentWeapon);
 		Assert.Equal("30/30", Hud("WeaponIconText")); // the Mp5's magazine of the 60 bullets given
+		Assert.Equal("2", Hud("GrenadeIconText"));
 		Assert.Equal(24, weapons.mm42);
 		Assert.Equal(80, weapons.maximumBullets.autoBullets);
 		Assert.Equal("Продолжить", Menu("MainPanel/ResumeButton/Text"));
@@ -199,8 +200,12 @@ public class LevelTests
 		Assert.Equal("NOSUCHCODE", Gui.GetMenuTranslatedString("NOSUCHCODE"));
 		Assert.Null(Gui.GetTranslatedStringByLevel("NOSUCHCODE"));
 		Assert.Equal("Level up!", GetTranslate.ByCode("LEVELUP")); // no language saved: English
-		Level("Russian");
+		PlayerPrefs.SetString("Language", "Russian");
+		Scenes.Load(2); // the store translates its labels as the level wakes
+		Engine.Frame();
 		Assert.Equal("Новый уровень!", GetTranslate.ByCode("LEVELUP"));
+		Transform store = ArenaStore.arenaTerminal.transform;
+		Assert.Equal(new[] { "Оружие", "Тяжёлый" }, new[] { "WeaponTab/Text", "SupportStore/BuyHeavy/Text" }.Select(t => store.Find(t).GetComponent<Text>().text));
 		Assert.Equal("MISSING", GetTranslate.ByCode("MISSING"));
 	}
 

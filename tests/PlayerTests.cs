@@ -1,6 +1,7 @@
 // The player's jobs (6 to 9) in the host's story level: moving and looking, his actions, the guns,
 // damage and death; then the rules under them (touch and gamepad input, the knife's reach, actions
 // while the state is locked).
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -108,33 +109,69 @@ public class PlayerTests
 
 	static int Field(Component gun, string name) { return (int)gun.GetType().GetField(name).GetValue(gun); }
 
-	[Fact]
-	public void EachGunHitsOrHolesTheWallEmptiesItsMagazineAndReloadsAndAPickupOrPooledDropGivesAmmoOnce()
+	static int[] Pools() { return new[] { weapons.mm42, weapons.bullets, weapons.shells }; }
+
+	/// <summary>Scene 2 with no waves: the player holds the USP and buys the rest in the store.</summary>
+	static void Arena()
 	{
-		Level();
-		Engine.Hold("mouse 1");
-		Keep("mouse 0", 3);
-		Engine.Release("mouse 1");
-		Assert.Equal(3.5f, LevelControl.objPools.wallHoles[0].transform.position.z, 2);
+		Engine.ResetPrefs();
+		Scenes.Load(2);
+		GameObject.Find("ArenaWaveGenerator").GetComponent<ArenaWaveGenerator>().enabled = false;
+		Engine.Frames(2);
+		weapons = LevelControl.playerWeapon;
+		state = LevelControl.playerStateMachine;
+		player = LevelControl.player.transform;
+	}
+
+	/// <summary>Opens the store, buys the weapon into the slot and closes the store, as a player clicks.</summary>
+	static void Buy(string slot, string weapon)
+	{
+		Engine.Press("o");
+		Engine.Frame();
+		ArenaTests.Click(slot);
+		ArenaTests.Click("Buy" + weapon);
+		Engine.Press("p");
+		Engine.Frame();
+	}
+
+	[Fact]
+	public void EachGunBoughtInTheStoreHolesTheWallHitsFromItsOwnPoolEmptiesItsMagazineAndReloads()
+	{
+		Arena();
 		MainDamageReciever target = Dummy(new Vector3(0, -100, 0));
 		target.health = 100000;
-		string[] names = { "USP Tactical", "Colt MK5", "Mp5", "Tompson", "DoubleGun", "Spas 12", "ScarL", "MicroUZI" };
-		string[] scripts = { "USP", "ColtMK5", "Mp5", "Tompson", "DoubleGun", "Spas12", "ScarL", "MicroUZI" };
-		for (int i = 0; i < names.Length; i++)
+		string[] labels = { "Colt", "USP", "Mp5", "Tompson", "DoubleGun", "Spas12", "ScarL", "MicroUZI" };
+		string[] scripts = { "ColtMK5", "USP", "Mp5", "Tompson", "DoubleGun", "Spas12", "ScarL", "MicroUZI" };
+		int[] pool = { 0, 0, 1, 1, 2, 2, 1, 0 }; // mm42, bullets, shells
+		for (int i = 0; i < labels.Length; i++)
 		{
-			string name = names[i];
-			weapons.mm42 = weapons.bullets = weapons.shells = 2;
-			weapons.LoadWeapon(((GameObject)Object.Instantiate(Resources.Load("Prefabs/Weapons/" + name))).transform);
-			Component gun = weapons.weapons[weapons.currentWeapon].GetComponent(scripts[i]);
+			string name = scripts[i];
+			weapons.mm42 = weapons.bullets = weapons.shells = 4;
+			Buy(i == 0 ? "WeaponSlot1" : "WeaponSlot2", labels[i]); // the USP is bought back once the Colt takes its slot
+			Component gun = weapons.weapons[weapons.currentWeapon].GetComponent(name);
+			Assert.NotNull(gun);
+			Engine.Press("joystick button 9"); // the view back level after the last gun's recoil
+			Engine.Frame();
 			Engine.Hold("mouse 1");
 			Engine.Frames(15);
+			int hole = LevelControl.objPools.lastHoleId;
+			Engine.Press("mouse 0");
+			Engine.Frames(2);
+			Assert.NotEqual(hole, LevelControl.objPools.lastHoleId);
+			Assert.Equal(3.5f, LevelControl.objPools.wallHoles[hole].transform.position.z, 1);
 			Transform cam = MotorMotionInput.cameraObject;
 			target.transform.position = cam.position + cam.forward * 3 - new Vector3(0, 1.35f, 0);
 			float health = target.health;
-			Keep("mouse 0", 50);
+			int[] before = Pools();
+			Engine.Hold("mouse 0");
+			for (int f = 0; f < 150 && Field(gun, "bulletsInMag") > 0; f++) Engine.Frame();
+			Engine.Release("mouse 0");
 			Engine.Release("mouse 1");
+			Engine.Frame();
 			Assert.True(target.health < health, name + " hits");
 			Assert.Equal(0, Field(gun, "bulletsInMag"));
+			Assert.Equal(new[] { pool[i] }, Enumerable.Range(0, 3).Where(k => Pools()[k] != before[k]));
+			target.transform.position = new Vector3(0, -100, 0);
 			weapons.AddMm42(5);
 			weapons.AddBullets(5);
 			weapons.AddShells(5);
@@ -142,7 +179,13 @@ public class PlayerTests
 			Engine.Frames(40);
 			Assert.Equal(Mathf.Min(5, Field(gun, "magazineSize")), Field(gun, "bulletsInMag"));
 		}
+		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error"));
+	}
 
+	[Fact]
+	public void AmmoOnTheFloorAndAPooledDropGiveAmmoOnce()
+	{
+		Level();
 		int bullets = weapons.bullets, mm42 = weapons.mm42;
 		player.position = new Vector3(-2, 0, 0);
 		Engine.Frames(10);
@@ -328,13 +371,18 @@ public class PlayerTests
 	}
 
 	[Fact]
-	public void TheRiflesPoolIsCappedByTheAutomaticMaximumNotThePistolOne()
+	public void TheRiflesReserveIsCappedByTheAutomaticMaximumNotThePistolOne()
 	{
-		Level();
-		weapons.bullets = (int)weapons.maximumBullets.pistolBullets + 5;
-		Object.Instantiate(Resources.Load("Prefabs/Weapons/ScarL"), new Vector3(3, 0.2f, 3), Quaternion.identity);
-		player.position = new Vector3(3, 0, 3);
-		Engine.Frames(5);
-		Assert.Equal(weapons.maximumBullets.pistolBullets + 5 + 8, weapons.bullets);
+		Arena();
+		Engine.Press("o");
+		Engine.Frame();
+		ArenaTests.Click("AmmoTab");
+		ArenaTests.Click("BuySMG");
+		Engine.Press("p");
+		Engine.Frame();
+		Assert.Equal(90, weapons.bullets);
+		Buy("WeaponSlot2", "ScarL");
+		Assert.Equal(60, weapons.weapons[2].GetComponent<ScarL>().totalBulletsOfType); // over the pistol maximum of 40
+		Assert.Equal(40, weapons.maximumBullets.pistolBullets);
 	}
 }

@@ -224,6 +224,8 @@ public class InGameGUI : MonoBehaviour
 	{
 		if (PlayerPrefs.HasKey("Language"))
 			chosenLanguage = PlayerPrefs.GetString("Language");
+		// A language change reloads the level: the table is read again before the store translates.
+		GetTranslate.SetUP();
 		SetQualitySettings();
 		if (SceneParams.arenaStatus)
 		{

@@ -64,15 +64,13 @@ public class LevelControl : MonoBehaviour
 		currentPatrolPoints = sceneParams.levelPatrolPoints ? sceneParams.levelPatrolPoints.gameObject : null;
 		currentLevelCodename = sceneParams.sceneName;
 		enemiesOnSector = new Transform[0];
-		// A language change reloads the level, so the arena's table is read again here.
-		GetTranslate.SetUP();
 	}
 
 	/// <summary>
 	/// Runs in Start: the guns come from the pools ObjectPools fills in Awake, and their Setup uses
 	/// the player's and the HUD's references. Ammo comes first so the held gun loads it. Weapon ids
 	/// are one-based as ObjectPools.ReturnWeapon takes them; 0 gives none. The primary weapon is
-	/// loaded last, so it ends up in the hand.
+	/// loaded last, so it ends up in the hand. The HUD then shows the grenades the player holds.
 	/// </summary>
 	public virtual void Start()
 	{
@@ -86,6 +84,7 @@ public class LevelControl : MonoBehaviour
 			playerWeapon.LoadWeapon(objPools.ReturnWeapon(sceneParams.giveSecondaryWeapon));
 		if (sceneParams.givePrimaryWeapon > 0)
 			playerWeapon.LoadWeapon(objPools.ReturnWeapon(sceneParams.givePrimaryWeapon));
+		gameGui.SetGrenadeGui(playerWeapon.grenades);
 	}
 
 	/// <summary>

@@ -129,7 +129,7 @@ public class WeaponController : MonoBehaviour
 
 	public virtual void SelectWeapon (int slot)
 	{
-		weapons [currentWeapon].SendMessage ("Disable");
+		weapons [currentWeapon].SendMessage ("Disable", SendMessageOptions.DontRequireReceiver);
 		currentWeapon = slot;
 		weapons [currentWeapon].SendMessage ("Setup");
 	}
@@ -160,7 +160,7 @@ public class WeaponController : MonoBehaviour
 	/// <summary>The weapon replaces what the slot held (left behind, free for its pool) and is drawn.</summary>
 	public virtual void SetBoughtWeapon (Transform weapon, int slot)
 	{
-		weapons [currentWeapon].SendMessage ("Disable");
+		weapons [currentWeapon].SendMessage ("Disable", SendMessageOptions.DontRequireReceiver);
 		if (weapons [slot])
 			weapons [slot].parent = null;
 		// Under the player first: Setup finds its owner as its root.
