@@ -20,6 +20,7 @@ public static partial class Scenes
 		intro.cutscene = Cutscene("IntroCutscene", intro.gameObject).gameObject;
 		intro.catchEndOfCutscene = true;
 		intro.playerNewPosition = Spot("IntroExit", 1).transform;
+		intro.playerNewPosition.rotation = Quaternion.Euler(-90, 0, 0); // the trigger adds 90 on x
 		intro.enableForCutscene = intro.disableForCutscene = intro.enableAfterCutscene = intro.disableAfterCutscene = none;
 		intro.noteCode = "";
 		CutsceneEffects effects = intro.cutscene.AddComponent<CutsceneEffects>();
@@ -158,13 +159,10 @@ public static partial class Scenes
 		sound.ssrc = sound.gameObject.AddComponent<AudioSource>();
 		sound.ssrc.clip = (AudioClip)Resources.Load("Sounds/Level/Siren");
 
-		// Job 19: cameras on three fighters of host/Enemies.cs, and the top camera. In this level they
-		// change only once SetAutoChange(true) turns the timed change on (a fighter blown up would
-		// take its camera with it).
+		// Job 19: cameras on three fighters of host/Enemies.cs, who stay where they fall, and the top camera.
 		AiBattleControl battle = Obj<AiBattleControl>("BattleControl");
-		battle.autoChange = false;
 		battle.camerasInScene = new GameObject[3];
-		string[] fighters = { "SupportStorm", "SquareHead", "SquareHeadBomber" };
+		string[] fighters = { "SquareHead", "SquareHeadBomber", "SecondSquareHead" };
 		for (int i = 0; i < 3; i++)
 		{
 			battle.camerasInScene[i] = Obj<Camera>("BattleCamera", GameObject.Find(fighters[i]).transform).gameObject;
@@ -193,7 +191,8 @@ public static partial class Scenes
 		return go.AddComponent<T>();
 	}
 
-	/// <summary>A cutscene: a 5 s clip, a camera, controls and HUD off while it plays; its end is told to the starter.</summary>
+	/// <summary>A cutscene: a 5 s clip, a camera (the main one while it plays), controls and HUD off while it plays;
+	/// its end is told to the starter.</summary>
 	static CutsceneManager Cutscene(string name, GameObject starter)
 	{
 		GameObject go = Obj(name);
@@ -202,6 +201,7 @@ public static partial class Scenes
 		cutscene.disableControls = true;
 		cutscene.cutsceneStarter = starter;
 		cutscene.cutsceneCameras = new[] { Obj<Camera>("CutsceneCamera", go.transform) };
+		cutscene.cutsceneCameras[0].tag = "MainCamera";
 		cutscene.cutsceneCameras[0].gameObject.SetActive(false);
 		return cutscene;
 	}

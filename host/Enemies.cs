@@ -1,7 +1,7 @@
 // Host builder part for scenes 1 and 2: enemies, spawners and ambushes. The enemy prefabs are
 // registered under Prefabs/Enemies/<gType>/<firstGen> (the EnemyLoadList lines); scene 1 holds, from
-// the player's start (the origin, facing +z) on: a support bot at his side, a SquareHead and a bomber
-// on patrol, a SpawnTrigger with its spawners and a sawmill ambush. The boss is made here for the
+// the player's start (the origin, facing +z) on: two SquareHeads and a bomber on patrol, a SpawnTrigger
+// with its spawners, a sawmill ambush and a gas-station ambush beyond it. The boss is made here for the
 // cutscene that brings him (host/Doors.cs). An enemy is a root on layer 13 (a trigger sphere the others
 // find it by) with hit colliders on layer 11 below it.
 using UnityEngine;
@@ -20,8 +20,8 @@ public static partial class Scenes
 		GameObject.Find("_SceneParameters").GetComponent<SceneParams>().levelPatrolPoints = PatrolPoints();
 		if (arena) return;
 
-		Place(Support(new GameObject("SupportStorm")), new Vector3(2, 0, -1));
 		Place(SquareHead(new GameObject("SquareHead")), new Vector3(-3, 0, 14), 180);
+		Place(SquareHead(new GameObject("SecondSquareHead")), new Vector3(4, 0, 18), 180);
 		Place(Bomber(new GameObject("SquareHeadBomber")), new Vector3(10, 0, 24), 180);
 
 		SpawnTrigger trigger = Across<SpawnTrigger>("SpawnTrigger", 32);
@@ -36,6 +36,13 @@ public static partial class Scenes
 		ambush.spawnListName = "SawmillSpawnList";
 		ambush.bossImage = (Sprite)Resources.Load("Sprites/Gui/Ambush");
 		ambush.bossNameCode = "AMBUSH";
+
+		GasStationAutospawn station = Across<GasStationAutospawn>("GasStationAmbush", 80);
+		station.spawners = new[] { Spawner(new Vector3(-6, 0, 90), firstGen.SquareHead, startAction.Run), Spawner(new Vector3(6, 0, 90), firstGen.SquareHead, startAction.Run) };
+		station.spawnListName = "GasStationSpawnList";
+		station.bossImage = ambush.bossImage;
+		station.bossNameCode = "AMBUSH";
+		station.levelToLoad = 2;
 	}
 
 	static void Place(GameObject g, Vector3 at, float yaw = 0)
@@ -128,10 +135,9 @@ public static partial class Scenes
 		return e;
 	}
 
-	/// <summary>A support bot (SupportStorm unless another type is given), as the arena's store also sells them.</summary>
-	static GameObject Support(GameObject e, System.Type type = null)
+	/// <summary>A support bot of the given type, as the arena's store sells them.</summary>
+	static GameObject Support(GameObject e, System.Type type)
 	{
-		type = type ?? typeof(SupportStorm);
 		EnemyBody(e, "Swat", "Spec/" + type.Name);
 		Transform weapon = BotWeapon(e);
 		SupportBot bot = (SupportBot)e.AddComponent(type);

@@ -1,6 +1,7 @@
 // Host builder for scenes 1 and 2: the objects a story level or an arena holds, by the names the
 // scripts find: "_SceneParameters", the player, "_global" (HUD, joystick, menus, black screen) and
-// "LoadScreenCanvas", then the level's enemies, doors and arena parts.
+// "LoadScreenCanvas", in a story level a note, an objective zone and grass on the terrain, then the
+// level's enemies, doors and arena parts.
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -40,6 +41,14 @@ public static partial class Scenes
 			note.size = new Vector3(2, 2, 2);
 			note.isTrigger = true;
 			note.gameObject.AddComponent<InfoTrigger>().noteCode = "FINDEXIT";
+			Across<AddObjective>("ObjectiveZone", 8).objCode = "REACHSAWMILL";
+			Terrain ground = Obj<Terrain>("Terrain");
+			ground.transform.position = new Vector3(-130, 0, -50);
+			ground.terrainData = new TerrainData { size = new Vector3(240, 10, 150) };
+			Grass grass = Obj<Grass>("Grass", ground.transform);
+			grass.material = new Material(new Shader());
+			grass.BladesCount = 2000;
+			grass.size = new Vector2(0.2f, 0.6f);
 		}
 		AddEnemies(arena);
 		AddDoors(arena);

@@ -26,10 +26,6 @@ public static partial class Scenes
 		limit.onValueChanged.AddListener(limit.gameObject.AddComponent<LimFPSSet>().SetLimit);
 		Toggle showFps = Obj<Toggle>("ShowFPSToggle", canvas);
 		showFps.onValueChanged.AddListener(showFps.gameObject.AddComponent<ShowFpsSet>().SetLimit);
-		Obj<Toggle>("FPSModeToggle", canvas).gameObject.AddComponent<FPSModeLoader>();
-		Toggle trigger = Obj<Toggle>("TriggerModeToggle", canvas);
-		trigger.isOn = true;
-		trigger.gameObject.AddComponent<TriggerModeLoader>();
 
 		Slider look = Obj<Slider>("LookSensSlider", canvas);
 		look.onValueChanged.AddListener(look.gameObject.AddComponent<LookSensSet>().SetNewValue);

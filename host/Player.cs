@@ -1,8 +1,8 @@
 // Host builder part for scenes 1 and 2: the player with his knife and grenades (his guns and ammo come
 // from _SceneParameters), the weapon prefabs the scripts load, and near his start an ammo box, a gun to
-// pick ammo from, a wall to search (HitTheWall) and a closet to hide in (the batteries and their places
-// are host/Doors.cs's). Usable objects: a collider on the items layer (10) and a Description. The
-// player stands at the origin facing +z.
+// pick ammo from, a wall to search (HitTheWall) and a closet to hide in out of the enemies' sight (the
+// batteries and their places are host/Doors.cs's). Usable objects: a collider on the items layer (10) and
+// a Description. The player stands at the origin facing +z.
 using System.Reflection;
 using UnityEngine;
 
@@ -149,7 +149,7 @@ public static partial class Scenes
 		description.descriptionCode = descriptionCode;
 	}
 
-	/// <summary>Beside the start: an ammo box and a gun on the floor (left), a wall to search (ahead) and a closet (ahead left).</summary>
+	/// <summary>Beside the start: an ammo box and a gun on the floor (left), a wall to search (ahead) and a closet (behind).</summary>
 	static void PlayerSurroundings()
 	{
 		AmmoPickup box = Obj<AmmoPickup>("AmmoBox", null, 12);
@@ -166,7 +166,7 @@ public static partial class Scenes
 		wall.objCode = "SEARCHWALL";
 		wall.sprite = (Sprite)Resources.Load("Sprites/Objectives/Wall");
 
-		HideInCloset closet = Usable("Closet", new Vector3(-3, 0, 3), "CLOSET").AddComponent<HideInCloset>();
+		HideInCloset closet = Usable("Closet", new Vector3(3, 0, -8), "CLOSET").AddComponent<HideInCloset>();
 		closet.comeInAnimation = Clip("ComeIn", 1);
 		closet.comeOutAnimation = Clip("ComeOut", 1);
 		GameObject mesh = Obj("Mesh", closet.transform, 10);

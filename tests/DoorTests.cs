@@ -68,6 +68,7 @@ public class DoorTests
 		Assert.True(LevelControl.guiHolder.gameObject.activeSelf);
 		Assert.True(LevelControl.playerCamera.gameObject.activeSelf);
 		Assert.Equal(Find("IntroExit").transform.position, Player.transform.position);
+		Assert.True(Vector3.Angle(Vector3.up, Player.transform.up) < 1, "upright: " + Player.transform.eulerAngles);
 		Run(2.5f);
 		Assert.Equal(volume, MusicPlayer.aud.volume, 2);
 
@@ -218,24 +219,21 @@ public class DoorTests
 	}
 
 	[Fact]
-	public void BattleCamerasMoveOnToTheNextLiveOneAndToTheTopWhenTheOthersAreDead()
+	public void BattleCamerasMoveOnAfterTheirHoldTimeSkipADeadFighterAndGiveWayToTheTopCamera()
 	{
 		Level();
 		AiBattleControl battle = Find("BattleControl").GetComponent<AiBattleControl>();
 		GameObject[] cameras = battle.camerasInScene;
-		battle.SetAutoChange(true);
-		Run(10.1f);
+		Run(9.9f);
+		Assert.True(cameras[0].activeSelf);
+		Run(0.2f);
 		Assert.False(cameras[0].activeSelf);
 		Assert.True(cameras[1].activeSelf);
 		cameras[2].transform.root.SendMessage("Kill");
-		battle.GetRandomCamera();
-		Assert.True(cameras[0].activeSelf);
-		battle.GetRandomCamera();
-		battle.GetRandomCamera(); // the dead camera passed a second time
-		Assert.True(cameras[0].activeSelf);
-		Assert.Null(Find("TopCamera"));
+		Run(battle.cameraTime + 0.1f);
+		Assert.True(cameras[0].activeSelf); // the dead one's camera passed
 		cameras[1].transform.root.SendMessage("Kill");
-		battle.GetRandomCamera();
+		Run(battle.cameraTime + 0.1f);
 		Assert.True(Find("TopCamera"));
 		Assert.All(cameras, c => Assert.False(c.activeSelf));
 		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error"));

@@ -18,13 +18,13 @@ public class EnemyTests
 		return condition();
 	}
 
-	/// <summary>Scene 1 with only the named ones of the enemies and bot it starts with.</summary>
+	/// <summary>Scene 1 with only the named ones of the enemies it starts with awake.</summary>
 	static void Level(params string[] keep)
 	{
 		Engine.ResetPrefs();
 		Scenes.Load(1);
-		foreach (string name in new[] { "SupportStorm", "SquareHead", "SquareHeadBomber" })
-			if (!keep.Contains(name)) UnityEngine.Object.Destroy(Find(name));
+		foreach (string name in new[] { "SquareHead", "SecondSquareHead", "SquareHeadBomber" })
+			if (!keep.Contains(name)) Find(name).SetActive(false); // kept in the scene, as the battle cameras look for them
 		Engine.Frame();
 	}
 
@@ -39,7 +39,7 @@ public class EnemyTests
 		enemy.transform.Find("metarig/hips").GetComponent<DamageReciever>().GetDamage(new DamageParams(LevelControl.player.transform, enemy.transform.position, 10, damage));
 	}
 
-	static void NoErrors() { Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error")); }
+	static void NoErrors() { Assert.Empty(Engine.Log.Where(l => l.StartsWith("Error")).Distinct()); }
 
 	static string Action(GameObject enemy) { return enemy.GetComponent<SquareHead>().currentAction.Method.Name; }
 
@@ -94,25 +94,25 @@ public class EnemyTests
 	}
 
 	[Fact]
-	public void EachSupportBotShootsAnEnemyInView()
+	public void EachSupportBotBoughtInTheArenaShootsTheWavesEnemy()
 	{
-		Level("SupportStorm");
-		GameObject bomber = Spawn("Thug/SquareHeadBomber", new Vector3(2, 0, 8), 0);
-		bomber.SendMessage("makeEnemyWait"); // its back to the bot, standing
-		SupportBot bot = Find("SupportStorm").GetComponent<SupportBot>();
-		Assert.True(Until(() => bomber.GetComponent<MainDamageReciever>().health < 100, 10));
-		Assert.Same(bomber.transform, bot.targetObject);
-		Assert.Contains(bot.weaponSound, bot.GetComponent<AudioSource>().played);
-		NoErrors();
-		foreach (string unit in new[] { "SupportHeavy", "SupportSpecial" }) // the arena's store sells these
+		foreach (string unit in new[] { "Heavy", "Special", "Storm" })
 		{
+			Engine.ResetPrefs();
 			Scenes.Load(2);
+			Find("ArenaWaveGenerator").GetComponent<ArenaWaveGenerator>().wavePause = 0;
+			Engine.Frames(2);
+			Engine.Press("o");
 			Engine.Frame();
-			bot = ((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Support/" + unit), new Vector3(2, 0, -1), Quaternion.identity)).GetComponent<SupportBot>();
-			bomber = Spawn("Thug/SquareHeadBomber", new Vector3(2, 0, 8), 0);
-			bomber.SendMessage("makeEnemyWait");
-			Assert.True(Until(() => bomber.GetComponent<MainDamageReciever>().health < 100, 10), unit);
-			Assert.Same(bomber.transform, bot.targetObject);
+			ArenaTests.Click("SupportTab");
+			ArenaTests.Click("Buy" + unit);
+			Engine.Press("p");
+			Engine.Frame();
+			SupportBot bot = Find("Support" + unit + "(Clone)").GetComponent<SupportBot>();
+			Transform enemy = LevelControl.gameGui.levelControl.enemiesOnSector.Single();
+			Assert.True(Until(() => enemy.GetComponent<MainDamageReciever>().health < 100, 10), unit);
+			Assert.Same(enemy, bot.targetObject);
+			Assert.Contains(bot.weaponSound, bot.GetComponent<AudioSource>().played);
 			NoErrors();
 		}
 	}
@@ -162,28 +162,21 @@ public class EnemyTests
 	{
 		Level();
 		LevelControl level = LevelControl.gameGui.levelControl;
-		SawmillAutospawn sawmill = Find("SawmillAmbush").GetComponent<SawmillAutospawn>();
-		GameObject station = new GameObject("GasStation");
-		station.transform.position = new Vector3(0, 0, -20);
-		station.AddComponent<BoxCollider>().isTrigger = true;
-		GasStationAutospawn ambush = station.AddComponent<GasStationAutospawn>();
-		ambush.spawners = sawmill.spawners;
-		ambush.spawnListName = sawmill.spawnListName;
-		ambush.bossNameCode = "AMBUSH";
-		ambush.ambushTime = 20;
-		ambush.levelToLoad = 1;
-		Engine.Frame();
-		LevelControl.player.transform.position = station.transform.position;
+		GasStationAutospawn ambush = Find("GasStationAmbush").GetComponent<GasStationAutospawn>();
+		ambush.ambushTime = 10;
+		LevelControl.player.transform.position = ambush.transform.position;
 		Engine.Frame();
 		Assert.True(ambush.ambushStarted);
+		Assert.Equal(new[] { "SquareHead(Clone)", "SquareHead(Clone)" }, level.enemiesOnSector.Select(e => e.name));
 		Transform dead = level.enemiesOnSector[0];
 		dead.SendMessage("Kill");
 		Run(5.1f);
 		Assert.Equal(1, ambush.nextSpawnId);
 		Assert.False(dead.GetComponent<MainDamageReciever>().dead); // revived from the list
-		Assert.InRange(LevelControl.gameGui.bossHealth.fillAmount, 0.6f, 0.8f);
-		Run(15);
-		Assert.True(station == null); // the level to load was built anew
+		Assert.InRange(LevelControl.gameGui.bossHealth.fillAmount, 0.4f, 0.6f);
+		Assert.False(LevelControl.playerDamage.dead);
+		Run(5);
+		Assert.Equal(2, Application.loadedLevel);
 		NoErrors();
 	}
 

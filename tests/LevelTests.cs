@@ -94,20 +94,18 @@ public class LevelTests
 		Engine.Frame();
 		Assert.Equal(0, Gui.objectivesScroll.childCount);
 
-		// An AddObjective trigger adds its objective once; the wall ahead shows in the message bar and,
-		// searched, adds its pictured objective until the search ends.
-		BoxCollider zone = new GameObject("ObjectiveZone").AddComponent<BoxCollider>();
-		zone.isTrigger = true;
-		zone.transform.position = new Vector3(-4, 0, 0);
-		zone.gameObject.AddComponent<AddObjective>().objCode = "FINDEXIT";
+		// The objective zone on the way adds its objective once; the wall ahead shows in the message bar
+		// and, searched, adds its pictured objective until the search ends.
 		for (int i = 0; i < 2; i++)
 		{
-			LevelControl.player.transform.position = zone.transform.position;
-			Engine.Frames(2);
+			Engine.Hold("w");
+			Run(3);
+			Engine.Release("w");
 			LevelControl.player.transform.position = Vector3.zero;
 			Engine.Frame();
 		}
 		Assert.Equal(1, Gui.objectivesScroll.childCount);
+		Assert.Equal("Get through to the sawmill", Gui.objectivesScroll.GetChild(0).GetComponent<ObjectiveItem>().objectiveText.text);
 		NoteHelper.RemoveAllNotes();
 		LevelControl.player.transform.position = new Vector3(0, 0, 3);
 		Engine.Frame();
@@ -147,6 +145,15 @@ public class LevelTests
 		Key("escape");
 		Assert.False(Gui.pauseStatus);
 		Assert.Equal(1f, Time.timeScale);
+
+		Scenes.Load(1); // the saved modes come back on the next level's toggles and player
+		Engine.Frame();
+		Key("escape");
+		GameObject.Find("SettingsButton").GetComponent<Button>().onClick.Invoke();
+		Engine.Frame();
+		Assert.False(GameObject.Find("TriggerToggle").GetComponent<Toggle>().isOn);
+		Assert.True(GameObject.Find("FPSToggle").GetComponent<Toggle>().isOn);
+		Assert.True(LevelControl.playerStateMachine.motion.fpsMode);
 	}
 
 	[Fact]

@@ -1,4 +1,4 @@
-// Job 1 (the main menu's settings) and job 20 (grass), run through the host's scene builder and frames.
+// Job 1 (the main menu's settings) and job 20 (scene 1's grass), run through the host's scene builder and frames.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -27,8 +27,6 @@ public class MenuTests
 		Control<Toggle>("QualityToggle").isOn = false;
 		Control<Toggle>("LimFPSToggle").isOn = true;
 		Control<Toggle>("ShowFPSToggle").isOn = true;
-		PlayerPrefs.SetInt("fpsmode", 1);
-		PlayerPrefs.SetInt("triggermode", 0);
 		Dropdown lang = Control<Dropdown>("LanguageDropdown");
 		lang.value = 1;
 		Assert.Equal("Russian", PlayerPrefs.GetString("Language"));
@@ -46,8 +44,6 @@ public class MenuTests
 		Assert.Equal(40, PlayerPrefs.GetInt("LimFPS"));
 		Assert.True(Control<Toggle>("ShowFPSToggle").isOn);
 		Assert.Matches(@"ms \(\d+ fps\)", GUI.labels.Single());
-		Assert.True(Control<Toggle>("FPSModeToggle").isOn);
-		Assert.False(Control<Toggle>("TriggerModeToggle").isOn);
 		Assert.Equal(1, Control<Dropdown>("LanguageDropdown").value);
 		Assert.Equal("ver: 1.0", Control<Text>("VersionText").text);
 		Assert.Null(GameObject.Find("TouchControlsText")); // Android only
@@ -86,28 +82,23 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void GrassPlantsFourVerticesAndSixIndicesABladeOnTheTerrainHeight()
+	public void TheLevelsGrassPlantsFourVerticesAndSixIndicesABladeOnTheTerrain()
 	{
-		Fresh();
-		GameObject ground = Scenes.Obj("Terrain");
-		ground.transform.position = new Vector3(10, 2, 0);
-		ground.AddComponent<Terrain>().terrainData = new TerrainData { size = new Vector3(40, 10, 20), height = (x, z) => 0.1f * x + 0.2f * z };
-		Scenes.Obj<Camera>("Camera").tag = "MainCamera";
-		Grass grass = Scenes.Obj<Grass>("Grass");
-		grass.material = new Material();
-		grass.BladesCount = 25;
-		grass.size = new Vector2(1, 2);
+		Engine.ResetPrefs();
+		Scenes.Load(1);
 		Engine.Frames(2);
-
+		Grass grass = GameObject.Find("Grass").GetComponent<Grass>();
 		Mesh mesh = grass.GetComponent<MeshFilter>().mesh;
-		Assert.Equal(100, mesh.vertices.Length);
-		Assert.Equal(150, mesh.triangles.Length);
-		Assert.All(mesh.triangles, i => Assert.InRange(i, 0, 99));
-		for (int b = 0; b < 100; b += 4)
+		Vector3 size = Terrain.activeTerrain.terrainData.size;
+		Assert.Equal(grass.BladesCount * 4, mesh.vertices.Length);
+		Assert.Equal(grass.BladesCount * 6, mesh.triangles.Length);
+		Assert.All(mesh.triangles, i => Assert.InRange(i, 0, mesh.vertices.Length - 1));
+		for (int b = 0; b < mesh.vertices.Length; b += 4)
 		{
 			Vector3 v = mesh.vertices[b];
 			Assert.True(mesh.vertices.Skip(b).Take(4).All(w => w.Equals(v)));
-			Assert.Equal(Terrain.activeTerrain.SampleHeight(v), v.y, 4);
+			Assert.True(v.x >= 0 && v.x <= size.x && v.z >= 0 && v.z <= size.z);
+			Assert.Equal(Terrain.activeTerrain.SampleHeight(grass.transform.position + v), v.y, 4);
 		}
 		Assert.Same(grass.material, grass.GetComponent<Renderer>().material);
 		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error"));

@@ -244,11 +244,12 @@ public class PlayerTests
 	{
 		Level();
 		HideInCloset closet = GameObject.Find("Closet").GetComponent<HideInCloset>();
-		player.position = new Vector3(-3, 0, 1.8f);
+		player.position = closet.transform.position - new Vector3(0, 0, 1.2f);
 		Engine.Frames(2);
 		Engine.Press("f");
 		Engine.Frames(70);
 		Assert.True(closet.occupied && state.semiLockedState && !state.charMot.canControl);
+		Assert.Equal("Untagged", player.tag); // hidden: no enemy sees the closet
 		Engine.Press("f");
 		Engine.Frames(70);
 		Assert.False(closet.occupied || state.semiLockedState || state.lockedState);
