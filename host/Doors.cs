@@ -162,7 +162,7 @@ public static partial class Scenes
 		// Job 19: cameras on three fighters of host/Enemies.cs, who stay where they fall, and the top camera.
 		AiBattleControl battle = Obj<AiBattleControl>("BattleControl");
 		battle.camerasInScene = new GameObject[3];
-		string[] fighters = { "SquareHead", "SquareHeadBomber", "SecondSquareHead" };
+		string[] fighters = { "SquareHead", "SecondSquareHead", "SquareHeadBomber" };
 		for (int i = 0; i < 3; i++)
 		{
 			battle.camerasInScene[i] = Obj<Camera>("BattleCamera", GameObject.Find(fighters[i]).transform).gameObject;

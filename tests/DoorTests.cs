@@ -229,14 +229,21 @@ public class DoorTests
 		Run(0.2f);
 		Assert.False(cameras[0].activeSelf);
 		Assert.True(cameras[1].activeSelf);
-		cameras[2].transform.root.SendMessage("Kill");
+		Fall(cameras[2]);
 		Run(battle.cameraTime + 0.1f);
 		Assert.True(cameras[0].activeSelf); // the dead one's camera passed
-		cameras[1].transform.root.SendMessage("Kill");
+		Fall(cameras[1]);
 		Run(battle.cameraTime + 0.1f);
 		Assert.True(Find("TopCamera"));
 		Assert.All(cameras, c => Assert.False(c.activeSelf));
 		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error"));
+	}
+
+	/// <summary>The camera's fighter dies out of the others' earshot (a death startles those near, who may fight on).</summary>
+	static void Fall(GameObject camera)
+	{
+		camera.transform.root.position += new Vector3(0, 0, 100);
+		camera.transform.root.SendMessage("Kill");
 	}
 
 	static string[] Objectives()
