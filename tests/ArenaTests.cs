@@ -13,7 +13,7 @@ public class ArenaTests
 	static ArenaWaveGenerator Waves { get { return GameObject.Find("ArenaWaveGenerator").GetComponent<ArenaWaveGenerator>(); } }
 
 	/// <summary>Scene 2 with the wave pause cut to nothing, or with no waves (the bots are the test's).</summary>
-	static void Arena(bool waves)
+	internal static void Arena(bool waves)
 	{
 		Scenes.Load(2);
 		Waves.wavePause = 0;
@@ -39,6 +39,17 @@ public class ArenaTests
 	internal static void Click(string button)
 	{
 		GameObject.Find(button).GetComponent<Button>().onClick.Invoke();
+		Engine.Frame();
+	}
+
+	/// <summary>Opens the store, clicks the tab or weapon slot, then the item's buy button, and closes the store.</summary>
+	internal static void Buy(string tabOrSlot, string item)
+	{
+		Engine.Press("o");
+		Engine.Frame();
+		Click(tabOrSlot);
+		Click("Buy" + item);
+		Engine.Press("p");
 		Engine.Frame();
 	}
 

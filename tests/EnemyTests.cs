@@ -99,15 +99,9 @@ public class EnemyTests
 		foreach (string unit in new[] { "Heavy", "Special", "Storm" })
 		{
 			Engine.ResetPrefs();
-			Scenes.Load(2);
-			Find("ArenaWaveGenerator").GetComponent<ArenaWaveGenerator>().wavePause = 0;
-			Engine.Frames(2);
-			Engine.Press("o");
+			ArenaTests.Arena(true);
 			Engine.Frame();
-			ArenaTests.Click("SupportTab");
-			ArenaTests.Click("Buy" + unit);
-			Engine.Press("p");
-			Engine.Frame();
+			ArenaTests.Buy("SupportTab", unit);
 			SupportBot bot = Find("Support" + unit + "(Clone)").GetComponent<SupportBot>();
 			Transform enemy = LevelControl.gameGui.levelControl.enemiesOnSector.Single();
 			Assert.True(Until(() => enemy.GetComponent<MainDamageReciever>().health < 100, 10), unit);

@@ -89,7 +89,8 @@ public class MenuTests
 		Engine.Frames(2);
 		Grass grass = GameObject.Find("Grass").GetComponent<Grass>();
 		Mesh mesh = grass.GetComponent<MeshFilter>().mesh;
-		Vector3 size = Terrain.activeTerrain.terrainData.size;
+		Terrain ground = Terrain.activeTerrain;
+		Vector3 size = ground.terrainData.size;
 		Assert.Equal(grass.BladesCount * 4, mesh.vertices.Length);
 		Assert.Equal(grass.BladesCount * 6, mesh.triangles.Length);
 		Assert.All(mesh.triangles, i => Assert.InRange(i, 0, mesh.vertices.Length - 1));
@@ -98,7 +99,7 @@ public class MenuTests
 			Vector3 v = mesh.vertices[b];
 			Assert.True(mesh.vertices.Skip(b).Take(4).All(w => w.Equals(v)));
 			Assert.True(v.x >= 0 && v.x <= size.x && v.z >= 0 && v.z <= size.z);
-			Assert.Equal(Terrain.activeTerrain.SampleHeight(grass.transform.position + v), v.y, 4);
+			Assert.Equal(ground.SampleHeight(grass.transform.position + v), v.y, 4);
 		}
 		Assert.Same(grass.material, grass.GetComponent<Renderer>().material);
 		Assert.DoesNotContain(Engine.Log, l => l.StartsWith("Error"));

@@ -115,23 +115,11 @@ public class PlayerTests
 	static void Arena()
 	{
 		Engine.ResetPrefs();
-		Scenes.Load(2);
-		GameObject.Find("ArenaWaveGenerator").GetComponent<ArenaWaveGenerator>().enabled = false;
-		Engine.Frames(2);
+		ArenaTests.Arena(false);
+		Engine.Frame();
 		weapons = LevelControl.playerWeapon;
 		state = LevelControl.playerStateMachine;
 		player = LevelControl.player.transform;
-	}
-
-	/// <summary>Opens the store, buys the weapon into the slot and closes the store, as a player clicks.</summary>
-	static void Buy(string slot, string weapon)
-	{
-		Engine.Press("o");
-		Engine.Frame();
-		ArenaTests.Click(slot);
-		ArenaTests.Click("Buy" + weapon);
-		Engine.Press("p");
-		Engine.Frame();
 	}
 
 	[Fact]
@@ -147,7 +135,7 @@ public class PlayerTests
 		{
 			string name = scripts[i];
 			weapons.mm42 = weapons.bullets = weapons.shells = 4;
-			Buy(i == 0 ? "WeaponSlot1" : "WeaponSlot2", labels[i]); // the USP is bought back once the Colt takes its slot
+			ArenaTests.Buy(i == 0 ? "WeaponSlot1" : "WeaponSlot2", labels[i]); // the USP is bought back once the Colt takes its slot
 			Component gun = weapons.weapons[weapons.currentWeapon].GetComponent(name);
 			Assert.NotNull(gun);
 			Engine.Press("joystick button 9"); // the view back level after the last gun's recoil
@@ -375,14 +363,9 @@ public class PlayerTests
 	public void TheRiflesReserveIsCappedByTheAutomaticMaximumNotThePistolOne()
 	{
 		Arena();
-		Engine.Press("o");
-		Engine.Frame();
-		ArenaTests.Click("AmmoTab");
-		ArenaTests.Click("BuySMG");
-		Engine.Press("p");
-		Engine.Frame();
+		ArenaTests.Buy("AmmoTab", "SMG");
 		Assert.Equal(90, weapons.bullets);
-		Buy("WeaponSlot2", "ScarL");
+		ArenaTests.Buy("WeaponSlot2", "ScarL");
 		Assert.Equal(60, weapons.weapons[2].GetComponent<ScarL>().totalBulletsOfType); // over the pistol maximum of 40
 		Assert.Equal(40, weapons.maximumBullets.pistolBullets);
 	}
