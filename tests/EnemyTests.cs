@@ -19,7 +19,7 @@ public class EnemyTests
 	}
 
 	/// <summary>Scene 1 with only the named ones of the enemies it starts with awake.</summary>
-	static void Level(params string[] keep)
+	internal static void Level(params string[] keep)
 	{
 		Engine.ResetPrefs();
 		Scenes.Load(1);

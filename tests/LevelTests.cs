@@ -76,7 +76,7 @@ public class LevelTests
 	[Fact]
 	public void ObjectivesComeOnceFromTriggersAndTheSearchedWallAndGoWhenRemovedOrDone()
 	{
-		Level();
+		EnemyTests.Level(); // the bomber on patrol would see the player walk and blow up on him
 		for (int i = 0; i < 2; i++)
 		{
 			LevelControl.player.transform.position = GameObject.Find("InfoTrigger").transform.position;

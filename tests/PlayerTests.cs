@@ -11,11 +11,11 @@ public class PlayerTests
 	static PlayerStateMachine state;
 	static Transform player;
 
+	/// <summary>Scene 1 with the enemies it starts with asleep: none hears the shots or sees the player.</summary>
 	static void Level()
 	{
-		Engine.ResetPrefs();
-		Scenes.Load(1);
-		Engine.Frames(2);
+		EnemyTests.Level();
+		Engine.Frame();
 		weapons = LevelControl.playerWeapon;
 		state = LevelControl.playerStateMachine;
 		player = LevelControl.player.transform;
