@@ -70,7 +70,7 @@ public class AiBattleControl : MonoBehaviour {
 			// Counts the dead cameras passed since the last live one.
 			deadCameras++;
 			// Switches to the top camera once one less than the total has been found dead.
-			if (deadCameras == camerasInScene.Length - 1) {
+			if (deadCameras >= camerasInScene.Length - 1) {
 				SetTopCamera();
 			}
 			else {

@@ -223,6 +223,8 @@ public class AnimationController : MonoBehaviour
 		// Yaw change since the last Free call, in degrees. Example: a 5 degree turn at speed 4
 		// gives 5/20*4 = 1, which is full tilt. The clamp keeps it within -1..1.
 		this.tilt = this.transform.eulerAngles.y - this.lastEulerAnglesY;
+		// A turn through north wraps by 360 degrees; this brings it back into -180..180.
+		this.tilt = (this.tilt + 540) % 360 - 180;
 		this.tilt = Mathf.Clamp(this.tilt / 20 * this.horizontalVelocity.magnitude, -1, 1);
 		this.thisAnimation.Blend("TiltRight", -this.tilt, 0.1f);
 		this.thisAnimation.Blend("TiltLeft", this.tilt, 0.1f);

@@ -173,7 +173,7 @@ public class ArenaBot :MonoBehaviour {
         if(horizontalVelocity.magnitude > walkSpeed + 0.1f) {
             // Playback rate scales with actual speed; at runSpeed 4 and velocity 2 the run clip
             // plays at 0.5 times the correction.
-            thisAnimation[runAnimation.name].speed = horizontalVelocity.magnitude / runSpeed * animationSpeedcorrection;
+            thisAnimation[runAnimation.name].speed = horizontalVelocity.magnitude / runSpeed * runAnimationSpeedcorrection;
             // Run weight is velocity over runSpeed, so it reaches 1 only at full runSpeed.
             thisAnimation.Blend(runAnimation.name, horizontalVelocity.magnitude * ( 1 / runSpeed), 0.2f);
             thisAnimation.Blend(walkAnimation.name, 0, 0.4f);
@@ -185,7 +185,7 @@ public class ArenaBot :MonoBehaviour {
             }
         } else if(horizontalVelocity.magnitude > 0.1f) {
             // A walkSpeed of 0 divides by zero here, so walkSpeed must stay positive.
-            thisAnimation[walkAnimation.name].speed = horizontalVelocity.magnitude / walkSpeed * 1.5f * runAnimationSpeedcorrection;
+            thisAnimation[walkAnimation.name].speed = horizontalVelocity.magnitude / walkSpeed * 1.5f * animationSpeedcorrection;
             thisAnimation.Blend(walkAnimation.name, 1, 0.5f);
             thisAnimation.Blend(runAnimation.name, 0, 0.2f);
             if (soundManager) {
@@ -224,6 +224,7 @@ public class ArenaBot :MonoBehaviour {
                 navAgent.enabled = true;
                 navAgent.Resume();
                 ReviveAnimations();
+                Follow();
             }
         }
     }
@@ -249,6 +250,7 @@ public class ArenaBot :MonoBehaviour {
                 navAgent.enabled = true;
                 navAgent.Resume();
                 ReviveAnimations();
+                Follow();
             }
         }
     }

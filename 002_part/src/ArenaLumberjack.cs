@@ -82,16 +82,16 @@ public class ArenaLumberjack : ArenaBot {
         soundManager.MeleeGuyJumpAttack();
         thisAnimation.CrossFade(jumpAttackAnimation.name, 0.1f);
         currentAction = AttackingInAir;
-        lastMoveTimer.Reset();
+        lastActionTimer.Reset();
     }
 
     public virtual void AttackingInAir() {
         navAgent.Move(transform.forward * 5 * Time.deltaTime);
         RotateToTarget();
-        if (!damageDone && lastMoveTimer.Seconds() > thisAnimation[jumpAttackAnimation.name].length * 0.7f) {
+        if (!damageDone && lastActionTimer.Seconds() > thisAnimation[jumpAttackAnimation.name].length * 0.7f) {
             HurtTarget ();
             damageDone = true;
-        } else if (lastMoveTimer.Seconds() > thisAnimation[jumpAttackAnimation.name].length) {
+        } else if (lastActionTimer.Seconds() > thisAnimation[jumpAttackAnimation.name].length) {
             navAgent.Resume();
             Follow();
             // Attack range returns to the calm value after the jump so the next attack needs close

@@ -681,7 +681,7 @@ public class AIHelper
 		// fails.
 		tempPatrolPointArray = new Transform[patrolPoints.transform.childCount - 1];
 		int i;
-		for(i = 0;i < patrolPoints.transform.childCount - 1;i ++)
+		for(i = 0;i < patrolPoints.transform.childCount && counter < tempPatrolPointArray.Length;i ++)
 		{
 			if(currentPoint != patrolPoints.transform.GetChild(i))
 			{
@@ -689,7 +689,7 @@ public class AIHelper
 				counter++;
 			}
 		}
-		return tempPatrolPointArray[UnityEngine.Random.Range(0,tempPatrolPointArray.Length - 1)];
+		return tempPatrolPointArray[UnityEngine.Random.Range(0,tempPatrolPointArray.Length)];
 	}
 
 	public static Transform GetNextPatrolPoint (GameObject patrolPoints, Transform ai)

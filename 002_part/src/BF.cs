@@ -165,8 +165,7 @@ public class Battery : UnityEngine.MonoBehaviour {
 	public virtual void AttachBattery () {
 		this.transform.SetParent(this.weaponController.handTransform);
 		this.transform.localPosition = UnityEngine.Vector3.zero;
-		// This is an all-zero quaternion, not Quaternion.identity.
-		this.transform.rotation = new UnityEngine.Quaternion(0, 0, 0, 0);
+		this.transform.rotation = UnityEngine.Quaternion.identity;
 	}
 	
 	public virtual void PutDownAction () {
@@ -305,6 +304,7 @@ public class Battery : UnityEngine.MonoBehaviour {
 					// an install, picking the battery up again first sends "Uninstall" to the same
 					// place.
 					this.batteryAtPlace = true;
+					this.dropAction = false;
 					weaponController.state.inGameGui.SetMessageText(this.installDescr);
 					this.interactObject = this.nearestCollider.gameObject;
 					this.allowAction = true;
@@ -614,6 +614,7 @@ public class AISoundManager : SoundManager {
 	public virtual void OnDestroy () {
 		if ((bool)(this.visualSteps)) {
 			UnityEngine.Object.Destroy(this.visualSteps.gameObject);
+			UnityEngine.Object.Destroy(this.stepMaterial);
 		}
 	}
 	

@@ -30,15 +30,16 @@ public class CutsceneEffects : MonoBehaviour {
 	/// Shows one actor's muzzle flash at a random roll and hides it after 0.05 s.
 	/// </summary>
 	public virtual void TurnLightOn (int i) {
-		// Cancels a pending hide so a rapid second shot keeps its own 0.05 s window.
+		// Cancels a pending hide, hiding that flash now, so a rapid second shot keeps its own 0.05 s
+		// window.
 		CancelInvoke ();
+		TurnLightOff ();
 		actorMuzzles[i].muzzleRenderer.enabled = true;
 		actorMuzzles[i].muzzleLight.enabled = true;
 		int rnd = UnityEngine.Random.Range (0, 360);
 		Vector3 angles = actorMuzzles[i].muzzleRenderer.transform.localEulerAngles;
 		angles.z = (float) rnd;
 		actorMuzzles[i].muzzleRenderer.transform.localEulerAngles = angles;
-		// Only the latest actor is turned off, so an earlier flash interrupted here stays on.
 		lastActor = i;
 		Invoke ("TurnLightOff", 0.05f);
 	}

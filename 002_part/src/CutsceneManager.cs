@@ -171,6 +171,7 @@ public class CutsceneManager : MonoBehaviour {
 			blackScreen.color = col;
 		}
 		else {
+			blackScreen.color = new Color(blackScreen.color.r, blackScreen.color.g, blackScreen.color.b, to);
 			updateFading = false;
 		}
 	}

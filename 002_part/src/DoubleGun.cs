@@ -201,9 +201,7 @@ public class DoubleGun : MonoBehaviour
 			// lastShotTime at -10, the first shot is never held back.
 			if (!(num <= fireRate)) {
 				for (int i = 0; directions.Length > i; i++) {
-					// The ray length is damage (50), not maxDistance, so changing damage also
-					// changes reach.
-					if (!Physics.Raycast(playerCam.transform.position, directions[i], out hit, damage, ignoreWpSplitter)) {
+					if (!Physics.Raycast(playerCam.transform.position, directions[i], out hit, maxDistance, ignoreWpSplitter)) {
 						continue;
 					}
 					damageRec = ((Component)hit.collider).gameObject.GetComponent<DamageReciever>();

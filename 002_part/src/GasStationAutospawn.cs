@@ -162,8 +162,10 @@ public void PlaceNewEnemyFromList()
     }
     else
     {
-        // The new enemy is made before the old one is destroyed, so the slot is never left empty.
+        // The new enemy is made before the old one is destroyed, so the slot is never left empty;
+        // an entry with no prefab leaves the slot as it is.
         Transform newEn = GenerateNewEnemy (sp);
+        if (!newEn) return;
         Destroy (levelControl.enemiesOnSector[curD1].gameObject);
         levelControl.enemiesOnSector[curD1] = newEn;
         newEn.SendMessage ("makeEnemyRun");

@@ -259,6 +259,7 @@ public class Michrutka : UnityEngine.MonoBehaviour
     {
         this.lastActionTimer.Reset();
         this.navAgent.enabled = true;
+        this.navAgent.speed = this.walkSpeed;
         // A random child of the nearest patrol group is chosen. The integer Range never returns
         // childCount.
         this.targetObject = this.patrolPoints.transform.GetChild(

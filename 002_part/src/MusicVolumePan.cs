@@ -20,12 +20,11 @@ public void Start()
     else thisSlider.value = PlayerPrefs.GetFloat ("MusicVolume");
 }
 /// <summary>
-/// Sets AudioListener.volume, the same global value GlobalVolumePan sets, and saves it under
-/// MusicVolume.
+/// Sets the music source's volume, when one plays, and saves it under MusicVolume.
 /// </summary>
 public void SetNewVolume(float vol)
 {
-    AudioListener.volume = vol;
+    if (MusicPlayer.aud) MusicPlayer.aud.volume = vol;
     PlayerPrefs.SetFloat ("MusicVolume",vol);
 }
 }

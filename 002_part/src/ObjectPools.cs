@@ -152,11 +152,11 @@ public class ObjectPools : MonoBehaviour
 		}
 		if (id == 4)
 		{
-			this.DropWeaponId(this.spas12s, pos, id);
+			this.DropWeaponId(this.doubleGuns, pos, id);
 		}
 		if (id == 5)
 		{
-			this.DropWeaponId(this.doubleGuns, pos, id);
+			this.DropWeaponId(this.spas12s, pos, id);
 		}
 		if (id == 9)
 		{

@@ -280,11 +280,12 @@ public class PlayerStateMachine : MonoBehaviour
 	
 	
 	/// <summary>
-	/// Can't throw while aimed, so callers run CameraDisaim first, as the "g" key release does.
+	/// Can't throw while aimed, so callers run CameraDisaim first, as the "g" key release does, nor
+	/// while another action holds the lock.
 	/// </summary>
 	public void GrenadeDisaim ()//grenade throw action
 	{
-		if (!aimed) {
+		if (!aimed && !lockedState) {
 			
 			LockState ();//blocking all other action untill throw end
 			
@@ -503,11 +504,12 @@ public class PlayerStateMachine : MonoBehaviour
 	
 
 	/// <summary>
-	/// Disables joystick, animation, weapons and this component for good; nothing here turns them
-	/// back on.
+	/// Cancels the action callbacks still pending and disables joystick, animation, weapons and this
+	/// component for good; nothing here turns them back on.
 	/// </summary>
 	public void KillMain ()
 	{
+		CancelInvoke ();
 		joystick.enabled = false;
 		charMot.canControl = false;
 		aniCont.enabled = false;

@@ -152,8 +152,8 @@ public void PlaceNewEnemyFromList()
     else
     {
         Transform newEn = GenerateNewEnemy (sp);
-        // Unlike GasStationAutospawn, this messages newEn before checking the slot, so a null from
-        // GenerateNewEnemy fails here first.
+        // An entry with no prefab leaves the slot as it is.
+        if (!newEn) return;
         newEn.SendMessage ("makeEnemyRun");
         Destroy (levelControl.enemiesOnSector[curD1].gameObject);
         levelControl.enemiesOnSector[curD1] = newEn;

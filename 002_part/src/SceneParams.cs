@@ -80,7 +80,7 @@ public class SceneParams : MonoBehaviour
 		{
 			Debug.LogError("Scene name doesn't exist. Scene can't be played");
 		}
-		if (this.sectorModules.Length == 0 || this.sectorModules[0].gameObject == null)
+		if (this.sectorModules.Length == 0 || this.sectorModules[0] == null)
 		{
 			Debug.LogError("Scene sectors doesn't setup well. Scene can't be played");
 		}

@@ -291,6 +291,7 @@ Transform shooter)
 		audioSrc.PlayOneShot(getHitSounds[UnityEngine.Random.Range(0, getHitSounds.Length)]);
 		}
 		lastActionTimer.Reset();
+		completelyCalm = false;
 		currentAction = GettingHit;
 		if (navAgent.enabled)
 		{

@@ -296,7 +296,7 @@ public class SquareHeadBomber : MonoBehaviour {
 	public virtual void GetHit (Transform shooter) {
 		if (mainDamageRec.dead) return;
 		lastActionTimer.Reset();
-		
+		completelyCalm = false;
 		currentAction = GettingHit;
 		
 		if (navAgent.enabled) navAgent.Stop ();

@@ -194,15 +194,17 @@ public class SupportBot : MonoBehaviour
 		float angleV = Vector3.Angle(horizontalVelocity, transform.forward);
 		float angleH = Vector3.Angle(horizontalVelocity, transform.right);
 		// Example: walkSpeed 1 and runSpeed 4 at speed 3 gives run weight 0.75 and playback 0.75
-		// times animationSpeedcorrection.
+		// times runAnimationSpeedcorrection.
 		if (horizontalVelocity.magnitude > walkSpeed + 0.1f) {
-			thisAnimation[runAnimation.name].speed = horizontalVelocity.magnitude / runSpeed * animationSpeedcorrection;
+			thisAnimation[runAnimation.name].speed = horizontalVelocity.magnitude / runSpeed * runAnimationSpeedcorrection;
 			thisAnimation.Blend(runAnimation.name, horizontalVelocity.magnitude * (1 / runSpeed), 0.2f);
 			thisAnimation.Blend(walkAnimation.name, 0, 0.4f);
+			if (soundManager) soundManager.autoplaySteps = true;
 		} else if (horizontalVelocity.magnitude > 0.2f) {
-			thisAnimation[walkAnimation.name].speed = horizontalVelocity.magnitude / walkSpeed * 1.5f * runAnimationSpeedcorrection;
+			thisAnimation[walkAnimation.name].speed = horizontalVelocity.magnitude / walkSpeed * 1.5f * animationSpeedcorrection;
 			thisAnimation.Blend(walkAnimation.name, 1, 0.5f);
 			thisAnimation.Blend(runAnimation.name, 0, 0.2f);
+			if (soundManager) soundManager.autoplaySteps = true;
 		} else {
 			if (soundManager) soundManager.autoplaySteps = false;
 			thisAnimation.Blend(runAnimation.name, 0, 0.2f);

@@ -24,12 +24,12 @@ public void OnTriggerStay(Collider col)
     {
         NavMeshAgent root = col.transform.root.gameObject.GetComponent<NavMeshAgent>();
         bool rootEnabled = root.isActiveAndEnabled;
-        // When active, the agent is switched off around the velocity change and turned back on.
+        // When active, the agent is switched off and back on, then pushed.
         if (rootEnabled==true)
         {
             root.enabled = false;
-            root.velocity += -transform.right * Time.deltaTime * TrackScroller.currentSpeed * 1.5f;
             root.enabled = true;
+            root.velocity += -transform.right * Time.deltaTime * TrackScroller.currentSpeed * 1.5f;
         }
         else if (rootEnabled==false)
             root.velocity += -transform.right * Time.deltaTime * TrackScroller.currentSpeed * 1.5f;

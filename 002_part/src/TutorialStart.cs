@@ -11,10 +11,10 @@ public class TutorialStart : MonoBehaviour
 
     public virtual void OnTriggerEnter( Collider col )
     {
-        tutorial.StartFirstSlide();
-
         if ( col.gameObject.layer != 8 )
             return;
+
+        tutorial.StartFirstSlide();
 
         ( (Collider) gameObject.GetComponent( typeof(Collider) ) ).enabled = false;
 

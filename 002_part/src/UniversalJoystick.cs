@@ -236,10 +236,6 @@ public partial class UniversalJoystick : MonoBehaviour
 	public void CalculateJoystickData ()
 	{
 		
-		// Dead sets zero here, but the lines below overwrite it from the button position.
-		if (state.damage.dead == true)//zero values if player dead
-			joystickData = new Vector2 (0, 0);
-		
 		//we need the direction from frame center to joystickButton center
 		float x = (buttonCenter.x - frameCenter.x) / joystickHalfsize;
 		float y = (buttonCenter.y - frameCenter.y) / joystickHalfsize;
@@ -250,6 +246,8 @@ public partial class UniversalJoystick : MonoBehaviour
 		// Scaled by 1.5, so each axis reaches ±1.5. Alpha goes negative past magnitude 1, so the
 		// knob fades as it is pushed.
 		joystickData = new Vector2 (x * 1.5f, y * 1.5f);
+		if (state.damage.dead == true)//zero values if player dead
+			joystickData = new Vector2 (0, 0);
 		
 		float alpha = 1 - joystickData.magnitude;
 		
