@@ -225,4 +225,29 @@ public class ArenaTests
 		zil.SendMessage("FrontStab", LevelControl.player.transform);
 		Assert.True(zil.mainDamageRec.dead);
 	}
+
+	[Fact]
+	public void ABotAStabLeavesAliveFollowsAgainAndHitsDoNotHoldTheLumberjacksJump()
+	{
+		Engine.ResetPrefs();
+		Arena(false);
+		ArenaBot slave = Spawn("Slave", 8);
+		var jack = (ArenaLumberjack)Spawn("ArenaLumberjack", 4.9f, 90);
+		Engine.Frame();
+		slave.stabReaction = StabReactions.FrontOnly;
+		slave.SendMessage("BackStab", LevelControl.player.transform);
+		Hit(jack, 30);
+		for (int i = 0; i < 50; i++)
+		{
+			Engine.Frame();
+			Hit(jack, 0.5f); // each frame of the jump
+		}
+		Assert.True(LevelControl.playerDamage.health < 100, "the jump lands");
+		Assert.Equal("Following", slave.currentAction.Method.Name);
+		slave.stabReaction = StabReactions.BackOnly;
+		slave.SendMessage("FrontStab", LevelControl.player.transform);
+		Engine.Frames(50);
+		Assert.False(slave.mainDamageRec.dead);
+		Assert.Equal("Following", slave.currentAction.Method.Name);
+	}
 }

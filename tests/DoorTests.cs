@@ -145,6 +145,10 @@ public class DoorTests
 		Level();
 		WeaponController weapons = LevelControl.playerWeapon;
 		Transform aim = Find("Tutorial").transform.Find("AimWalkSlide");
+		GameObject enemy = (GameObject)Object.Instantiate(Resources.Load("Prefabs/Enemies/Neutral/SquareHead"), Find("TutorialStart").transform.position, Quaternion.identity);
+		Engine.Frame();
+		Assert.True(LevelControl.allowPause); // not started by an enemy
+		Object.Destroy(enemy);
 		Walk("TutorialStart");
 		Assert.False(weapons.weapons[weapons.currentWeapon].gameObject.activeSelf);
 		Assert.Equal(75, LevelControl.playerDamage.health);
@@ -232,6 +236,9 @@ public class DoorTests
 		Fall(cameras[2]);
 		Run(battle.cameraTime + 0.1f);
 		Assert.True(cameras[0].activeSelf); // the dead one's camera passed
+		Run(battle.cameraTime + 0.1f);
+		Run(battle.cameraTime + 0.1f);
+		Assert.True(cameras[0].activeSelf); // passed again: the count starts over at each live camera
 		Fall(cameras[1]);
 		Run(battle.cameraTime + 0.1f);
 		Assert.True(Find("TopCamera"));

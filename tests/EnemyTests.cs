@@ -104,9 +104,11 @@ public class EnemyTests
 			ArenaTests.Buy("SupportTab", unit);
 			SupportBot bot = Find("Support" + unit + "(Clone)").GetComponent<SupportBot>();
 			Transform enemy = LevelControl.gameGui.levelControl.enemiesOnSector.Single();
+			LevelControl.player.transform.position = new Vector3(0, 0, -14); // the bot walks after him
 			Assert.True(Until(() => enemy.GetComponent<MainDamageReciever>().health < 100, 10), unit);
 			Assert.Same(enemy, bot.targetObject);
 			Assert.Contains(bot.weaponSound, bot.GetComponent<AudioSource>().played);
+			Assert.Contains(bot.GetComponent<AudioSource>().played, c => bot.soundManager.steps.Contains(c));
 			NoErrors();
 		}
 	}
@@ -168,6 +170,12 @@ public class EnemyTests
 		Assert.Equal(1, ambush.nextSpawnId);
 		Assert.False(dead.GetComponent<MainDamageReciever>().dead); // revived from the list
 		Assert.InRange(LevelControl.gameGui.bossHealth.fillAmount, 0.4f, 0.6f);
+		ambush.ambushTime = 15;
+		ambush.spawnList[1] = ""; // a list's empty last line
+		level.enemiesOnSector[1].SendMessage("Kill");
+		Run(5.1f);
+		Assert.Equal(2, ambush.nextSpawnId);
+		Assert.True(level.enemiesOnSector[1].GetComponent<MainDamageReciever>().dead);
 		Assert.False(LevelControl.playerDamage.dead);
 		Run(5);
 		Assert.Equal(2, Application.loadedLevel);
@@ -183,6 +191,8 @@ public class EnemyTests
 		GameObject hips = head.transform.Find("metarig/hips").gameObject;
 		Hurt(head, 40);
 		Assert.Equal("GettingHit", Action(head));
+		LevelControl.playerWeapon.LoudSphere(20, 2);
+		Assert.Equal("GettingHit", Action(head)); // no longer calm: a noise doesn't startle it
 		Hurt(head, 80);
 		Hurt(head, 80);
 		Assert.Equal(-20, health.health);

@@ -24,6 +24,7 @@ public class MenuTests
 		Control<Slider>("ResolutionSlider").value = 0.5f;
 		Control<Slider>("GlobalVolumeSlider").value = 0.8f;
 		Control<Slider>("MusicVolumeSlider").value = 0.2f;
+		Assert.Equal(0.8f, AudioListener.volume); // the music slider leaves the global volume
 		Control<Toggle>("QualityToggle").isOn = false;
 		Control<Toggle>("LimFPSToggle").isOn = true;
 		Control<Toggle>("ShowFPSToggle").isOn = true;

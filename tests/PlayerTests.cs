@@ -186,6 +186,8 @@ public class PlayerTests
 		player.position = new Vector3(2, 0, -2);
 		Engine.Frames(10);
 		Assert.Equal(bullets + 15 + 8, weapons.bullets);
+		LevelControl.objPools.DropWeapon(4, new Vector3(2, 0.1f, 2));
+		Assert.Contains(LevelControl.objPools.doubleGuns, g => Vector3.Distance(g.transform.position, new Vector3(2, 0.2f, 2)) < 0.01f);
 	}
 
 	/// <summary>A shot of the given damage at the player from a shooter at the given bearing off the camera's view.</summary>
@@ -353,7 +355,9 @@ public class PlayerTests
 		Engine.Frames(2);
 		Assert.True(state.lockedState);
 		Assert.Equal(0, weapons.currentWeapon);
-		Engine.Frames(80);
+		Keep("g", 5);
+		Assert.Equal(2, weapons.grenades); // no throw while the stab holds the lock
+		Engine.Frames(74);
 		Assert.True(enemy.dead);
 		Assert.Equal(2, weapons.currentWeapon);
 		Assert.False(weapons.FoundEnemyToStab());
