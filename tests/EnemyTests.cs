@@ -171,7 +171,7 @@ public class EnemyTests
 		Assert.False(dead.GetComponent<MainDamageReciever>().dead); // revived from the list
 		Assert.InRange(LevelControl.gameGui.bossHealth.fillAmount, 0.4f, 0.6f);
 		ambush.ambushTime = 15;
-		ambush.spawnList[1] = ""; // a list's empty last line
+		ambush.spawnList[1] = ""; // an empty entry, as a stray blank line gives
 		level.enemiesOnSector[1].SendMessage("Kill");
 		Run(5.1f);
 		Assert.Equal(2, ambush.nextSpawnId);
