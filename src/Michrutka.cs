@@ -19,9 +19,9 @@ public class Michrutka : UnityEngine.MonoBehaviour
 
     public float runSpeed;
 
-    public CompilerGenerated.an currentAction;
+    public System.Action currentAction;
 
-    public CompilerGenerated.an nextAction;
+    public System.Action nextAction;
 
     [NonSerialized]
     public bool patrolAutoSearch;
@@ -114,8 +114,8 @@ public class Michrutka : UnityEngine.MonoBehaviour
     {
         this.walkSpeed = 1f;
         this.runSpeed = 3f;
-        this.currentAction = new CompilerGenerated.an(this.IdlingProcess);
-        this.nextAction = new CompilerGenerated.an(this.IdlingProcess);
+        this.currentAction = this.IdlingProcess;
+        this.nextAction = this.IdlingProcess;
         this.patrolAutoSearch = true;
         this.actionTime = 5f;
         this.enemies = 256;
@@ -239,7 +239,7 @@ public class Michrutka : UnityEngine.MonoBehaviour
         this.navAgent.enabled = true;
         this.navAgent.ResetPath();
         this.lastActionTimer.Reset();
-        this.currentAction = new CompilerGenerated.an(this.IdlingProcess);
+        this.currentAction = this.IdlingProcess;
         // Idle puts the agent back to walking speed after a pursuit at runSpeed.
         this.navAgent.speed = this.walkSpeed;
     }
@@ -269,7 +269,7 @@ public class Michrutka : UnityEngine.MonoBehaviour
         this.SetTurningData();
         // The walk is queued in nextAction rather than started here, because SetTurningData first
         // installs the turning step.
-        this.nextAction = new CompilerGenerated.an(this.WalkAroundProcess);
+        this.nextAction = this.WalkAroundProcess;
         // This walk lasts 4 to 6 seconds, after which WalkAroundProcess returns to idle.
         this.SetRandomActionTime(4, 6);
     }
@@ -290,7 +290,7 @@ public class Michrutka : UnityEngine.MonoBehaviour
         // Pursuit time is drawn between 5 and 10 seconds.
         this.SetRandomActionTime(5, 10);
         this.Navigate(this.destinationPosition);
-        this.currentAction = new CompilerGenerated.an(this.Pursuiting);
+        this.currentAction = this.Pursuiting;
     }
 
     public virtual void ContinuePursuit()
@@ -304,7 +304,7 @@ public class Michrutka : UnityEngine.MonoBehaviour
             {
                 this.navAgent.Resume();
                 this.Navigate(this.destinationPosition);
-                this.currentAction = new CompilerGenerated.an(this.Pursuiting);
+                this.currentAction = this.Pursuiting;
             }
         }
     }
@@ -331,7 +331,7 @@ public class Michrutka : UnityEngine.MonoBehaviour
         // not by slow refilling.
         this.energy = 100;
         this.lastActionTimer.Reset();
-        this.currentAction = new CompilerGenerated.an(this.Regeneration);
+        this.currentAction = this.Regeneration;
     }
 
     public virtual void Regeneration()
@@ -353,7 +353,7 @@ public class Michrutka : UnityEngine.MonoBehaviour
         // The name is built as "Attack" plus 0, 1 or 2, matching the clip names added in
         // AddCustomAnimations. The integer Range excludes its upper bound.
         this.ani.CrossFade(RuntimeServices.op_Addition("Attack", this.randomAni), 0.2f);
-        this.currentAction = new CompilerGenerated.an(this.MakingSimpleAttack);
+        this.currentAction = this.MakingSimpleAttack;
         this.lastActionTimer.Reset();
     }
 
@@ -446,7 +446,7 @@ public class Michrutka : UnityEngine.MonoBehaviour
         // 0.5 seconds.
         this.turnToPathSpeed = angle / 180 * this.completeTurnTime;
         this.lastRotation = this.transform.rotation;
-        this.currentAction = new CompilerGenerated.an(this.TurningToPath);
+        this.currentAction = this.TurningToPath;
     }
 
     public virtual float GetYAngle(UnityEngine.Vector3 from, UnityEngine.Vector3 to)
@@ -571,19 +571,19 @@ public class Michrutka : UnityEngine.MonoBehaviour
     public virtual void FrontStab(UnityEngine.Transform shooter)
     {
         this.targetObject = shooter;
-        this.StabReaction("FrontStab", new CompilerGenerated.an(this.FSReaction), null);
+        this.StabReaction("FrontStab", this.FSReaction, null);
     }
 
     public virtual void BackStab(UnityEngine.Transform shooter)
     {
-        this.StabReaction("BackStab", new CompilerGenerated.an(this.BSReaction), this.backstabSound);
+        this.StabReaction("BackStab", this.BSReaction, this.backstabSound);
     }
 
     /// <summary>
     /// A stab does not take health: the boss bleeds, plays the reaction clip and waits it out in
     /// FSReaction or BSReaction.
     /// </summary>
-    public virtual void StabReaction(string clip, CompilerGenerated.an reaction, UnityEngine.AudioClip sound)
+    public virtual void StabReaction(string clip, System.Action reaction, UnityEngine.AudioClip sound)
     {
         if (this.health <= 0) return;
         if (sound) this.soundMngr.audioSrc.PlayOneShot(sound);
@@ -600,7 +600,7 @@ public class Michrutka : UnityEngine.MonoBehaviour
         this.ReleaseHeadTarget();
         this.soundMngr.audioSrc.Stop();
         LevelControl.gameGui.HideBossHealthBar();
-        this.currentAction = new CompilerGenerated.an(this.Wait);
+        this.currentAction = this.Wait;
         // Wait does nothing, so the boss stays inert during the 2 seconds before the cutscene
         // starts.
         this.Invoke("CallCutscene", 2);

@@ -1,6 +1,5 @@
 using System;
 using Boo.Lang.Runtime;
-using CompilerGenerated;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -16,7 +15,7 @@ public class TutorialScript : MonoBehaviour
     public Timer updateTimer;
 
     [NonSerialized]
-    public an currentAction;
+    public Action currentAction;
 
     public GUITexture blackScreen;
 
