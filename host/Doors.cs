@@ -14,7 +14,7 @@ public static partial class Scenes
 		Transform global = GameObject.Find("_global").transform;
 		Transform[] none = new Transform[0];
 
-		// Job 15: a trigger that plays a cutscene and moves the player when it ends; the effects its
+		// A trigger that plays a cutscene and moves the player when it ends; the effects its
 		// clip calls; the screen that fades before the level restarts.
 		CutsceneStartTrigger intro = Spot<CutsceneStartTrigger>("IntroTrigger", 0, true);
 		intro.cutscene = Cutscene("IntroCutscene", intro.gameObject).gameObject;
@@ -113,7 +113,7 @@ public static partial class Scenes
 		drop.gameObject.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
 		drop.floor = floor.gameObject;
 
-		// Job 16: a door opened by its switch, gates by theirs and by a trigger, a cell by the knife,
+		// A door opened by its switch, gates by theirs and by a trigger, a cell by the knife,
 		// two doors by the lock the pistol breaks.
 		RemoteDoorControl remote = Spot<RemoteDoorControl>("DoorSwitch", 17, false, "OPENDOOR");
 		remote.doorTransform = Spot("RemoteDoor", 18).transform;
@@ -129,7 +129,7 @@ public static partial class Scenes
 		padlock.breakParticles = Engine.Prefab("Prefabs/Particles/LockBreak");
 		padlock.doors = new[] { Spot<GenericDoor>("LockedDoorL", 26), Spot<GenericDoor>("LockedDoorR", 26) };
 
-		// Job 17: the tutorial's start, its three slides, the pistol, the health pack and the ammo.
+		// The tutorial's start, its three slides, the pistol, the health pack and the ammo.
 		TutorialScript tutorial = Obj<TutorialScript>("Tutorial");
 		tutorial.aimwalkSlide = Slide("AimWalkSlide", tutorial.transform, "AIMWALKTUTORIAL");
 		tutorial.pistolSlide = Slide("PistolSlide", tutorial.transform, "PISTOLTUTORIAL");
@@ -139,7 +139,7 @@ public static partial class Scenes
 		Spot<HealthPackTutorial>("TutorialHealthPack", 29, true).tutorial = tutorial;
 		Spot<TutorialPickAmmo>("TutorialAmmo", 30, false, "PICKUPAMMO").actionAnimation = Clip("TutorialAmmo actionAnimation", 0.5f);
 
-		// Job 18: level triggers and pickups.
+		// Level triggers and pickups.
 		Activator activator = Spot<Activator>("Activator", 31, true);
 		activator.toActivate = new[] { Spot("ShownByActivator", 31).transform };
 		activator.toActivate[0].gameObject.SetActive(false);
@@ -159,7 +159,7 @@ public static partial class Scenes
 		sound.ssrc = sound.gameObject.AddComponent<AudioSource>();
 		sound.ssrc.clip = (AudioClip)Resources.Load("Sounds/Level/Siren");
 
-		// Job 19: cameras on three fighters of host/Enemies.cs, who stay where they fall, and the top camera.
+		// Cameras on three fighters of host/Enemies.cs, who stay where they fall, and the top camera.
 		AiBattleControl battle = Obj<AiBattleControl>("BattleControl");
 		battle.camerasInScene = new GameObject[3];
 		string[] fighters = { "SquareHead", "SecondSquareHead", "SquareHeadBomber" };

@@ -1,4 +1,4 @@
-// Jobs 11 and 13 (arena bots, arena economy), run through scene 2 as the host builds it: the player
+// Arena bots and the arena economy, run through scene 2 as the host builds it: the player
 // stands at the origin facing +z, bots come from their prefabs, the store's buttons are clicked as the
 // host's "click" line does.
 using System.Linq;

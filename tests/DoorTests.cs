@@ -1,5 +1,5 @@
-// Jobs 15 to 19 (cutscenes, doors and gates, the tutorial, level triggers and pickups, battle cameras),
-// run through scene 1 as the host builds it: the player is put on a set piece, keys go in, frames run.
+// Cutscenes, doors and gates, the tutorial, level triggers and pickups, battle cameras, run through scene 1
+// as the host builds it: the player is put on a set piece, keys go in, frames run.
 using System.Linq;
 using UnityEngine;
 using Xunit;

@@ -1,5 +1,5 @@
-// Jobs 10, 12 and 14 (story enemies and the boss, support bots, spawning and ambushes), run through
-// scene 1 as the host builds it, then the damage and spawn rules they rest on.
+// Story enemies and the boss, support bots, spawning and ambushes, run through scene 1 as the host builds
+// it, then the damage and spawn rules they rest on.
 using System;
 using System.Linq;
 using UnityEngine;

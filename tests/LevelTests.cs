@@ -1,5 +1,5 @@
-// Jobs 2 to 5 and 21 (level music, level start, messages and objectives, the pause menu, level flow),
-// run through scene 1 as the host builds it, then the rules they rest on.
+// Level music, level start, messages and objectives, the pause menu and level flow, run through scene 1 as
+// the host builds it, then the rules they rest on.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,4 @@
-// Job 1 (the main menu's settings) and job 20 (scene 1's grass), run through the host's scene builder and frames.
+// The main menu's settings and scene 1's grass, run through the host's scene builder and frames.
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,4 @@
-// The player's jobs (6 to 9) in the host's story level: moving and looking, his actions, the guns,
+// The player in the host's story level: moving and looking, his actions, the guns,
 // damage and death; then the rules under them (touch and gamepad input, the knife's reach, actions
 // while the state is locked).
 using System.Linq;
