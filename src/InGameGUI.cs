@@ -550,24 +550,18 @@ public class InGameGUI : MonoBehaviour
 	/// </summary>
 	public virtual void ShowingLog()
 	{
-		if ((double)logTimer.Seconds() < (double)logSpeed)
+		if (logTimer.Seconds() < logSpeed)
 		{
-			float num = Mathf.Lerp(logHiddenPosY, logShowingPosY, logTimer.Seconds() / logSpeed);
-			var index = num;
+			float barY = Mathf.Lerp(logHiddenPosY, logShowingPosY, logTimer.Seconds() / logSpeed);
 			var pixelInset = logBarGui.pixelInset;
-			float num2;
-			float index2;
-			pixelInset.y = index2 = num2 = index;
-			Rect rect;
-			logBarGui.pixelInset = rect = pixelInset;
+			pixelInset.y = barY;
+			logBarGui.pixelInset = pixelInset;
 			// The bar fades in only to half opacity: with logSpeed 0.1 the alpha goes from 0 to
 			// 0.5 as the timer goes from 0 to 0.1 s.
-			num2 = logTimer.Seconds() / logSpeed / 2;
+			float barAlpha = logTimer.Seconds() / logSpeed / 2;
 			var color = logBarGui.color;
-			float num3;
-			color.a = num3 = num2;
-			var assigned = color;
-			logBarGui.color = assigned;
+			color.a = barAlpha;
+			logBarGui.color = color;
 		}
 		else
 		{
@@ -579,22 +573,16 @@ public class InGameGUI : MonoBehaviour
 
 	public virtual void ShowingMessage()
 	{
-		if ((double)logTimer.Seconds() < (double) logSpeed)
+		if (logTimer.Seconds() < logSpeed)
 		{
-			float num = Mathf.Lerp(logMessageHiddenY, logMessageShowingY, logTimer.Seconds()/logSpeed);
-			var index = num;
+			float textY = Mathf.Lerp(logMessageHiddenY, logMessageShowingY, logTimer.Seconds()/logSpeed);
 			var pixelOffset = logMessageGui.pixelOffset;
-			float num2;
-			float index2;
-			pixelOffset.y = index2 = num2 = index;
-			Vector2 vector2;
-			logMessageGui.pixelOffset = vector2 = pixelOffset;
-			num2 = logTimer.Seconds() / logSpeed;
+			pixelOffset.y = textY;
+			logMessageGui.pixelOffset = pixelOffset;
+			float textAlpha = logTimer.Seconds() / logSpeed;
 			var color = logMessageGui.color;
-			float num3;
-			color.a = num3 = num2;
-			var assigned = color;
-			logMessageGui.color = assigned;
+			color.a = textAlpha;
+			logMessageGui.color = color;
 		}
 		else
 		{
@@ -613,14 +601,11 @@ public class InGameGUI : MonoBehaviour
 		// Alpha starts at 0.5 and falls by half the elapsed fraction. With logSpeed 0.1 it reaches
 		// 0 at 0.1 s and goes negative just after, which ends the step. This step has no time
 		// check of its own.
-		float num = (float) (0.5 - logTimer.Seconds() / (double)logSpeed / 2.0);
-		var index = num;
+		float textAlpha = (float) (0.5 - logTimer.Seconds() / (double)logSpeed / 2.0);
 		var color = logMessageGui.color;
-		float num2;
-		color.a = num2 = index;
-		var assigned = color;
-		logMessageGui.color = assigned;
-		if ((double)index >= 0)
+		color.a = textAlpha;
+		logMessageGui.color = color;
+		if (textAlpha >= 0)
 			return;
 		logTimer.Reset();
 		logSpeed = 0.3f;
@@ -632,23 +617,17 @@ public class InGameGUI : MonoBehaviour
 
 	public virtual void HidingLog()
 	{
-		if ((double)logTimer.Seconds() < (double)logSpeed)
+		if (logTimer.Seconds() < logSpeed)
 		{
-			float num = Mathf.Lerp(logShowingPosY, logHiddenPosY, logTimer.Seconds() / logSpeed);
-			var index = num;
+			float barY = Mathf.Lerp(logShowingPosY, logHiddenPosY, logTimer.Seconds() / logSpeed);
 			var pixelInset = logBarGui.pixelInset;
-			float num2;
-			float index2;
-			pixelInset.y = index2 = num2 = index;
-			Rect rect;
-			logBarGui.pixelInset = rect = pixelInset;
+			pixelInset.y = barY;
+			logBarGui.pixelInset = pixelInset;
 			// Mirrors the half-opacity fade of ShowingLog: alpha goes from 0.5 to 0 over logSpeed.
-			num2 = (float) (0.5 - logTimer.Seconds() / (double)logSpeed / 2.0);
+			float barAlpha = (float) (0.5 - logTimer.Seconds() / (double)logSpeed / 2.0);
 			var color = logBarGui.color;
-			float num3;
-			color.a = num3 = num2;
-			var assigned = color;
-			logBarGui.color = assigned;
+			color.a = barAlpha;
+			logBarGui.color = color;
 		}
 		else logIsUpdating = false;
 	}
