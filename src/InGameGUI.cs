@@ -404,12 +404,10 @@ public class InGameGUI : MonoBehaviour
 	/// </summary>
 	public virtual void BlackOutTheScreen()
 	{
-		var num = blackScreenGui.color.a + 0.2f * Time.deltaTime;
+		var alpha = blackScreenGui.color.a + 0.2f * Time.deltaTime;
 		var color = blackScreenGui.color;
-		float index;
-		index = color.a = num;
-		var assigned = color;
-		blackScreenGui.color = assigned;
+		color.a = alpha;
+		blackScreenGui.color = color;
 	}
 
 	public virtual void ShowCross()
@@ -660,66 +658,51 @@ public class InGameGUI : MonoBehaviour
 	/// </summary>
 	public virtual void ShowScreenBlood()
 	{
-		var num = 0.0f;
-		if ((double)num < 0.5)
-			num = 0.5f;
+		var alpha = 0.0f;
+		if (alpha < 0.5)
+			alpha = 0.5f;
 		var color = screenBloodGui.color;
-		float num2;
-		color.a = num2 = num;
-		var assigned = color;
-		screenBloodGui.color = assigned;
+		color.a = alpha;
+		screenBloodGui.color = color;
 		screenBloodIsUpdating = true;
 	}
 
 	public virtual void UpdateScreenBlood()
 	{
-		var num = screenBloodGui.color.a - 0.5f * Time.deltaTime;
+		var alpha = screenBloodGui.color.a - 0.5f * Time.deltaTime;
 		var color1 = screenBloodGui.color;
-		float num2;
-		color1.a = num2 = num;
-		var color2 = color1;
-		screenBloodGui.color = color2;
+		color1.a = alpha;
+		screenBloodGui.color = color1;
 		// Blood ends at alpha 0.1, heal at 0.01. Below either threshold the alpha is set to
 		// exactly 0 and the update stops.
 		if (!((double)screenBloodGui.color.a < 0.100000001490116))
 			return;
 		screenBloodIsUpdating = false;
-		var index = 0;
 		var color3 = screenBloodGui.color;
-		float index2;
-		color3.a = index2 = index;
-		var assigned = color3;
-		screenBloodGui.color = assigned;
+		color3.a = 0;
+		screenBloodGui.color = color3;
 	}
 
 	public virtual void ShowScreenHeal()
 	{
-		var num = 0.5f;
 		var color = screenHealGui.color;
-		float num2;
-		color.a = num2 = num;
-		var assigned = color;
-		screenHealGui.color = assigned;
+		color.a = 0.5f;
+		screenHealGui.color = color;
 		screenHealIsUpdating = true;
 	}
 
 	public virtual void UpdateScreenHeal()
 	{
-		var num = screenHealGui.color.a - 0.5f * Time.deltaTime;
+		var alpha = screenHealGui.color.a - 0.5f * Time.deltaTime;
 		var color1 = screenHealGui.color;
-		float num2;
-		color1.a = num2 = num;
-		var color2 = color1;
-		screenHealGui.color = color2;
+		color1.a = alpha;
+		screenHealGui.color = color1;
 		if (!((double)screenHealGui.color.a < 0.00999999977648258))
 			return;
 		screenHealIsUpdating = false;
-		var index = 0;
 		var color3 = screenHealGui.color;
-		float index2;
-		color3.a = index2 = index;
-		var assigned = color3;
-		screenHealGui.color = assigned;
+		color3.a = 0;
+		screenHealGui.color = color3;
 	}
 
 	public virtual void ShowDamageRing(Vector3 sourcePos)
@@ -1085,14 +1068,12 @@ public class InGameGUI : MonoBehaviour
 	/// </summary>
 	public virtual void FadingScreen()
 	{
-		if ((double)fadeTimer.Seconds() < (double)fadeTime)
+		if (fadeTimer.Seconds() < fadeTime)
 		{
-			float num = Mathf.Lerp(from, to, fadeTimer.Seconds() / fadeTime);
+			float alpha = Mathf.Lerp(from, to, fadeTimer.Seconds() / fadeTime);
 			var color = blackScreenGui.color;
-			float index;
-			color.a = index = num;
-			var assigned = color;
-			blackScreenGui.color = assigned;
+			color.a = alpha;
+			blackScreenGui.color = color;
 		}
 		else updateFading = false;
 	}
@@ -1103,12 +1084,9 @@ public class InGameGUI : MonoBehaviour
 	/// </summary>
 	public virtual void BlinkFindCoverText()
 	{
-		var index = 1;
 		var color = healthTextGui.color;
-		float index2;
-		color.a = index2 = index;
-		var assigned = color;
-		healthTextGui.color = assigned;
+		color.a = 1;
+		healthTextGui.color = color;
 		blinkTextTimer.Reset();
 		updateTextBlink = true;
 	}
@@ -1121,33 +1099,24 @@ public class InGameGUI : MonoBehaviour
 		// An exact compare works because only 0 and 1 are ever assigned to this alpha.
 		if (healthTextGui.color.a == 1)
 		{
-			var index = 0;
 			var color = healthTextGui.color;
-			float index2;
-			color.a = index2 = index;
-			var assigned = color;
-			healthTextGui.color = assigned;
+			color.a = 0;
+			healthTextGui.color = color;
 		}
 		else
 		{
-			var index = 1;
 			var color = healthTextGui.color;
-			float index2;
-			color.a = index2 = index;
-			var assigned = color;
-			healthTextGui.color = assigned;
+			color.a = 1;
+			healthTextGui.color = color;
 		}
 	}
 
 	public virtual void StopBlinkingText()
 	{
 		updateTextBlink = false;
-		var index = 1;
 		var color = healthTextGui.color;
-		float index2;
-		color.a = index2 = index;
-		var assigned = color;
-		healthTextGui.color = assigned;
+		color.a = 1;
+		healthTextGui.color = color;
 	}
 
 	public virtual void SetBossHealthBar(Sprite face, string bName)
