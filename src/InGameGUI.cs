@@ -708,12 +708,9 @@ public class InGameGUI : MonoBehaviour
 	public virtual void ShowDamageRing(Vector3 sourcePos)
 	{
 		damageSourcePosition = sourcePos;
-		int index = 1;
 		var color = damageRing.color;
-		float index2;
-		color.a = index2 = index;
-		var assigned = color;
-		damageRing.color = assigned;
+		color.a = 1;
+		damageRing.color = color;
 		updateDamageRing = true;
 		damageRingTimer.Reset();
 	}
@@ -726,12 +723,10 @@ public class InGameGUI : MonoBehaviour
 	{
 		if (damageRingTimer.Seconds() < damageRingShowTime)
 		{
-			var v3 = Mathf.Lerp(1, 0, damageRingTimer.Seconds() / damageRingShowTime);
-			var color1 = damageRing.color;
-			float index;
-			color1.a = index = v3;
-			var color2 = color1;
-			damageRing.color = color2;
+			var alpha = Mathf.Lerp(1, 0, damageRingTimer.Seconds() / damageRingShowTime);
+			var color = damageRing.color;
+			color.a = alpha;
+			damageRing.color = color;
 			var from = damageSourcePosition - playerCameraTransform.position;
 			// Height is dropped so only the horizontal direction counts.
 			from = new Vector3(from.x, 0, from.z);
@@ -741,42 +736,31 @@ public class InGameGUI : MonoBehaviour
 			// vector picks the side: under 90 means the source is to the right, so the ring
 			// rotates negatively. A source 90° to the right gives z = -90, one to the left gives
 			// +90.
-			var angle1 = Vector3.Angle(forward, from);
-			var angle2 = Vector3.Angle(right, from);
-			if ((double)angle2 < 90)
+			var forwardAngle = Vector3.Angle(forward, from);
+			var rightAngle = Vector3.Angle(right, from);
+			if (rightAngle < 90)
 			{
-				var z = -angle1;
 				var rotation = damageRing.rectTransform.rotation;
 				var eulerAngles = rotation.eulerAngles;
-				float num2;
-				eulerAngles.z = num2 = z;
-				var vector3_1 = eulerAngles;
-				rotation.eulerAngles = vector3_1;
-				var quaternion = rotation;
-				damageRing.rectTransform.rotation = quaternion;
+				eulerAngles.z = -forwardAngle;
+				rotation.eulerAngles = eulerAngles;
+				damageRing.rectTransform.rotation = rotation;
 			}
 			else
 			{
-				var num3 = angle1;
-				var quaternion = damageRing.rectTransform.rotation;
-				var vector3_2 = quaternion.eulerAngles;
-				float num2;
-				vector3_2.z = num2 = num3;
-				var vector3_3 = vector3_2;
-				quaternion.eulerAngles = vector3_3;
-				var rotation = quaternion;
+				var rotation = damageRing.rectTransform.rotation;
+				var eulerAngles = rotation.eulerAngles;
+				eulerAngles.z = forwardAngle;
+				rotation.eulerAngles = eulerAngles;
 				damageRing.rectTransform.rotation = rotation;
 			}
 		}
 		else
 		{
 			updateDamageRing = false;
-			var index = 0;
-			var color1 = damageRing.color;
-			float index2;
-			color1.a = index2 = index;
-			var color2 = color1;
-			damageRing.color = color2;
+			var color = damageRing.color;
+			color.a = 0;
+			damageRing.color = color;
 		}
 	}
 
