@@ -133,8 +133,8 @@ public void PlaceNewEnemyFromList()
     string sp = spawnList[nextSpawnId];
     spawnPathCode = sp;
     nextSpawnId++;
-    int curD1 = 0;
-    bool hasAlive = false;
+    int waitingSlot = 0;
+    bool sameTypeFound = false;
     // Spawners are used in turn: with 3 spawners, 0,1,2,0...
     randomSpawner = lastSpawnerId;
     NextSpawnerId ();
@@ -144,21 +144,21 @@ public void PlaceNewEnemyFromList()
         if (damRec.readyToRespawn==true)
         {
             // Keeps the last waiting slot seen; if none is waiting, slot 0 is used.
-            curD1 = i;
+            waitingSlot = i;
 
             if (damRec.respawnPath==sp)
             {
-                hasAlive = true;
+                sameTypeFound = true;
                 break;
             }
         }
     }
-    if (hasAlive==true)
+    if (sameTypeFound==true)
     {
-        levelControl.enemiesOnSector[curD1].position = spawners[randomSpawner].position;
-        levelControl.enemiesOnSector[curD1].rotation = spawners[randomSpawner].rotation;
-        levelControl.enemiesOnSector[curD1].SendMessage ("MainRevive");
-        levelControl.enemiesOnSector[curD1].SendMessage ("makeEnemyRun");
+        levelControl.enemiesOnSector[waitingSlot].position = spawners[randomSpawner].position;
+        levelControl.enemiesOnSector[waitingSlot].rotation = spawners[randomSpawner].rotation;
+        levelControl.enemiesOnSector[waitingSlot].SendMessage ("MainRevive");
+        levelControl.enemiesOnSector[waitingSlot].SendMessage ("makeEnemyRun");
     }
     else
     {
@@ -166,8 +166,8 @@ public void PlaceNewEnemyFromList()
         // an entry with no prefab leaves the slot as it is.
         Transform newEn = GenerateNewEnemy (sp);
         if (!newEn) return;
-        Destroy (levelControl.enemiesOnSector[curD1].gameObject);
-        levelControl.enemiesOnSector[curD1] = newEn;
+        Destroy (levelControl.enemiesOnSector[waitingSlot].gameObject);
+        levelControl.enemiesOnSector[waitingSlot] = newEn;
         newEn.SendMessage ("makeEnemyRun");
     }
 }
