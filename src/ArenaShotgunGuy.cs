@@ -144,11 +144,11 @@ public class ArenaShotgunGuy : ArenaBot
         // up the cooldown.
         if (this.bulletsLeft > 0)
         {
-            int num1 = 2816;
-            Quaternion quaternion = Quaternion.LookRotation(aimDirection);
-            Vector3 vector3_1 = this.thisTransform.rotation * new Vector3(0.0f, 1.6f, 0.0f) + this.thisTransform.position;
-            Vector3 vector3_2 = quaternion * Vector3.zero + vector3_1;
-            RaycastHit hitInfo1 = new RaycastHit();
+            int layerMask = 2816;
+            Quaternion aimRotation = Quaternion.LookRotation(aimDirection);
+            Vector3 gunPosition = this.thisTransform.rotation * new Vector3(0.0f, 1.6f, 0.0f) + this.thisTransform.position;
+            Vector3 rayOrigin = aimRotation * Vector3.zero + gunPosition;
+            RaycastHit hit = new RaycastHit();
             this.directions[0] = this.thisTransform.TransformDirection(new Vector3(UnityEngine.Random.Range(-this.disaccuracy, this.disaccuracy), UnityEngine.Random.Range(-this.disaccuracy, this.disaccuracy), 1f));
             this.TurnCollidersOff();
             if (Extensions.get_length((Array)this.directions) > 1)
@@ -170,11 +170,11 @@ public class ArenaShotgunGuy : ArenaBot
             {
                 // The pellet vectors have length around radius, so they outweigh aimDirection when
                 // the target is closer than that.
-                if (Physics.Raycast(vector3_2, aimDirection + this.directions[index], out hitInfo1, 30f, num1) &&
-                    ((UnityEngine.Component)hitInfo1.collider).gameObject.layer != 9)
+                if (Physics.Raycast(rayOrigin, aimDirection + this.directions[index], out hit, 30f, layerMask) &&
+                    ((UnityEngine.Component)hit.collider).gameObject.layer != 9)
                 {
-                    DamageParams msg = new DamageParams(this.thisTransform, hitInfo1.point, 20, this.damage);
-                    ((UnityEngine.Component)hitInfo1.collider).SendMessage("GetDamage", (object)msg, SendMessageOptions.DontRequireReceiver);
+                    DamageParams msg = new DamageParams(this.thisTransform, hit.point, 20, this.damage);
+                    ((UnityEngine.Component)hit.collider).SendMessage("GetDamage", (object)msg, SendMessageOptions.DontRequireReceiver);
                 }
             }
             this.TurnCollidersOn();
