@@ -216,9 +216,9 @@ public class ArenaShotgunGuy : ArenaBot
     {
         this.CancelInvoke();
         ((UnityEngine.Behaviour)this.flash).enabled = true;
-        int num = UnityEngine.Random.Range(0, 360);
+        int roll = UnityEngine.Random.Range(0, 360);
         Vector3 eulerAngles = this.muzzle.localEulerAngles;
-        eulerAngles.z = (float)num;
+        eulerAngles.z = (float)roll;
         this.muzzle.localEulerAngles = eulerAngles;
         this.muzzleRenderer.enabled = true;
         this.Invoke("TurnLightOff", 0.05f);
