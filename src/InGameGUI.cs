@@ -1137,8 +1137,8 @@ public class InGameGUI : MonoBehaviour
 
 	public virtual void UpdateHealthText(float val)
 	{
-		int num = Mathf.RoundToInt(val);
-		healthTextGui.text = RuntimeServices.op_Addition("hp: ", (object) num);
+		int roundedHealth = Mathf.RoundToInt(val);
+		healthTextGui.text = RuntimeServices.op_Addition("hp: ", (object) roundedHealth);
 	}
 
 	public virtual void SetUpArenaLog()
