@@ -45,17 +45,17 @@ public class ArenaPistolGuy : ArenaBot
 
     public override void LegacyAwake()
     {
-        if ((bool)(UnityEngine.Object)this.aimAnimation)
+        if (this.aimAnimation)
         {
-            this.thisAnimation.AddClip(this.aimAnimation, ((UnityEngine.Object)this.aimAnimation).name);
+            this.thisAnimation.AddClip(this.aimAnimation, this.aimAnimation.name);
             // Aim and shoot clips go on layers 5 and 6 so they play over the base movement layers
             // rather than replacing them.
-            this.thisAnimation[((UnityEngine.Object)this.aimAnimation).name].layer = 5;
+            this.thisAnimation[this.aimAnimation.name].layer = 5;
         }
-        if ((bool)(UnityEngine.Object)this.shootAnimation)
+        if (this.shootAnimation)
         {
-            this.thisAnimation.AddClip(this.shootAnimation, ((UnityEngine.Object)this.shootAnimation).name);
-            this.thisAnimation[((UnityEngine.Object)this.shootAnimation).name].layer = 6;
+            this.thisAnimation.AddClip(this.shootAnimation, this.shootAnimation.name);
+            this.thisAnimation[this.shootAnimation.name].layer = 6;
         }
         // One entry means one ray per Fire call; Fire walks this array, so its length sets the
         // pellet count.
@@ -63,10 +63,10 @@ public class ArenaPistolGuy : ArenaBot
         // The weapon must have children named "Muzzle" and "Flash", each with a Renderer or Light,
         // or later flash calls fail.
         this.muzzle = this.weapon.Find("Muzzle");
-        this.muzzleRenderer = ((UnityEngine.Component)this.muzzle).GetComponent<Renderer>();
+        this.muzzleRenderer = this.muzzle.GetComponent<Renderer>();
         this.fleshLight = this.weapon.Find("Flash");
-        this.flash = ((UnityEngine.Component)this.fleshLight).GetComponent<Light>();
-        this.sound = ((UnityEngine.Component)this).GetComponent<AudioSource>();
+        this.flash = this.fleshLight.GetComponent<Light>();
+        this.sound = this.GetComponent<AudioSource>();
     }
 
     public override void BotAttack() => this.AimWeapon();
@@ -76,9 +76,9 @@ public class ArenaPistolGuy : ArenaBot
         // Wait is set first so nothing runs the old action between stopping the agent and
         // switching to AimingProcess.
         this.currentAction = this.Wait;
-        if (((UnityEngine.Behaviour)this.navAgent).enabled)
+        if (this.navAgent.enabled)
             this.navAgent.Stop();
-        this.thisAnimation.CrossFade(((UnityEngine.Object)this.aimAnimation).name, 0.2f);
+        this.thisAnimation.CrossFade(this.aimAnimation.name, 0.2f);
         this.lastMoveTimer.Reset();
         this.currentAction = this.AimingProcess;
     }
@@ -88,7 +88,7 @@ public class ArenaPistolGuy : ArenaBot
         this.RotateToTarget();
         // Waits 1.5 times the aim clip length after AimWeapon, e.g. a 0.4 s clip gives 0.6 s of
         // turning before shooting starts.
-        if ((double)this.lastMoveTimer.Seconds() <= (double)this.thisAnimation[((UnityEngine.Object)this.aimAnimation).name].length * 1.5)
+        if (this.lastMoveTimer.Seconds() <= this.thisAnimation[this.aimAnimation.name].length * 1.5)
             return;
         this.currentAction = this.InAiming;
     }
@@ -102,7 +102,7 @@ public class ArenaPistolGuy : ArenaBot
             this.lastMoveTimer.Reset();
             if (!this.InAttackRadius())
             {
-                this.thisAnimation.Blend(((UnityEngine.Object)this.aimAnimation).name, 0.0f, 0.3f);
+                this.thisAnimation.Blend(this.aimAnimation.name, 0.0f, 0.3f);
                 this.Follow();
             }
             else
@@ -110,14 +110,14 @@ public class ArenaPistolGuy : ArenaBot
                 this.RotateToTarget();
                 if (this.CanShoot())
                 {
-                    this.thisAnimation.CrossFade(((UnityEngine.Object)this.shootAnimation).name, 0.0f);
+                    this.thisAnimation.CrossFade(this.shootAnimation.name, 0.0f);
                     this.Fire(this.targetObject.position - this.thisTransform.position);
                 }
             }
         }
         else
         {
-            this.thisAnimation.Blend(((UnityEngine.Object)this.aimAnimation).name, 0.0f, 0.3f);
+            this.thisAnimation.Blend(this.aimAnimation.name, 0.0f, 0.3f);
             this.Follow();
         }
     }
@@ -135,35 +135,35 @@ public class ArenaPistolGuy : ArenaBot
 
     public virtual void Fire(Vector3 aimDirection)
     {
-        int num1 = 2816;
-        Quaternion quaternion = Quaternion.LookRotation(aimDirection);
+        int hitMask = 2816;
+        Quaternion aimRotation = Quaternion.LookRotation(aimDirection);
         // Ray origin is 1.6 units above the bot's feet along its own up axis.
-        Vector3 vector3_1 = this.thisTransform.rotation * new Vector3(0.0f, 1.6f, 0.0f) + this.thisTransform.position;
+        Vector3 eyePoint = this.thisTransform.rotation * new Vector3(0.0f, 1.6f, 0.0f) + this.thisTransform.position;
         // Rotating the zero vector gives zero, so this equals the eye point above.
-        Vector3 vector3_2 = quaternion * Vector3.zero + vector3_1;
-        RaycastHit hitInfo1 = new RaycastHit();
+        Vector3 rayOrigin = aimRotation * Vector3.zero + eyePoint;
+        RaycastHit hitInfo = new RaycastHit();
         // Spread is a random offset of up to disaccuracy on the bot's local x and y, added to the
         // aim direction below.
         this.directions[0] = this.thisTransform.TransformDirection(new Vector3(UnityEngine.Random.Range(-this.disaccuracy, this.disaccuracy), UnityEngine.Random.Range(-this.disaccuracy, this.disaccuracy), 1f));
         // The bot's own colliders are switched off for the raycasts so the rays do not hit the
         // shooter.
         this.TurnCollidersOff();
-        for (int index = 0; index < Extensions.get_length((Array)this.directions); ++index)
+        for (int index = 0; index < Extensions.get_length(this.directions); ++index)
         {
             // Rays reach 30 units and test only the layers in mask 2816.
-            if (Physics.Raycast(vector3_2, aimDirection + this.directions[index], out hitInfo1, 30f, num1))
+            if (Physics.Raycast(rayOrigin, aimDirection + this.directions[index], out hitInfo, 30f, hitMask))
             {
                 // Hits on layer 9 stop the ray but deal no damage.
-                if (((UnityEngine.Component)hitInfo1.collider).gameObject.layer != 9)
+                if (hitInfo.collider.gameObject.layer != 9)
                 {
-                    DamageParams msg = new DamageParams(this.thisTransform, hitInfo1.point, 20, this.damage);
-                    ((UnityEngine.Component)hitInfo1.collider).SendMessage("GetDamage", (object)msg, SendMessageOptions.DontRequireReceiver);
+                    DamageParams msg = new DamageParams(this.thisTransform, hitInfo.point, 20, this.damage);
+                    hitInfo.collider.SendMessage("GetDamage", msg, SendMessageOptions.DontRequireReceiver);
                 }
             }
         }
         this.TurnCollidersOn();
         this.TurnLightOn();
-        if (!(bool)(UnityEngine.Object)this.weaponSound || !(bool)(UnityEngine.Object)this.sound)
+        if (!this.weaponSound || !this.sound)
             return;
         this.sound.PlayOneShot(this.weaponSound);
     }
@@ -173,11 +173,11 @@ public class ArenaPistolGuy : ArenaBot
         // Cancels any pending TurnLightOff so quick repeat shots keep the flash on for a full 0.05
         // s after the latest one.
         this.CancelInvoke();
-        ((UnityEngine.Behaviour)this.flash).enabled = true;
+        this.flash.enabled = true;
         // A random roll of the muzzle sprite keeps each flash from looking the same.
-        int num = UnityEngine.Random.Range(0, 360);
+        int roll = UnityEngine.Random.Range(0, 360);
         Vector3 eulerAngles = this.muzzle.localEulerAngles;
-        eulerAngles.z = (float)num;
+        eulerAngles.z = roll;
         this.muzzle.localEulerAngles = eulerAngles;
         this.muzzleRenderer.enabled = true;
         this.Invoke("TurnLightOff", 0.05f);
@@ -185,7 +185,7 @@ public class ArenaPistolGuy : ArenaBot
 
     public virtual void TurnLightOff()
     {
-        ((UnityEngine.Behaviour)this.flash).enabled = false;
+        this.flash.enabled = false;
         this.muzzleRenderer.enabled = false;
     }
 
@@ -193,10 +193,10 @@ public class ArenaPistolGuy : ArenaBot
     {
         this.AssignAnimations();
         this.mainDamageRec.Revive();
-        ((UnityEngine.Behaviour)this.navAgent).enabled = true;
+        this.navAgent.enabled = true;
         this.FindTarget();
         // Fades out any leftover aim pose before the bot goes back to following.
-        this.thisAnimation.Blend(((UnityEngine.Object)this.aimAnimation).name, 0.0f, 0.3f);
+        this.thisAnimation.Blend(this.aimAnimation.name, 0.0f, 0.3f);
         this.Follow();
     }
 }
