@@ -151,8 +151,7 @@ public class DoubleGun : MonoBehaviour
 		base.transform.parent = weaponController.handTransform;
 		base.transform.localPosition = new Vector3(0f, 0f, 0f);
 		Quaternion rotation = base.transform.localRotation;
-		Vector3 eulerAngles = new Vector3(0f, 90f, 90f);
-		rotation.eulerAngles = eulerAngles;
+		rotation.eulerAngles = new Vector3(0f, 90f, 90f);
 		base.transform.localRotation = rotation;
 		playerCam = MotorMotionInput.cameraObject;
 		weaponController.SetAimToShooting();
@@ -173,14 +172,13 @@ public class DoubleGun : MonoBehaviour
 		base.transform.parent = weaponHolder;
 		base.transform.localPosition = new Vector3(0f, 0f, -0.07f);
 		Quaternion rotation = base.transform.localRotation;
-		Vector3 eulerAngles = new Vector3(0f, 0f, 0f);
-		rotation.eulerAngles = eulerAngles;
+		rotation.eulerAngles = new Vector3(0f, 0f, 0f);
 		base.transform.localRotation = rotation;
 	}
 
 	public virtual void Fire()
 	{
-		float num = Time.time - lastShotTime;
+		float sinceLastShot = Time.time - lastShotTime;
 		lasH = bulletsInMag;
 		// Pellet spread for this shot. With shootRadius 14 this is 11..16, because the upper bound
 		// of the int Range is exclusive.
@@ -199,16 +197,16 @@ public class DoubleGun : MonoBehaviour
 		if (bulletsInMag > 0) {
 			// A shot needs strictly more than fireRate seconds since the last one. With
 			// lastShotTime at -10, the first shot is never held back.
-			if (!(num <= fireRate)) {
+			if (!(sinceLastShot <= fireRate)) {
 				for (int i = 0; directions.Length > i; i++) {
 					if (!Physics.Raycast(playerCam.transform.position, directions[i], out hit, maxDistance, ignoreWpSplitter)) {
 						continue;
 					}
-					damageRec = ((Component)hit.collider).gameObject.GetComponent<DamageReciever>();
-					if ((bool)damageRec) {
+					damageRec = hit.collider.gameObject.GetComponent<DamageReciever>();
+					if (damageRec) {
 						// Each pellet that hits applies full damage, scaled by the controller's
 						// overallDamage.
-						DamageParams damageParams = new DamageParams(playerCam, hit.point, (float)30, damage * weaponController.overallDamage);
+						DamageParams damageParams = new DamageParams(playerCam, hit.point, 30f, damage * weaponController.overallDamage);
 						damageRec.GetDamage(damageParams);
 					}
 					else LevelControl.objPools.PlaceNewHole(hit.point, Quaternion.LookRotation(directions[i]));
@@ -253,10 +251,10 @@ public class DoubleGun : MonoBehaviour
 
 	public virtual void CheckReloading()
 	{
-		float num = Time.time - lastRealodTime;
+		float sinceReload = Time.time - lastRealodTime;
 		// Reload finishes only after the full reload clip length has passed. Until then Update
 		// keeps polling.
-		if (!(num <= reloadAnimation.length)) {
+		if (!(sinceReload <= reloadAnimation.length)) {
 			weaponController.state.EndReloading();
 			reloading = false;
 			LoadBullets();
@@ -320,9 +318,9 @@ public class DoubleGun : MonoBehaviour
 		CancelInvoke();
 		flash.enabled = true;
 		// Random roll of the muzzle sprite, so flashes don't look alike.
-		int num = UnityEngine.Random.Range(0, 360);
+		int roll = UnityEngine.Random.Range(0, 360);
 		Vector3 localEulerAngles = muzzle.localEulerAngles;
-		localEulerAngles.z = num;
+		localEulerAngles.z = roll;
 		muzzle.localEulerAngles = localEulerAngles;
 		muzzleRenderer.enabled = true;
 		Invoke("TurnLightOff", 0.05f);
@@ -343,10 +341,10 @@ public class DoubleGun : MonoBehaviour
 	public virtual void Recoil()
 	{
 		float speed = 30f;
-		float recoil = 1f;
+		float duration = 1f;
 		float recovery = 0.9f;
-		float random = 0.3f;
-		weaponController.motionInput.ShakeCamera(speed, recoil, recovery, random);
+		float kickShare = 0.3f;
+		weaponController.motionInput.ShakeCamera(speed, duration, recovery, kickShare);
 	}
 
 	public virtual void Main()
