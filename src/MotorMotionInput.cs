@@ -270,20 +270,19 @@ using UnityEngine;
 	}
 	
 	public virtual void WallDistance() {
-		int temp = ignoringLayer;
-		temp = ~temp;
+		int wallMask = ~ignoringLayer;
 		
-		float tempDist = cameraDistance;
+		float targetDist = cameraDistance;
 		
 		// Check for a wall behind the camera
 		bool wallFound = Physics.SphereCast(orbitCenter, 0.3f, 
 			cameraHolder.transform.TransformDirection(Vector3.back), 
-			out hit, 20.0f, temp);
+			out hit, 20.0f, wallMask);
 		
 		// Check for a wall at the side
 		bool sideWallFound = Physics.Raycast(orbitCenter, 
 			root.rotation * (-Vector3.left),
-			out sideHit, 1, temp);
+			out sideHit, 1, wallMask);
 
 		if (wallFound) {
 			// farDist becomes the zoom-out target in GetFar, kept between nearDist and 2.
@@ -291,18 +290,18 @@ using UnityEngine;
 			
 			// Keeps the camera wallDist in front of the hit point, then clamps it to the range
 			// from nearDist to the current floatingDist.
-			tempDist = Vector3.Distance(orbitCenter, hit.point) - wallDist;
-			tempDist = Mathf.Clamp(tempDist, nearDist, floatingDist);
+			targetDist = Vector3.Distance(orbitCenter, hit.point) - wallDist;
+			targetDist = Mathf.Clamp(targetDist, nearDist, floatingDist);
 		}
 		else {
-			tempDist = floatingDist;
+			targetDist = floatingDist;
 			farDist = 2;
 		}
 		
 		// Base camera correction
-		if (springZoom) cameraDistance = Mathf.Lerp(cameraDistance, tempDist, 
+		if (springZoom) cameraDistance = Mathf.Lerp(cameraDistance, targetDist, 
 				Time.deltaTime * springZoomSpeed);
-		else cameraDistance = tempDist;
+		else cameraDistance = targetDist;
 		
 		// Camera displace
 		if (sideWallFound) cameraZoomDisplaceX = Mathf.Lerp(0.6f, 0, 1 - sideHit.distance);
