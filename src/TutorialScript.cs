@@ -82,14 +82,10 @@ public class TutorialScript : MonoBehaviour
             string txt;
             string translated;
 
-      Text realText;
-
       // Passing true also translates Text on inactive children, because the slide itself is still
       // hidden here.
-      foreach ( Text realText_ in (Text[]) aimwalkSlide.gameObject.GetComponentsInChildren<Text>( true ) )
+      foreach ( Text realText in aimwalkSlide.gameObject.GetComponentsInChildren<Text>( true ) )
                 {
-                    realText = realText_;
-
       txt = realText.text;
                     translated = LevelControl.gameGui.GetMenuTranslatedString( txt );
 
@@ -142,13 +138,11 @@ public class TutorialScript : MonoBehaviour
     public virtual void RevealPistolTutorial()
         {
 
-      Text realText;
             string txt;
             string translated;
 
-      foreach ( Text realText_ in (Text[]) pistolSlide.gameObject.GetComponentsInChildren<Text>( true ) )
+      foreach ( Text realText in pistolSlide.gameObject.GetComponentsInChildren<Text>( true ) )
                 {
-                    realText = realText_;
                     txt = realText.text;
                     translated = LevelControl.gameGui.GetMenuTranslatedString( txt );
 
@@ -196,13 +190,11 @@ public class TutorialScript : MonoBehaviour
     public virtual void RevealHealthTutorial()
         {
 
-      Text realText;
             string txt;
             string translated;
 
-      foreach ( Text realText_ in (Text[]) healthSlide.gameObject.GetComponentsInChildren<Text>( true ) )
+      foreach ( Text realText in healthSlide.gameObject.GetComponentsInChildren<Text>( true ) )
                 {
-                    realText = realText_;
                     txt = realText.text;
                     translated = LevelControl.gameGui.GetMenuTranslatedString( txt );
 
