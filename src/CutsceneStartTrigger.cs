@@ -29,18 +29,18 @@ public class CutsceneStartTrigger : MonoBehaviour {
 	/// </summary>
 	public virtual void StartAction (Transform owner) {
 		StartCutsceneActions();
-		((Component)this).gameObject.GetComponent<Collider>().enabled = false;
+		gameObject.GetComponent<Collider>().enabled = false;
 	}
 	public virtual void OnTriggerEnter (Collider col) {
 		if (!triggerMode) {
 			return;
 		}
 		// Only objects on layer 8 start the cutscene.
-		if (((Component)col).gameObject.layer != 8) {
+		if (col.gameObject.layer != 8) {
 			return;
 		}
 		StartCutsceneActions();
-		((Component)this).gameObject.GetComponent<Collider>().enabled = false;
+		gameObject.GetComponent<Collider>().enabled = false;
 	}
 	public virtual void StartCutsceneActions () {
 		levelControl = CutsceneHelper.FindLevelControl();
@@ -56,7 +56,7 @@ public class CutsceneStartTrigger : MonoBehaviour {
 		if (catchEndOfCutscene) {
 			// Only set when requested, so CutsceneEnded arrives here only for triggers that ask
 			// for it.
-			cutsceneManager.cutsceneStarter = ((Component)this).gameObject;
+			cutsceneManager.cutsceneStarter = gameObject;
 		}
 		cutsceneManager.FindPlayerAndCamera();
 		cutsceneManager.PlayCutscene();
