@@ -76,7 +76,7 @@ public class ArenaWeaponSlot : MonoBehaviour
 		string[] weaponFile;
 		// Each setList line holds colon-separated fields. Index 4 is the icon sprite's Resources
 		// path; BuyWeapon reads index 2 as the cost and index 3 as the prefab path.
-		weaponFile = ((string[])ArenaStore.setList[weaponId].Split(':'));
+		weaponFile = ArenaStore.setList[weaponId].Split(':');
 		weaponIcon.sprite = ((Sprite)Resources.Load(weaponFile[4],typeof(Sprite)));
 		currentWeaponId = weaponId;
 	}
@@ -202,13 +202,12 @@ public class ArenaStore
 		arenaTerminal.transform.localScale = new Vector3(1,1,1);
 		// Passing true includes inactive children, so every node in the terminal, hidden ones too,
 		// gets an Initialize call.
-		Transform[] objC = arenaTerminal.GetComponentsInChildren<Transform>(true);
+		Transform[] children = arenaTerminal.GetComponentsInChildren<Transform>(true);
 		{
-			Transform[] tempEnum_0 = ((Transform[])objC);
-			for(int i = 0;i < tempEnum_0.Length;i ++)
+			for(int i = 0;i < children.Length;i ++)
 			{
 				Transform obj;
-				obj = tempEnum_0[i];
+				obj = children[i];
 				obj.SendMessage("Initialize",SendMessageOptions.DontRequireReceiver);
 			}
 		}
@@ -256,7 +255,7 @@ public class ArenaStore
 	public static void BuyWeapon (int id)
 	{
 		string[] weaponFile;
-		weaponFile = ((string[])setList[id].Split(':'));
+		weaponFile = setList[id].Split(':');
 		bool haveAlready;
 		haveAlready = false;
 		int i;
@@ -285,13 +284,12 @@ public class ArenaStore
 		}
 		// Converts the 1-based selectedSlot to an array index.
 		SlotButton[selectedSlot - 1].gameObject.SendMessage("UpdateSlot",id);
-		Transform[] objC = arenaTerminal.GetComponentsInChildren<Transform>(true);
+		Transform[] children = arenaTerminal.GetComponentsInChildren<Transform>(true);
 		{
-			Transform[] tempEnum_0 = ((Transform[])objC);
-			for(int j = 0;j < tempEnum_0.Length;j ++)
+			for(int j = 0;j < children.Length;j ++)
 			{
 				Transform obj;
-				obj = tempEnum_0[j];
+				obj = children[j];
 				obj.SendMessage("Refresh",SendMessageOptions.DontRequireReceiver);
 			}
 		}
@@ -332,23 +330,21 @@ public class ArenaStore
 		weaponStore.gameObject.SetActive(true);
 		ammoStore.gameObject.SetActive(true);
 		supportStore.gameObject.SetActive(true);
-		Transform[] objC = weaponStore.GetComponentsInChildren<Transform>(true);
+		Transform[] weaponStoreChildren = weaponStore.GetComponentsInChildren<Transform>(true);
 		{
-			Transform[] tempEnum_0 = ((Transform[])objC);
-			for(int i = 0;i < tempEnum_0.Length;i ++)
+			for(int i = 0;i < weaponStoreChildren.Length;i ++)
 			{
 				Transform obj;
-				obj = tempEnum_0[i];
+				obj = weaponStoreChildren[i];
 				obj.SendMessage("Refresh",SendMessageOptions.DontRequireReceiver);
 			}
 		}
-		Transform[] objC1 = ammoStore.GetComponentsInChildren<Transform>(true);
+		Transform[] ammoStoreChildren = ammoStore.GetComponentsInChildren<Transform>(true);
 		{
-			Transform[] tempEnum_1 = ((Transform[])objC1);
-			for(int i = 0;i < tempEnum_1.Length;i ++)
+			for(int i = 0;i < ammoStoreChildren.Length;i ++)
 			{
 				Transform obj;
-				obj = tempEnum_1[i];
+				obj = ammoStoreChildren[i];
 				obj.SendMessage("Refresh",SendMessageOptions.DontRequireReceiver);
 			}
 		}
@@ -438,13 +434,12 @@ public class ArenaStore
 			}
 		}
 		UpdateAmmo();
-		Transform[] objC = arenaTerminal.GetComponentsInChildren<Transform>(true);
+		Transform[] children = arenaTerminal.GetComponentsInChildren<Transform>(true);
 		{
-			Transform[] tempEnum_0 = ((Transform[])objC);
-			for(int i = 0;i < tempEnum_0.Length;i ++)
+			for(int i = 0;i < children.Length;i ++)
 			{
 				Transform obj;
-				obj = tempEnum_0[i];
+				obj = children[i];
 				obj.SendMessage("Refresh",SendMessageOptions.DontRequireReceiver);
 			}
 		}
@@ -452,26 +447,25 @@ public class ArenaStore
 
 	public static void BuySupport (int id)
 	{
-		string[] supA;
+		string[] supportData;
 		// Support lines use the same layout as weapon lines: index 2 is the cost and index 3 is
 		// the prefab path.
-		supA = ((string[])supportList[id].Split(':'));
+		supportData = supportList[id].Split(':');
 		float cost;
-		cost = float.Parse(supA[2]);
+		cost = float.Parse(supportData[2]);
 		Exp.cache -= cost;
 		UpdateStats();
 		GameObject supportPrefab;
-		supportPrefab = ((GameObject)Resources.Load(supA[3],typeof(GameObject)));
+		supportPrefab = ((GameObject)Resources.Load(supportData[3],typeof(GameObject)));
 		GameObject support;
 		// Every support unit spawns at the wave generator's shared support spawn point.
 		support = MonoBehaviour.Instantiate(supportPrefab,ArenaWaveGenerator.supportSpawn.position,ArenaWaveGenerator.supportSpawn.rotation) as GameObject;
-		Transform[] objC = arenaTerminal.GetComponentsInChildren<Transform>(true);
+		Transform[] children = arenaTerminal.GetComponentsInChildren<Transform>(true);
 		{
-			Transform[] tempEnum_0 = ((Transform[])objC);
-			for(int i = 0;i < tempEnum_0.Length;i ++)
+			for(int i = 0;i < children.Length;i ++)
 			{
 				Transform obj;
-				obj = tempEnum_0[i];
+				obj = children[i];
 				obj.SendMessage("Refresh",SendMessageOptions.DontRequireReceiver);
 			}
 		}
@@ -505,11 +499,10 @@ public class AIHelper
 		// candidates.
 		currentDistance = radius;
 		{
-			Collider[] tempEnum_0 = ((Collider[])enemysCol);
-			for(int i = 0;i < tempEnum_0.Length;i ++)
+			for(int i = 0;i < enemysCol.Length;i ++)
 			{
 				Collider col;
-				col = tempEnum_0[i];
+				col = enemysCol[i];
 				if(col.tag == "Player" || col.tag == "EveryonesEnemy" || col.tag == tag)
 				{
 					float distance;
@@ -546,11 +539,10 @@ public class AIHelper
 		float currentDistance;
 		currentDistance = radius;
 		{
-			Collider[] tempEnum_0 = ((Collider[])enemysCol);
-			for(int i = 0;i < tempEnum_0.Length;i ++)
+			for(int i = 0;i < enemysCol.Length;i ++)
 			{
 				Collider col;
-				col = tempEnum_0[i];
+				col = enemysCol[i];
 				// Same as FoundEnemy except that the "Player" tag is not accepted.
 				if(col.tag == "EveryonesEnemy" || col.tag == tag)
 				{
@@ -587,11 +579,10 @@ public class AIHelper
 		// bound.
 		tempEnemyArray = new Transform[enemysCol.Length];
 		{
-			Collider[] tempEnum_0 = ((Collider[])enemysCol);
-			for(int i = 0;i < tempEnum_0.Length;i ++)
+			for(int i = 0;i < enemysCol.Length;i ++)
 			{
 				Collider col;
-				col = tempEnum_0[i];
+				col = enemysCol[i];
 				if(!(col.tag == selfTag) && !(col.tag == "EveryonesEnemyInactive"))
 				{
 					tempEnemyArray[currentPos] = col.transform;
@@ -866,7 +857,7 @@ public class Exp
 		// Lines of the Exp file are indexed by level. Fields 1 to 4 are the ammo caps, 5 is the
 		// cache multiplier, 6 is the exp needed, 7 is a last-level flag above 0, and 8 is a
 		// minimum cache.
-		expData = ((string[])expList[currentLvl].Split(':'));
+		expData = expList[currentLvl].Split(':');
 		maxPR = int.Parse(expData[1]);
 		maxBL = int.Parse(expData[2]);
 		maxSS = int.Parse(expData[3]);
