@@ -882,12 +882,12 @@ public class Exp
 		}
 	}
 
-	public static void GainExp (float exp, Cred cac)
+	public static void GainExp (float exp, Cred reward)
 	{
 		// The added amount is rounded while the message shows the raw product. With 15 credits and
 		// a multiplier of 1.5, 22.5 is shown and Mathf.Round adds 22.
-		cache += Mathf.Round(cac.credits * cacheM);
-		InGameGUI.ArenaMessage("+" + (cac.credits * cacheM) + "$");
+		cache += Mathf.Round(reward.credits * cacheM);
+		InGameGUI.ArenaMessage("+" + (reward.credits * cacheM) + "$");
 		InGameGUI.UpdateArenaStats();
 		// At the last level only money is gained. Exp stops accumulating.
 		if(lastLvl)
