@@ -186,8 +186,8 @@ public class Michrutka : UnityEngine.MonoBehaviour
 
     public virtual void FreeAni()
     {
-        var angle = UnityEngine.Vector3.Angle(this.horizontalVelocity, this.transform.forward);
-        var angle1 = UnityEngine.Vector3.Angle(this.horizontalVelocity, this.transform.right);
+        var forwardAngle = UnityEngine.Vector3.Angle(this.horizontalVelocity, this.transform.forward);
+        var rightAngle = UnityEngine.Vector3.Angle(this.horizontalVelocity, this.transform.right);
         // The Run clip takes over only above walkSpeed plus 0.1, which is 1.1 with the defaults.
         if (this.horizontalVelocity.magnitude > this.walkSpeed + 0.1f)
         {
@@ -433,27 +433,27 @@ public class Michrutka : UnityEngine.MonoBehaviour
                 " can't calculate the path from this position"));
         }
         this.lastActionTimer.Reset();
-        var angle = this.GetYAngle(this.transform.forward, this.nextPoint - this.transform.position);
-        var angle1 = this.GetYAngle(this.transform.right, this.nextPoint - this.transform.position);
+        var forwardAngle = this.GetYAngle(this.transform.forward, this.nextPoint - this.transform.position);
+        var rightAngle = this.GetYAngle(this.transform.right, this.nextPoint - this.transform.position);
         // Turn clips play only for turns above 20 degrees. An angle under 90 degrees to
         // transform.right means the point lies on the right.
-        if (angle > 20)
+        if (forwardAngle > 20)
         {
-            if (angle1 < 90) this.ani.CrossFade("TurnR", 0.2f); else this.ani.CrossFade("TurnL", 0.2f);
+            if (rightAngle < 90) this.ani.CrossFade("TurnR", 0.2f); else this.ani.CrossFade("TurnL", 0.2f);
         }
         // Despite its name this holds a duration in seconds. The yaw left to turn is scaled
         // against completeTurnTime for a half turn, so 90 degrees with the default 1 second gives
         // 0.5 seconds.
-        this.turnToPathSpeed = angle / 180 * this.completeTurnTime;
+        this.turnToPathSpeed = forwardAngle / 180 * this.completeTurnTime;
         this.lastRotation = this.transform.rotation;
         this.currentAction = this.TurningToPath;
     }
 
     public virtual float GetYAngle(UnityEngine.Vector3 from, UnityEngine.Vector3 to)
     {
-        var vector = new UnityEngine.Vector3(from.x, 0, from.z);
-        var vector1 = new UnityEngine.Vector3(to.x, 0, to.z);
-        return UnityEngine.Vector3.Angle(vector, vector1);
+        var flatFrom = new UnityEngine.Vector3(from.x, 0, from.z);
+        var flatTo = new UnityEngine.Vector3(to.x, 0, to.z);
+        return UnityEngine.Vector3.Angle(flatFrom, flatTo);
     }
 
     /// <summary>
@@ -483,12 +483,11 @@ public class Michrutka : UnityEngine.MonoBehaviour
                 this.lastActionTimer.Seconds() / this.turnToPathSpeed);
             // Only the yaw of the blended rotation is copied, so the body's pitch and roll stay as
             // they were.
-            var stepper = this.transform.rotation;
-            var stepper1 = stepper.eulerAngles;
-            var stepper2 = this.lookRot.eulerAngles.y;
-            stepper1.y = stepper2;
-            stepper.eulerAngles = stepper1;
-            this.transform.rotation = stepper;
+            var rotation = this.transform.rotation;
+            var euler = rotation.eulerAngles;
+            euler.y = this.lookRot.eulerAngles.y;
+            rotation.eulerAngles = euler;
+            this.transform.rotation = rotation;
             return false;
         }
         return true;
@@ -504,12 +503,11 @@ public class Michrutka : UnityEngine.MonoBehaviour
                 this.transform.rotation,
                 lookRotation,
                 UnityEngine.Time.deltaTime * 5);
-            var stepper = this.transform.rotation;
-            var stepper1 = stepper.eulerAngles;
-            var stepper2 = lookRotation.eulerAngles.y;
-            stepper1.y = stepper2;
-            stepper.eulerAngles = stepper1;
-            this.transform.rotation = stepper;
+            var rotation = this.transform.rotation;
+            var euler = rotation.eulerAngles;
+            euler.y = lookRotation.eulerAngles.y;
+            rotation.eulerAngles = euler;
+            this.transform.rotation = rotation;
         }
         return false;
     }
@@ -533,9 +531,9 @@ public class Michrutka : UnityEngine.MonoBehaviour
         this.actionTime = UnityEngine.Random.Range(from, to);
     }
 
-    public virtual void SpendEnergy(float en)
+    public virtual void SpendEnergy(float amount)
     {
-        this.energy -= en * UnityEngine.Time.deltaTime;
+        this.energy -= amount * UnityEngine.Time.deltaTime;
     }
 
     public virtual void FSReaction()
@@ -659,14 +657,14 @@ public class Michrutka : UnityEngine.MonoBehaviour
         var currentPoint = LevelControl.currentPatrolPoints.transform;
         if (currentPoint.childCount == 0) UnityEngine.Debug.LogWarning("Patrol points have no childs"); else
         {
-            var stepper = currentPoint.GetChild(0);
+            var nearestGroup = currentPoint.GetChild(0);
             for (int i = 0; i < currentPoint.childCount; i++)
             {
-                var distance1 = UnityEngine.Vector3.Distance(this.transform.position, stepper.position);
+                var distance1 = UnityEngine.Vector3.Distance(this.transform.position, nearestGroup.position);
                 var distance2 = UnityEngine.Vector3.Distance(this.transform.position, currentPoint.GetChild(i).position);
-                if (distance2 < distance1) stepper = currentPoint.GetChild(i);
+                if (distance2 < distance1) nearestGroup = currentPoint.GetChild(i);
             }
-            this.patrolPoints = stepper.gameObject;
+            this.patrolPoints = nearestGroup.gameObject;
         }
     }
 
