@@ -219,12 +219,12 @@ public class PlayerStateMachine : MonoBehaviour
 			// moves, and it eases in faster than a linear turn.
 			quat = Quaternion.Slerp (transform.rotation, rotationTarget, rotationTimer.Seconds () / rotationTime);
 			var finalY = quat.eulerAngles.y;
-			var tempRot = transform.rotation;
-			var temp = tempRot.eulerAngles;
+			var rotation = transform.rotation;
+			var euler = rotation.eulerAngles;
 			// Only yaw is taken from the slerp; pitch and roll stay as they were.
-			temp.y = finalY;
-			tempRot.eulerAngles = temp;
-			transform.rotation = tempRot;
+			euler.y = finalY;
+			rotation.eulerAngles = euler;
+			transform.rotation = rotation;
 			
 		} else
 			
@@ -437,11 +437,11 @@ public class PlayerStateMachine : MonoBehaviour
 			Quaternion quat;
 			quat = Quaternion.Slerp (transform.rotation, externalTransform.rotation, Time.deltaTime * 5);
 			var finalY = quat.eulerAngles.y;
-			var tempRot = transform.rotation;
-			var temp = tempRot.eulerAngles;
-			temp.y = finalY;
-			tempRot.eulerAngles = temp;
-			transform.rotation = tempRot;
+			var rotation = transform.rotation;
+			var euler = rotation.eulerAngles;
+			euler.y = finalY;
+			rotation.eulerAngles = euler;
+			transform.rotation = rotation;
 		
 		}
 		
