@@ -122,13 +122,13 @@ public class ColtMK5 : MonoBehaviour
         weaponSpot.gameObject.SetActive( false );
 
         mesh = transform.Find( "Mesh" );
-        meshAni = (Animation) ( (Transform) mesh ).GetComponent( "Animation" );
+        meshAni = (Animation) mesh.GetComponent( "Animation" );
 
         // The root transform is taken to be the player that owns the WeaponController.
         owner = transform.root;
 
         weaponController =
-            (WeaponController) ( (Transform) owner ).GetComponent( "WeaponController" );
+            (WeaponController) owner.GetComponent( "WeaponController" );
         weaponController.state.inGameGui.SetNewWeaponIcon( weaponIcon );
         transform.parent = weaponController.handTransform;
         transform.localPosition = new Vector3( 0f, 0f, 0f );
@@ -136,9 +136,9 @@ public class ColtMK5 : MonoBehaviour
 
         Vector3 newRotation =  new Vector3(0f, 90f, 90f);
 
-        Quaternion LH = transform.localRotation;
-        LH.eulerAngles = newRotation;
-        transform.localRotation = LH;
+        Quaternion localRot = transform.localRotation;
+        localRot.eulerAngles = newRotation;
+        transform.localRotation = localRot;
 
         playerCam = MotorMotionInput.cameraObject;
 
@@ -150,10 +150,10 @@ public class ColtMK5 : MonoBehaviour
         weaponHolder = weaponController.pistolHolder;
 
         fleshLight = transform.Find( "Flash" );
-        flash = (Light) ( (Transform) fleshLight ).GetComponent( "Light" );
+        flash = (Light) fleshLight.GetComponent( "Light" );
         muzzle = transform.Find( "Muzzle" );
 
-        muzzleRenderer = ( (Transform) muzzle ).GetComponent<Renderer>();
+        muzzleRenderer = muzzle.GetComponent<Renderer>();
 
         ( (Collider) GetComponent( typeof(Collider) ) ).enabled = false;
 
@@ -171,9 +171,9 @@ public class ColtMK5 : MonoBehaviour
 
             Vector3 newRotation = new Vector3(0f, 0f, 0f);
 
-            Quaternion LH = transform.localRotation;
-            LH.eulerAngles = newRotation;
-            transform.localRotation = LH;
+            Quaternion localRot = transform.localRotation;
+            localRot.eulerAngles = newRotation;
+            transform.localRotation = localRot;
     }
 
     public virtual void Fire()
@@ -211,11 +211,11 @@ public class ColtMK5 : MonoBehaviour
                 if ( Physics.Raycast( playerCam.position, direction, out hit, maxDistance, layer ) )
                 {
                     DamageReciever reciever =
-                        (DamageReciever) ( (Collider) hit.collider ).gameObject
+                        (DamageReciever) hit.collider.gameObject
                             .GetComponent( typeof(DamageReciever) );
 
                 // Colliders without a DamageReciever take no damage and get a bullet hole.
-                if ( (bool) (UnityEngine.Object)reciever )
+                if ( reciever )
                     {
                         DamageParams damageParams = new DamageParams( playerCam, hit.point, 30f,
                             damage * weaponController.overallDamage );
@@ -283,7 +283,7 @@ public class ColtMK5 : MonoBehaviour
         bulletsToAdd = magazineSize;
         // The magazine is limited by the pool. With a pool of 4, the magazine gets 4 and the
         // reserve 0. With 20, it gets 6 and the reserve 14.
-        bulletsToAdd = (int) Mathf.Clamp( bulletsToAdd, 0, weaponController.mm42 );
+        bulletsToAdd = Mathf.Clamp( bulletsToAdd, 0, weaponController.mm42 );
             bulletsInMag = bulletsToAdd;
             totalBulletsOfType = weaponController.mm42 - bulletsToAdd;
             UpdateBulletGui();
