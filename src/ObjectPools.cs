@@ -48,8 +48,7 @@ public class ObjectPools : MonoBehaviour
 		for (int i = 0; i < this.wallHoles.Length; i++)
 		{
 			// Parked 100 units below the pool object so unused pieces stay out of sight.
-			object hole = Instantiate(Resources.Load("Meshes/Misc/PistolHoleDecal"), base.transform.position + new Vector3(0, -100, 0), Quaternion.identity);
-			this.wallHoles[i] = (GameObject)hole;
+			this.wallHoles[i] = (GameObject)Instantiate(Resources.Load("Meshes/Misc/PistolHoleDecal"), base.transform.position + new Vector3(0, -100, 0), Quaternion.identity);
 		}
 		this.lastHoleId = 0;
 		this.usps = new GameObject[5];
@@ -84,33 +83,32 @@ public class ObjectPools : MonoBehaviour
 		enemies = new GameObject[enemyPathList.Length];
 		for (int i = 0; i < enemies.Length; i++)
 		{
-			object a = (GameObject)Resources.Load("Prefabs/Enemies/" + enemyPathList[i], typeof(GameObject));
-			enemies[i] = (GameObject)a;
+			enemies[i] = (GameObject)Resources.Load("Prefabs/Enemies/" + enemyPathList[i], typeof(GameObject));
 		}
 	}
 
-	public static GameObject GetEnemyByType(string typ)
+	public static GameObject GetEnemyByType(string enemyType)
 	{
-			GameObject a = null;
+			GameObject found = null;
 			for (int i = 0; i < enemyPathList.Length; i++)
 			{
 				// No break, so with duplicate names the last match wins.
-				if (enemyPathList[i] == typ)
+				if (enemyPathList[i] == enemyType)
 				{
-					a = enemies[i];
+					found = enemies[i];
 				}
 			}
-			object result;
-			if (a == null)
+			GameObject result;
+			if (found == null)
 			{
 				Debug.LogWarning("Enemy type is not found in pool");
 				result = null;
 			}
 			else
 			{
-				result = a;
+				result = found;
 			}
-			return (GameObject)result;
+			return result;
 	}
 
 	public virtual void PlaceNewHole(Vector3 pos, Quaternion rot)
@@ -124,9 +122,9 @@ public class ObjectPools : MonoBehaviour
 	{
 		for (int i = 0; i < arr.Length; i++)
 		{
-			object usp = Instantiate(Resources.Load("Prefabs/Weapons/" + weaponName), base.transform.position + new Vector3(0, -100, 0), Quaternion.identity);
-			((GameObject)usp).name = weaponName;
-			arr[i] = (GameObject)usp;
+			GameObject weapon = (GameObject)Instantiate(Resources.Load("Prefabs/Weapons/" + weaponName), base.transform.position + new Vector3(0, -100, 0), Quaternion.identity);
+			weapon.name = weaponName;
+			arr[i] = weapon;
 		}
 		return arr;
 	}
@@ -167,20 +165,18 @@ public class ObjectPools : MonoBehaviour
 	public virtual Transform ReturnWeapon(int id)
 	{
 		// Takes a one-based id as from GetWeaponId and converts it before indexing weaponIds.
-		int num = id - 1;
-		return (num != 0) ? ((num != 1) ? ((num != 2) ? ((num != 3) ? ((num != 4) ? ((num != 5) ? null : this.spas12s[this.weaponIds[num]].transform) : this.doubleGuns[this.weaponIds[num]].transform) : this.tompsons[this.weaponIds[num]].transform) : this.mp5s[this.weaponIds[num]].transform) : this.colts[this.weaponIds[num]].transform) : this.usps[this.weaponIds[num]].transform;
+		int index = id - 1;
+		return (index != 0) ? ((index != 1) ? ((index != 2) ? ((index != 3) ? ((index != 4) ? ((index != 5) ? null : this.spas12s[this.weaponIds[index]].transform) : this.doubleGuns[this.weaponIds[index]].transform) : this.tompsons[this.weaponIds[index]].transform) : this.mp5s[this.weaponIds[index]].transform) : this.colts[this.weaponIds[index]].transform) : this.usps[this.weaponIds[index]].transform;
 	}
 
 	public virtual void DropWeaponId(GameObject[] arr, Vector3 pos, int id)
 	{
-		Vector3 vector = pos;
 		// A weapon with a parent is taken as held, so the next pooled copy is tried instead.
 		if (arr[this.weaponIds[id]].transform.parent == null)
 		{
 			arr[this.weaponIds[id]].transform.position = pos + new Vector3(0, 0.1f, 0);
-			Vector3 vector2 = new Vector3(0, 90, 90);
 			Quaternion rotation = arr[this.weaponIds[id]].transform.rotation;
-			rotation.eulerAngles = vector2;
+			rotation.eulerAngles = new Vector3(0, 90, 90);
 			arr[this.weaponIds[id]].transform.rotation = rotation;
 			arr[this.weaponIds[id]].transform.Rotate(new Vector3(UnityEngine.Random.Range(0, 360), 0, 0));
 			arr[this.weaponIds[id]].SendMessage("Renew");
@@ -191,7 +187,7 @@ public class ObjectPools : MonoBehaviour
 		{
 			this.weaponIds[id] = this.ChangeToNextId(this.weaponIds[id], arr.Length);
 			// Recurses until a free copy is found; if every copy has a parent this never ends.
-			this.DropWeaponId(arr, vector, id);
+			this.DropWeaponId(arr, pos, id);
 		}
 	}
 
@@ -235,11 +231,11 @@ public class ObjectPools : MonoBehaviour
 	/// </summary>
 	public virtual int ChangeToNextId(int id, int limit)
 	{
-		int num = id + 1;
-		if (num == limit)
+		int next = id + 1;
+		if (next == limit)
 		{
-			num = 0;
+			next = 0;
 		}
-		return num;
+		return next;
 	}
 }
