@@ -62,14 +62,14 @@ public class Grenade : MonoBehaviour
 		lightObj.gameObject.SetActive(true);
 		Invoke("LightOff", 0.1f);
 		LoudSphere();
-		GameObject gameObject = UnityEngine.Object.Instantiate(explosionParticles, base.transform.position, Quaternion.identity);
-		UnityEngine.Object.Destroy(gameObject, (float)2);
-		Collider[] array = Physics.OverlapSphere(base.transform.position, explosionRadius, layer);
-		for (int i = 0; array.Length > i; i++) {
-			float num = Vector3.Distance(array[i].transform.position, base.transform.position);
+		GameObject particles = UnityEngine.Object.Instantiate(explosionParticles, base.transform.position, Quaternion.identity);
+		UnityEngine.Object.Destroy(particles, (float)2);
+		Collider[] hits = Physics.OverlapSphere(base.transform.position, explosionRadius, layer);
+		for (int i = 0; hits.Length > i; i++) {
+			float distance = Vector3.Distance(hits[i].transform.position, base.transform.position);
 			// Push and damage drop with distance: at 2 units, force 5 and damage 150/(2*1.5) = 50.
-			// A collider centred exactly on the grenade gives num 0, so both divide by zero.
-			array[i].SendMessage("GetDamage", new DamageParams(base.transform, array[i].transform.position, (float)10 / num, 150f / (num * explosionFalloff)), SendMessageOptions.DontRequireReceiver);
+			// A collider centred exactly on the grenade gives distance 0, so both divide by zero.
+			hits[i].SendMessage("GetDamage", new DamageParams(base.transform, hits[i].transform.position, (float)10 / distance, 150f / (distance * explosionFalloff)), SendMessageOptions.DontRequireReceiver);
 		}
 		// Only hides the mesh and spotter. The object and rigidbody stay in the scene.
 		MakeFullyInactive();
@@ -99,22 +99,22 @@ public class Grenade : MonoBehaviour
 	public virtual void LoudSphere()
 	{
 		SoundParemeters soundParemeters = new SoundParemeters(base.transform, 20);
-		int num = 1 << 13;
+		int enemyMask = 1 << 13;
 		// Noise reaches twice the blast radius, only on layer 13.
-		Collider[] array = Physics.OverlapSphere(base.transform.position, explosionRadius * 2, num);
-		for (int i = 0; array.Length > i; i++) {
-			array[i].SendMessage("HearSound", soundParemeters, SendMessageOptions.DontRequireReceiver);
+		Collider[] hearers = Physics.OverlapSphere(base.transform.position, explosionRadius * 2, enemyMask);
+		for (int i = 0; hearers.Length > i; i++) {
+			hearers[i].SendMessage("HearSound", soundParemeters, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 
 	public virtual void WarnSphere()
 	{
-		int num = 1 << 13;
-		Collider[] array = Physics.OverlapSphere(base.transform.position, explosionRadius, num);
-		for (int i = 0; array.Length > i; i++) {
+		int enemyMask = 1 << 13;
+		Collider[] nearby = Physics.OverlapSphere(base.transform.position, explosionRadius, enemyMask);
+		for (int i = 0; nearby.Length > i; i++) {
 			// Only colliders tagged "Swat" are told to flee, and only within the blast radius.
-			if (array[i].tag == "Swat") {
-				array[i].SendMessage("RunFromGrenade", base.transform, SendMessageOptions.DontRequireReceiver);
+			if (nearby[i].tag == "Swat") {
+				nearby[i].SendMessage("RunFromGrenade", base.transform, SendMessageOptions.DontRequireReceiver);
 			}
 		}
 	}
