@@ -70,18 +70,18 @@ public class SoundManager : MonoBehaviour
 	public virtual void PlayRandomStep (){
 		// Final volume is the product of the three factors: 0.2*1*1 = 0.2 by default. The array
 		// must not be empty.
-		audioSrc.PlayOneShot (steps [(int)Random.Range (0, steps.Length)], 
+		audioSrc.PlayOneShot (steps [Random.Range (0, steps.Length)], 
 		                     stepVolume * volumeChange * stepVolumeBoost);
 	}
 	
 	public  void PlayRandomKnifeSound (){
-		audioSrc.PlayOneShot (knifeSounds [(int)Random.Range (0, knifeSounds.Length)]);
+		audioSrc.PlayOneShot (knifeSounds [Random.Range (0, knifeSounds.Length)]);
 	}
 	
 	public  void PlayerHitSound (){
 		// Range(0, n) with ints excludes n, so the index stays in range; the empty check below
 		// guards the access.
-		int hitSoundId = (int)Random.Range (0, playerHurtSounds.Length);
+		int hitSoundId = Random.Range (0, playerHurtSounds.Length);
 		
 		if (playerHurtSounds.Length > 0)
 		if (lastHitSound.Seconds () > 1) {
@@ -91,12 +91,12 @@ public class SoundManager : MonoBehaviour
 	}
 	
 	public  void PlayerDeathSound (){
-		int hitSoundId = (int)Random.Range (0, playerDeathSounds.Length);
+		int deathSoundId = Random.Range (0, playerDeathSounds.Length);
 		
 		if (playerDeathSounds.Length > 0) {
 			// Stops other sounds so the death clip plays alone.
 			audioSrc.Stop ();
-			audioSrc.PlayOneShot (playerDeathSounds [hitSoundId]);
+			audioSrc.PlayOneShot (playerDeathSounds [deathSoundId]);
 		}
 	}
 }
