@@ -38,20 +38,20 @@ public class Grass : MonoBehaviour {
 				}
 	}
 	
-	void GenerateGrass(int num)
+	void GenerateGrass(int bladeCount)
 	{
 		// Without an active terrain no mesh or renderer is created.
 		if (Terrain.activeTerrain != null) {
-				Vector3[] vertices = new Vector3[num*4];
-				Vector2[] uv1 = new Vector2[num*4];
-				Vector2[] uv2 = new Vector2[num*4];
-				int[] indexes = new int[num*6];
+				Vector3[] vertices = new Vector3[bladeCount*4];
+				Vector2[] uv1 = new Vector2[bladeCount*4];
+				Vector2[] uv2 = new Vector2[bladeCount*4];
+				int[] indexes = new int[bladeCount*6];
 				
 				int numIndex = 0;
 				
 				// i steps by 4, one quad per blade; numIndex advances 6 per blade, filling indexes
 				// exactly.
-				for(int i = 0; i < (num * 4); i+= 4)
+				for(int i = 0; i < (bladeCount * 4); i+= 4)
 				{
 					Vector3 randomPos = new Vector3(Random.Range(0, Terrain.activeTerrain.terrainData.size.x), 0, 
 	                                     Random.Range(0, Terrain.activeTerrain.terrainData.size.z));

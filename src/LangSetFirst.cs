@@ -13,10 +13,10 @@ public void Awake()
 {
     ddwn = GetComponent<Dropdown> ();
 }
-public void SetNewLang(int lng)
+public void SetNewLang(int optionIndex)
 {
     // The option text itself is stored, so it must match the names LangSet compares against.
-    PlayerPrefs.SetString ("Language",ddwn.options[lng].text);
+    PlayerPrefs.SetString ("Language",ddwn.options[optionIndex].text);
     Application.LoadLevel (Application.loadedLevel);
 }
 }

@@ -31,9 +31,9 @@ public void Awake()
 /// Applies the level and saves it in one step, so the saved value and the active level stay
 /// matched.
 /// </summary>
-public void SetQuality(bool val)
+public void SetQuality(bool isOn)
 {
-    if (val==true)
+    if (isOn==true)
     {
         QualitySettings.SetQualityLevel (1, true);
         PlayerPrefs.SetInt ("Quality", 1);
