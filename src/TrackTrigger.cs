@@ -22,17 +22,17 @@ public void OnTriggerStay(Collider col)
     if (col.gameObject.layer == 8) col.transform.position += -transform.right * Time.deltaTime * TrackScroller.currentSpeed * 1.5f;
     else if (col.transform.root.gameObject.layer==13)
     {
-        NavMeshAgent root = col.transform.root.gameObject.GetComponent<NavMeshAgent>();
-        bool rootEnabled = root.isActiveAndEnabled;
+        NavMeshAgent agent = col.transform.root.gameObject.GetComponent<NavMeshAgent>();
+        bool agentEnabled = agent.isActiveAndEnabled;
         // When active, the agent is switched off and back on, then pushed.
-        if (rootEnabled==true)
+        if (agentEnabled==true)
         {
-            root.enabled = false;
-            root.enabled = true;
-            root.velocity += -transform.right * Time.deltaTime * TrackScroller.currentSpeed * 1.5f;
+            agent.enabled = false;
+            agent.enabled = true;
+            agent.velocity += -transform.right * Time.deltaTime * TrackScroller.currentSpeed * 1.5f;
         }
-        else if (rootEnabled==false)
-            root.velocity += -transform.right * Time.deltaTime * TrackScroller.currentSpeed * 1.5f;
+        else if (agentEnabled==false)
+            agent.velocity += -transform.right * Time.deltaTime * TrackScroller.currentSpeed * 1.5f;
     }
     else if (col.gameObject.layer==12 && col.transform.root.gameObject.layer != 8) col.transform.position += -transform.right * Time.deltaTime * TrackScroller.currentSpeed * 1.5f;
 }
