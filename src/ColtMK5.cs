@@ -184,7 +184,7 @@ public class ColtMK5 : MonoBehaviour
 
         layer = ~layer;
 
-        float time = Time.time - lastShotTime;
+        float sinceLastShot = Time.time - lastShotTime;
         lasH = bulletsInMag;
 
       // The spread grows with dis, adding a random offset of up to ±dis on x and y around straight
@@ -205,7 +205,7 @@ public class ColtMK5 : MonoBehaviour
         {
             // Shots closer than fireRate (0.33 s) are dropped, which gives roughly three shots per
             // second.
-            if ( time <= fireRate )
+            if ( sinceLastShot <= fireRate )
     return;
 
                 if ( Physics.Raycast( playerCam.position, direction, out hit, maxDistance, layer ) )
@@ -265,10 +265,10 @@ public class ColtMK5 : MonoBehaviour
 
     public virtual void CheckReloading()
         {
-    float time = Time.time - lastRealodTime;
+    float sinceReload = Time.time - lastRealodTime;
 
             // The reload finishes only after the reload clip's length has passed since it started.
-            if ( time <= reloadAnimation.length )
+            if ( sinceReload <= reloadAnimation.length )
     return;
 
         weaponController.state.EndReloading();
