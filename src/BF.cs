@@ -169,10 +169,9 @@ public class Battery : UnityEngine.MonoBehaviour {
 	}
 	
 	public virtual void PutDownAction () {
-		var localFPSmode = true;
 		// Putting down forces the third-person view for the animation. The End* handlers restore
 		// first person only when it was on before.
-		if ((this.weaponController.motionInput.fpsMode == localFPSmode)) {
+		if (this.weaponController.motionInput.fpsMode) {
 			this.playerWasFPS = true;
 			this.weaponController.state.TPSMode();
 		}
@@ -201,8 +200,7 @@ public class Battery : UnityEngine.MonoBehaviour {
 	}
 	
 	public virtual void EndAction () {
-		var localFPSmode = true;
-		if ((this.playerWasFPS == localFPSmode)) {
+		if (this.playerWasFPS) {
 			this.weaponController.state.FPSMode();
 		}
 		this.transform.parent = null;
@@ -221,8 +219,7 @@ public class Battery : UnityEngine.MonoBehaviour {
 	}
 	
 	public virtual void EndDropAction () {
-		var localFPSmode = true;
-		if ((this.playerWasFPS == localFPSmode)) {
+		if (this.playerWasFPS) {
 			this.weaponController.state.FPSMode();
 		}
 		this.transform.parent = null;
@@ -244,8 +241,7 @@ public class Battery : UnityEngine.MonoBehaviour {
 	}
 	
 	public virtual void EndInstallAction () {
-		var localFPSmode = true;
-		if ((this.playerWasFPS == localFPSmode)) {
+		if (this.playerWasFPS) {
 			this.weaponController.state.FPSMode();
 		}
 		this.transform.parent = null;
@@ -269,8 +265,8 @@ public class Battery : UnityEngine.MonoBehaviour {
 	public virtual void SearchDropZone () {
 		// This masks to the items layer only; the shift 1 << 10 gives 1024. The sphere is centred
 		// on the player, not on the battery, but nearness is measured from the battery.
-		var localMask = 1 << (this.itemsLayer & 31);
-		var colliders = UnityEngine.Physics.OverlapSphere(this.player.position, 0.6f, localMask);
+		var itemsMask = 1 << (this.itemsLayer & 31);
+		var colliders = UnityEngine.Physics.OverlapSphere(this.player.position, 0.6f, itemsMask);
 		// With nothing near, the carried battery can be set down anywhere. The drop, install and
 		// interact targets are reset.
 		if ((colliders.Length == 0)) {
@@ -436,8 +432,8 @@ public class HideInCloset : UnityEngine.MonoBehaviour {
 	public virtual bool EnemyToSeeYou () {
 		// Layer 13 is searched within 20 units. The first seer that AIHelper.FoundEnemy confirms
 		// ends the loop.
-		var localMask = 1 << (13 & 31);
-		var seers = UnityEngine.Physics.OverlapSphere(this.closetOwner.position, 20, localMask);
+		var seerMask = 1 << (13 & 31);
+		var seers = UnityEngine.Physics.OverlapSphere(this.closetOwner.position, 20, seerMask);
 		if ((seers.Length == 0)) {
 			return false;
 		}
@@ -564,37 +560,37 @@ public class AISoundManager : SoundManager {
 	public virtual void ReactToSound () {
 		// With an empty array Range(0,0) returns 0, and the length check skips playback. The timer
 		// still resets, which holds off search lines for 4 s.
-		var localReaction = UnityEngine.Random.Range(0, this.soundReactions.Length);
+		var clipIndex = UnityEngine.Random.Range(0, this.soundReactions.Length);
 		if ((this.soundReactions.Length > 0)) {
-			audioSrc.PlayOneShot(this.soundReactions[localReaction]);
+			audioSrc.PlayOneShot(this.soundReactions[clipIndex]);
 		}
 		this.lastReactionTimer.Reset();
 	}
 	
 	public virtual void SearchReaction () {
-		var localReaction = UnityEngine.Random.Range(0, this.searchReactions.Length);
+		var clipIndex = UnityEngine.Random.Range(0, this.searchReactions.Length);
 		if (((this.searchReactions.Length > 0) && (!(this.lastReactionTimer.Seconds() <= 4)))) {
-			audioSrc.PlayOneShot(this.searchReactions[localReaction]);
+			audioSrc.PlayOneShot(this.searchReactions[clipIndex]);
 			this.lastReactionTimer.Reset();
 		}
 	}
 	
 	public virtual void HitSound () {
-		var localReaction = UnityEngine.Random.Range(0, this.hitSounds.Length);
+		var clipIndex = UnityEngine.Random.Range(0, this.hitSounds.Length);
 		if (((this.hitSounds.Length > 0) && (!(this.lastHitSound.Seconds() <= 1)))) {
 			// Stopping first cuts any playing clip, so hit sounds do not stack. The 1 s gate
 			// limits their rate.
 			audioSrc.Stop();
-			audioSrc.PlayOneShot(this.hitSounds[localReaction]);
+			audioSrc.PlayOneShot(this.hitSounds[clipIndex]);
 			this.lastHitSound.Reset();
 		}
 	}
 	
 	public virtual void DieSound () {
 		audioSrc.Stop();
-		var localReaction = UnityEngine.Random.Range(0, this.dieSounds.Length);
+		var clipIndex = UnityEngine.Random.Range(0, this.dieSounds.Length);
 		if ((this.dieSounds.Length > 0)) {
-			audioSrc.PlayOneShot(this.dieSounds[localReaction]);
+			audioSrc.PlayOneShot(this.dieSounds[clipIndex]);
 		}
 	}
 	
@@ -607,8 +603,8 @@ public class AISoundManager : SoundManager {
 	}
 	
 	public virtual void MeleeHit () {
-		var localReaction = UnityEngine.Random.Range(0, this.meleeHits.Length);
-		audioSrc.PlayOneShot(this.meleeHits[localReaction]);
+		var clipIndex = UnityEngine.Random.Range(0, this.meleeHits.Length);
+		audioSrc.PlayOneShot(this.meleeHits[clipIndex]);
 	}
 	
 	public virtual void OnDestroy () {
