@@ -66,35 +66,27 @@ public class Resize {
 		GUITexture guiTexture;
 		float x;
 		float y;
-		Rect pixelInset;
-		float width;
-		Rect heightInset;
-		Rect rect;
 		guiTexture = ((Component)item).GetComponent<GUITexture> ();
 		x = position.x - guiTexture.pixelInset.width / 2;
 		y = position.y - guiTexture.pixelInset.height / 2;
-		pixelInset = guiTexture.pixelInset;
-		width = pixelInset.width;
-		heightInset = guiTexture.pixelInset;
-		rect = new Rect (x, y, width, heightInset.height);
-		guiTexture.pixelInset = rect;
+		guiTexture.pixelInset = new Rect (x, y, guiTexture.pixelInset.width, guiTexture.pixelInset.height);
 	}
 	/// <summary>
 	/// Rescales the text offset per axis and the font size by width; the size is truncated to an
 	/// int.
 	/// </summary>
 	public static void Text (Transform item) {
-		GUIText gUIText;
+		GUIText guiText;
 		float x;
 		float y;
 		Vector2 offset;
 		float size;
-		gUIText = ((Component)item).GetComponent<GUIText> ();
-		x = Screen.width / (Resize.editorResolutoin.x / gUIText.pixelOffset.x);
-		y = Screen.height / (Resize.editorResolutoin.y / gUIText.pixelOffset.y);
+		guiText = ((Component)item).GetComponent<GUIText> ();
+		x = Screen.width / (Resize.editorResolutoin.x / guiText.pixelOffset.x);
+		y = Screen.height / (Resize.editorResolutoin.y / guiText.pixelOffset.y);
 		offset = new Vector2 (x, y);
-		size = Screen.width / (Resize.editorResolutoin.x / gUIText.fontSize);
-		gUIText.pixelOffset = offset;
-		gUIText.fontSize = (int)size;
+		size = Screen.width / (Resize.editorResolutoin.x / guiText.fontSize);
+		guiText.pixelOffset = offset;
+		guiText.fontSize = (int)size;
 	}
 }
