@@ -48,11 +48,11 @@ public class RemoteDoorControl : MonoBehaviour
 	{
 		// The timer times 2 makes the swing take 0.5 s: at 0.25 s the door is halfway.
 		float angle = Mathf.Lerp( startAngle, limitAngle, closeTimer.Seconds() * 2 );
-		Quaternion temp = doorTransform.localRotation;
-		Vector3 angleTemp = temp.eulerAngles;
-		angleTemp.y = angle;
-		temp.eulerAngles = angleTemp;
-		doorTransform.localRotation = temp;
+		Quaternion doorRotation = doorTransform.localRotation;
+		Vector3 doorAngles = doorRotation.eulerAngles;
+		doorAngles.y = angle;
+		doorRotation.eulerAngles = doorAngles;
+		doorTransform.localRotation = doorRotation;
 		// Opening stays on until past 0.5 s, so the last frame reaches the full angle.
 		if ( closeTimer.Seconds() <= 0.5F )
 			return;
