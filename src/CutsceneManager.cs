@@ -83,10 +83,9 @@ public class CutsceneManager : MonoBehaviour {
 			LevelControl.gameGui.SetSkipCutsceneButton(((Component)this).gameObject.GetComponent(typeof(CutsceneManager)) as CutsceneManager);
 		}
 		if (cutsceneCameras[0]) {
-			int a = 1;
 			// Screen starts fully opaque; the animation is expected to fade it out.
 			Color col = blackScreen.color;
-			col.a = (float) a;
+			col.a = 1f;
 			blackScreen.color = col;
 			TurnCamera(true);
 		}
@@ -165,9 +164,9 @@ public class CutsceneManager : MonoBehaviour {
 	public virtual void FadingScreen () {
 		if (fadeTimer.Seconds() < fadeTime) {
 			// Example: from 1, to 0, fadeTime 2, 0.5 s elapsed gives alpha 0.75.
-			float a = Mathf.Lerp(from, to, fadeTimer.Seconds() / fadeTime);
+			float alpha = Mathf.Lerp(from, to, fadeTimer.Seconds() / fadeTime);
 			Color col = blackScreen.color;
-			col.a = a;
+			col.a = alpha;
 			blackScreen.color = col;
 		}
 		else {
@@ -209,9 +208,8 @@ public class CutsceneManager : MonoBehaviour {
 			if (cutsceneCameras[0]) {
 				TurnCamera(false);
 			}
-			int a = 0;
 			Color col = blackScreen.color;
-			col.a = (float) a;
+			col.a = 0f;
 			blackScreen.color = col;
 			LevelControl.musicPlayer.ResumeMusic(2.0f);
 			if (destroyAtTheEnd) {
