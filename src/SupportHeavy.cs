@@ -69,11 +69,11 @@ public class SupportHeavy : SupportBot
 		if (bulletsLeft > 0) {
 			// Raycast layer bitmask 2560, bits 9 and 11; hits on layer 9 are skipped below and do
 			// no damage.
-			int layer = 2560;
-			Quaternion rot = Quaternion.LookRotation(aimDirection);
+			int mask = 2560;
+			Quaternion aimRotation = Quaternion.LookRotation(aimDirection);
 			// Rays start 1.6 units above the bot's origin, along its own up axis.
-			Vector3 position = thisTransform.rotation * new Vector3(0, 1.6f, 0) + thisTransform.position;
-			Vector3 position1 = rot * new Vector3(0, 0, 0) + position;
+			Vector3 raisedPosition = thisTransform.rotation * new Vector3(0, 1.6f, 0) + thisTransform.position;
+			Vector3 rayOrigin = aimRotation * new Vector3(0, 0, 0) + raisedPosition;
 			RaycastHit hit = new RaycastHit();
 			this.directions[0] = thisTransform.TransformDirection(new Vector3(UnityEngine.Random.Range(-disaccuracy, disaccuracy), UnityEngine.Random.Range(-disaccuracy, disaccuracy), 1));
 			TurnCollidersOff();
@@ -91,12 +91,12 @@ public class SupportHeavy : SupportBot
 			for (int i = 0; i < this.directions.Length; i++) {
 				// Spread offsets are added to the raw aim vector, whose length is the target
 				// distance, so closer targets get a wider spread.
-				if (Physics.Raycast(position1, aimDirection + this.directions[i], out hit, 30, layer)) {
+				if (Physics.Raycast(rayOrigin, aimDirection + this.directions[i], out hit, 30, mask)) {
 					if (hit.collider.gameObject.layer == 9) {
 						continue;
 					}
-					DamageParams dams = new DamageParams(thisTransform, hit.point, 20, damage);
-					hit.collider.SendMessage("GetDamage", dams, SendMessageOptions.DontRequireReceiver);
+					DamageParams damageParams = new DamageParams(thisTransform, hit.point, 20, damage);
+					hit.collider.SendMessage("GetDamage", damageParams, SendMessageOptions.DontRequireReceiver);
 				}
 			}
 			TurnCollidersOn();
@@ -127,10 +127,10 @@ public class SupportHeavy : SupportBot
 		// seconds.
 		CancelInvoke();
 		flash.enabled = true;
-		int r = UnityEngine.Random.Range(0, 360);
-		Vector3 rot = muzzle.localEulerAngles;
-		rot.z = r;
-		muzzle.localEulerAngles = rot;
+		int randomRot = UnityEngine.Random.Range(0, 360);
+		Vector3 muzzleAngles = muzzle.localEulerAngles;
+		muzzleAngles.z = randomRot;
+		muzzle.localEulerAngles = muzzleAngles;
 		muzzleRenderer.enabled = true;
 		Invoke("TurnLightOff", 0.05f);
 	}
