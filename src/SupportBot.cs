@@ -306,8 +306,8 @@ public class SupportBot : MonoBehaviour
 	public virtual void HurtTarget () {
 		if (Vector3.Distance(transform.position, targetObject.position) < 2) {
 			soundManager.MeleeHit();
-			DamageParams dams = new DamageParams(transform, targetObject.position + new Vector3(0, 1.5f, 0), 50, damage);
-			targetObject.SendMessage("GetDamage", dams);
+			DamageParams damageParams = new DamageParams(transform, targetObject.position + new Vector3(0, 1.5f, 0), 50, damage);
+			targetObject.SendMessage("GetDamage", damageParams);
 		}
 	}
 	/// <summary>
@@ -319,18 +319,18 @@ public class SupportBot : MonoBehaviour
 			Quaternion rot = new Quaternion();
 			rot.SetLookRotation(targetObject.position - transform.position);
 			rot = Quaternion.Slerp(transform.rotation, rot, Time.deltaTime * 5);
-			float ang = rot.eulerAngles.y;
-			Quaternion fin = transform.rotation; Vector3 rotationToApply = fin.eulerAngles; rotationToApply.y = ang; fin.eulerAngles = rotationToApply; transform.rotation = fin;
+			float yAngle = rot.eulerAngles.y;
+			Quaternion newRotation = transform.rotation; Vector3 rotationToApply = newRotation.eulerAngles; rotationToApply.y = yAngle; newRotation.eulerAngles = rotationToApply; transform.rotation = newRotation;
 		} return false;
 	}
 	public virtual void TurnCollidersOff () {
 		// Every collider in the bot's own hierarchy is switched off so its rays cannot hit its own
 		// body.
-		Component[] objects = transform.GetComponentsInChildren(typeof(Transform));
-		foreach (Component ua in objects) if (ua.GetComponent<Collider>()) ua.GetComponent<Collider>().enabled = false;
+		Component[] components = transform.GetComponentsInChildren(typeof(Transform));
+		foreach (Component child in components) if (child.GetComponent<Collider>()) child.GetComponent<Collider>().enabled = false;
 	}
 	public virtual void TurnCollidersOn () {
-		Component[] objects = transform.GetComponentsInChildren(typeof(Transform));
-		foreach (Component ua in objects) if (ua.GetComponent<Collider>()) ua.GetComponent<Collider>().enabled = true;
+		Component[] components = transform.GetComponentsInChildren(typeof(Transform));
+		foreach (Component child in components) if (child.GetComponent<Collider>()) child.GetComponent<Collider>().enabled = true;
 	}
 }
