@@ -383,10 +383,10 @@ public class ArenaBot :MonoBehaviour {
         if (navAgent.enabled)
             navAgent.Stop();
         damageDone = false;
-        int animRandom = UnityEngine.Random.Range(0, attackAnimations.Length);
+        int attackIndex = UnityEngine.Random.Range(0, attackAnimations.Length);
 
         soundManager.MeleeGuyAttack(0);
-        thisAnimation.CrossFade(attackAnimations[animRandom].name, 0.2f);
+        thisAnimation.CrossFade(attackAnimations[attackIndex].name, 0.2f);
         currentAction = MakingSimpleAttack;
         lastActionTimer.Reset();
     }
@@ -422,11 +422,11 @@ public class ArenaBot :MonoBehaviour {
             Quaternion rotation = Quaternion.LookRotation(targetObject.position - transform.position);
             rotation = Quaternion.Slerp(transform.rotation, rotation, Time.deltaTime * 5);
             float yValue = rotation.eulerAngles.y;
-            Quaternion tempRotation = transform.rotation;
-            Vector3 bufferVector = tempRotation.eulerAngles;
-            bufferVector.y = yValue;
-            tempRotation.eulerAngles = bufferVector;
-            transform.rotation = tempRotation;
+            Quaternion newRotation = transform.rotation;
+            Vector3 newAngles = newRotation.eulerAngles;
+            newAngles.y = yValue;
+            newRotation.eulerAngles = newAngles;
+            transform.rotation = newRotation;
         }
         return false;
     }
