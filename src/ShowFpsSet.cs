@@ -19,8 +19,8 @@ public void Awake()
     }
     else
     {
-        int limFPS = PlayerPrefs.GetInt ("ShowFPS");
-        if (limFPS == 0) thisToggle.isOn = false;
+        int showFps = PlayerPrefs.GetInt ("ShowFPS");
+        if (showFps == 0) thisToggle.isOn = false;
         else thisToggle.isOn = true;
     }
 }
