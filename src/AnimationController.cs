@@ -88,18 +88,18 @@ public class AnimationController : MonoBehaviour
 
 	public virtual void Start()
 	{
-		this.soundManager = (SoundManager)this.GetComponent<SoundManager>();
+		this.soundManager = this.GetComponent<SoundManager>();
 		this.charCont = (CharacterController)this.GetComponent("CharacterController");
 		this.state = (PlayerStateMachine)this.GetComponent("PlayerStateMachine");
 		this.motionInput = (MotorMotionInput)this.GetComponent("MotorMotionInput");
-		this.thisAnimation = (Animation)this.GetComponent<Animation>();
+		this.thisAnimation = this.GetComponent<Animation>();
 		// A path starting with "/" is searched from the scene root, so these lookups need a root
 		// object named Player. chest must resolve before the shoulder lookups.
-		this.chest = (Transform)this.transform.Find("/Player/metarig/hips/spine/chest");
-		this.neck = (Transform)this.transform.Find("/Player/metarig/hips/spine/chest/neck");
-		this.shoulderL = (Transform)this.chest.Find("shoulder_L");
-		this.shoulderR = (Transform)this.chest.Find("shoulder_R");
-		this.spine = (Transform)this.transform.Find("/Player/metarig/hips/spine");
+		this.chest = this.transform.Find("/Player/metarig/hips/spine/chest");
+		this.neck = this.transform.Find("/Player/metarig/hips/spine/chest/neck");
+		this.shoulderL = this.chest.Find("shoulder_L");
+		this.shoulderR = this.chest.Find("shoulder_R");
+		this.spine = this.transform.Find("/Player/metarig/hips/spine");
 		this.horizontalVelocity = this.charCont.velocity;
 		// Higher layers take precedence. Each weapon clip in ReplaceAnimations gets the layer just
 		// above its default clip (stay 1 over 0, run 3 over 2, walk 5 over 4).
@@ -152,16 +152,14 @@ public class AnimationController : MonoBehaviour
 			this.spineInfluence -= Time.deltaTime * 4;
 			this.spineInfluence = Mathf.Clamp(this.spineInfluence, 0, 1);
 		}
-		Quaternion quaternion = MotorMotionInput.cameraHolder.rotation;
-		Quaternion quaternion2;
-		quaternion2 = default(Quaternion);
-		quaternion2 = Quaternion.Lerp(this.spineAniRotation, quaternion, this.spineInfluence);
-		quaternion2 *= Quaternion.Euler(0, 0, -90);
-		this.spine.rotation = quaternion2;
+		Quaternion cameraRotation = MotorMotionInput.cameraHolder.rotation;
+		Quaternion spineRotation = Quaternion.Lerp(this.spineAniRotation, cameraRotation, this.spineInfluence);
+		spineRotation *= Quaternion.Euler(0, 0, -90);
+		this.spine.rotation = spineRotation;
 		// Called after the spine is rewritten so the first-person camera follows the final spine
 		// pose, not the animated one.
 		this.motionInput.FPSCameraMovement();
-		if ((bool)this.shrinkNeck)
+		if (this.shrinkNeck)
 		{
 			// Reapplied every LateUpdate while shrinkNeck is set. Clearing the flag does not
 			// restore the scale here.
@@ -186,9 +184,9 @@ public class AnimationController : MonoBehaviour
 			this.soundManager.autoplaySteps = true;
 			// Run playback speed is speed/7, and weight is speed/6. Example: speed 6 gives weight
 			// 1 and playback about 0.86.
-			var num = this.horizontalVelocity.magnitude / 7;
-			this.thisAnimation["PlayerDefaultRun"].speed = num;
-			this.thisAnimation[this.weaponRunAnimation.name].speed = num;
+			var runPlaybackSpeed = this.horizontalVelocity.magnitude / 7;
+			this.thisAnimation["PlayerDefaultRun"].speed = runPlaybackSpeed;
+			this.thisAnimation[this.weaponRunAnimation.name].speed = runPlaybackSpeed;
 			this.thisAnimation.Blend("PlayerDefaultWalk", 0, 0.2f);
 			this.thisAnimation.Blend(this.weaponWalkAnimation.name, 0, 0.2f);
 			this.thisAnimation.Blend("PlayerDefaultRun", this.horizontalVelocity.magnitude / 6, 0.2f);
@@ -201,9 +199,9 @@ public class AnimationController : MonoBehaviour
 			{
 				this.soundManager.autoplaySteps = true;
 				// Walk band is above 0.1 and up to 3. Speed 2 gives playback 1.0.
-				var num2 = this.horizontalVelocity.magnitude / 2;
-				this.thisAnimation["PlayerDefaultWalk"].speed = num2;
-				this.thisAnimation[this.weaponWalkAnimation.name].speed = num2;
+				var walkPlaybackSpeed = this.horizontalVelocity.magnitude / 2;
+				this.thisAnimation["PlayerDefaultWalk"].speed = walkPlaybackSpeed;
+				this.thisAnimation[this.weaponWalkAnimation.name].speed = walkPlaybackSpeed;
 				this.thisAnimation.Blend("PlayerDefaultWalk", 1, 0.2f);
 				this.thisAnimation.Blend(this.weaponWalkAnimation.name, 1, 0.2f);
 				this.thisAnimation.Blend("PlayerDefaultRun", 0, 0.2f);
@@ -240,18 +238,18 @@ public class AnimationController : MonoBehaviour
 		this.thisAnimation.Blend("TiltLeft", 0, 0.1f);
 		// Angle from body forward picks the clip. Under 45 degrees plays walk, over 120 plays
 		// backwards, and between the two fades both out so only strafe is left.
-		var num = Vector3.Angle(this.horizontalVelocity, this.transform.TransformDirection(Vector3.forward));
+		var forwardAngle = Vector3.Angle(this.horizontalVelocity, this.transform.TransformDirection(Vector3.forward));
 		// Angle from body right picks the strafe direction. Over 110 degrees plays the same strafe
 		// clip reversed with a negative speed. Speed 1.2 gives strafe playback 1.
-		var num2 = Vector3.Angle(this.horizontalVelocity, this.transform.TransformDirection(Vector3.right));
+		var rightAngle = Vector3.Angle(this.horizontalVelocity, this.transform.TransformDirection(Vector3.right));
 		if (this.horizontalVelocity.magnitude > 0.2f)
 		{
-			if (num < 45)
+			if (forwardAngle < 45)
 			{
 				this.thisAnimation.CrossFade("PlayerDefaultWalk");
 			}
 			else
-				if (num > 120)
+				if (forwardAngle > 120)
 				{
 					this.thisAnimation.CrossFade("Backwards");
 				}
@@ -260,13 +258,13 @@ public class AnimationController : MonoBehaviour
 					this.thisAnimation.Blend("PlayerDefaultWalk", 0, 0.3f);
 					this.thisAnimation.Blend("Backwards", 0, 0.3f);
 				}
-			if (num2 < 50)
+			if (rightAngle < 50)
 			{
 				this.thisAnimation.Blend("Strafe", 1, 0.3f);
 				this.thisAnimation["Strafe"].speed = this.horizontalVelocity.magnitude / 1.2f;
 			}
 			else
-				if (num2 > 110)
+				if (rightAngle > 110)
 				{
 					this.thisAnimation.Blend("Strafe", 1, 0.3f);
 					this.thisAnimation["Strafe"].speed = -this.horizontalVelocity.magnitude / 1.2f;
@@ -299,20 +297,20 @@ public class AnimationController : MonoBehaviour
 			// Caps side and backward speed at 2.5 while armed without the trigger on.
 			this.state.charMot.movement.maxSidewaysSpeed = 2.5f;
 			this.state.charMot.movement.maxBackwardsSpeed = 2.5f;
-			if ((bool)this.aimAnimation && (bool)this.state.cameraIsLocked)
+			if ((bool)this.aimAnimation && this.state.cameraIsLocked)
 			{
 				this.thisAnimation.Blend(this.aimAnimation.name, 1, 0.3f);
 			}
-			var num = Vector3.Angle(this.horizontalVelocity, this.transform.TransformDirection(Vector3.forward));
-			var num2 = Vector3.Angle(this.horizontalVelocity, this.transform.TransformDirection(Vector3.right));
+			var forwardAngle = Vector3.Angle(this.horizontalVelocity, this.transform.TransformDirection(Vector3.forward));
+			var rightAngle = Vector3.Angle(this.horizontalVelocity, this.transform.TransformDirection(Vector3.right));
 			if (this.horizontalVelocity.magnitude > 0.2f)
 			{
-				if (num < 45)
+				if (forwardAngle < 45)
 				{
 					this.thisAnimation.CrossFade("PlayerDefaultRun");
 				}
 				else
-					if (num > 120)
+					if (forwardAngle > 120)
 					{
 						this.thisAnimation.CrossFade("Backwards");
 					}
@@ -321,13 +319,13 @@ public class AnimationController : MonoBehaviour
 						this.thisAnimation.Blend("PlayerDefaultRun", 0, 0.3f);
 						this.thisAnimation.Blend("Backwards", 0, 0.3f);
 					}
-				if (num2 < 50)
+				if (rightAngle < 50)
 				{
 					this.thisAnimation.Blend("Strafe", 1, 0.3f);
 					this.thisAnimation["Strafe"].speed = this.horizontalVelocity.magnitude / 1.2f;
 				}
 				else
-					if (num2 > 110)
+					if (rightAngle > 110)
 					{
 						this.thisAnimation.Blend("Strafe", 1, 0.3f);
 						this.thisAnimation["Strafe"].speed = -this.horizontalVelocity.magnitude / 1.2f;
@@ -336,8 +334,8 @@ public class AnimationController : MonoBehaviour
 					{
 						this.thisAnimation.Blend("Strafe", 0, 0.3f);
 					}
-				var num3 = this.horizontalVelocity.magnitude / 6;
-				this.thisAnimation["PlayerDefaultRun"].speed = num3;
+				var runPlaybackSpeed = this.horizontalVelocity.magnitude / 6;
+				this.thisAnimation["PlayerDefaultRun"].speed = runPlaybackSpeed;
 				this.thisAnimation["Backwards"].speed = this.horizontalVelocity.magnitude / 2;
 			}
 			else
@@ -353,7 +351,7 @@ public class AnimationController : MonoBehaviour
 	{
 		// The aim clip is zeroed instantly before and after the swap, so the aim pose is dropped
 		// until NonTriggerWalks blends it back in.
-		if ((bool)this.aimAnimation && (bool)this.state.cameraIsLocked)
+		if ((bool)this.aimAnimation && this.state.cameraIsLocked)
 		{
 			this.thisAnimation.Blend(this.aimAnimation.name, 0, (float)0);
 		}
@@ -415,7 +413,7 @@ public class AnimationController : MonoBehaviour
 			this.thisAnimation[this.reloadAnimation.name].AddMixingTransform(this.chest);
 			this.thisAnimation[this.reloadAnimation.name].layer = 12;
 		}
-		if ((bool)this.aimAnimation && (bool)this.state.cameraIsLocked)
+		if ((bool)this.aimAnimation && this.state.cameraIsLocked)
 		{
 			this.thisAnimation.Blend(this.aimAnimation.name, 0, (float)0);
 		}
