@@ -167,8 +167,8 @@ public class Spas12 : MonoBehaviour
         transform.localPosition = new Vector3(0f, 0f, 0f);
         Vector3 eulerAngles = new Vector3(0f, 90f, 90f);
         Quaternion localRotation = transform.localRotation;
-        Vector3 eulerAngles2 = localRotation.eulerAngles = eulerAngles;
-        Quaternion quaternion = transform.localRotation = localRotation;
+        localRotation.eulerAngles = eulerAngles;
+        transform.localRotation = localRotation;
         playerCam = MotorMotionInput.cameraObject;
         weaponController.SetAimToShooting();
         weaponController.state.aniCont.ReplaceAnimations(stayAnimation, walkAnimation, runAnimation, aimAnimation, shootAnimation, reloadAnimation);
@@ -186,13 +186,13 @@ public class Spas12 : MonoBehaviour
         transform.localPosition = new Vector3(0f, 0f, -0.07f);
         Vector3 eulerAngles = new Vector3(0f, 0f, 0f);
         Quaternion localRotation = transform.localRotation;
-        Vector3 eulerAngles2 = localRotation.eulerAngles = eulerAngles;
-        Quaternion quaternion = transform.localRotation = localRotation;
+        localRotation.eulerAngles = eulerAngles;
+        transform.localRotation = localRotation;
     }
 
     public virtual void Fire()
     {
-        float num = Time.time - lastShotTime;
+        float sinceLastShot = Time.time - lastShotTime;
         lasH = bulletsInMag;
         // The centre pellet has a tight ±0.01 spread.
         directions[0] = playerCam.TransformDirection(new Vector3(UnityEngine.Random.Range(-0.01f, 0.01f), UnityEngine.Random.Range(-0.01f, 0.01f), 1f));
@@ -211,13 +211,13 @@ public class Spas12 : MonoBehaviour
         if (bulletsInMag > 0)
         {
             // Rate limit. At least 0.7 s must pass between shots.
-            if (!(num <= fireRate))
+            if (!(sinceLastShot <= fireRate))
             {
                 // Every pellet that hits a DamageReciever deals full damage, so up to 7 hits land
                 // on one target per shot.
-                for (int num2 = 0; num2 < directions.Length; num2++)
+                for (int pellet = 0; pellet < directions.Length; pellet++)
                 {
-                    if (Physics.Raycast(playerCam.transform.position, directions[num2], out hit, maxDistance, ignoreWpSplitter))
+                    if (Physics.Raycast(playerCam.transform.position, directions[pellet], out hit, maxDistance, ignoreWpSplitter))
                     {
                         // The cached receiver is reused while pellets keep hitting the same
                         // collider.
@@ -231,7 +231,7 @@ public class Spas12 : MonoBehaviour
                             DamageParams @params = new DamageParams(playerCam, hit.point, 20, damage * weaponController.overallDamage);
                             damageRec.GetDamage(@params);
                         }
-                        else LevelControl.objPools.PlaceNewHole(hit.point, Quaternion.LookRotation(directions[num2]));
+                        else LevelControl.objPools.PlaceNewHole(hit.point, Quaternion.LookRotation(directions[pellet]));
                     }
                 }
                 // One noise event and one shell per shot, regardless of pellet count.
@@ -289,8 +289,8 @@ public class Spas12 : MonoBehaviour
     /// </summary>
     public virtual void CheckReloading()
     {
-        float num = Time.time - lastRealodTime;
-        if (!(num <= reloadAnimation.length - reloadingTimeFix))
+        float sinceReloadStart = Time.time - lastRealodTime;
+        if (!(sinceReloadStart <= reloadAnimation.length - reloadingTimeFix))
         {
             weaponController.state.EndReloading();
             reloading = false;
@@ -347,8 +347,8 @@ public class Spas12 : MonoBehaviour
         flash.enabled = true;
         int z = UnityEngine.Random.Range(0, 360);
         Vector3 localEulerAngles = muzzle.localEulerAngles;
-        float z2 = localEulerAngles.z = z;
-        Vector3 vector = muzzle.localEulerAngles = localEulerAngles;
+        localEulerAngles.z = z;
+        muzzle.localEulerAngles = localEulerAngles;
         muzzleRenderer.enabled = true;
         Invoke("TurnLightOff", 0.05f);
     }
