@@ -122,8 +122,8 @@ public class ScarL : MonoBehaviour
         transform.localPosition = new Vector3(0f, 0f, 0f);
         Vector3 eulerAngles = new Vector3(0f, 90f, 90f);
         Quaternion localRotation = transform.localRotation;
-        Vector3 eulerAngles2 = localRotation.eulerAngles = eulerAngles;
-        Quaternion quaternion = transform.localRotation = localRotation;
+        localRotation.eulerAngles = eulerAngles;
+        transform.localRotation = localRotation;
         playerCam = MotorMotionInput.cameraObject;
         weaponController.SetAimToShooting();
         weaponController.state.aniCont.ReplaceAnimations(stayAnimation, walkAnimation, runAnimation, aimAnimation, shootAnimation, reloadAnimation);
@@ -144,16 +144,16 @@ public class ScarL : MonoBehaviour
         transform.localPosition = new Vector3(0f, 0f, 0f);
         Vector3 eulerAngles = new Vector3(0f, 0f, 0f);
         Quaternion localRotation = transform.localRotation;
-        Vector3 eulerAngles2 = localRotation.eulerAngles = eulerAngles;
-        Quaternion quaternion = transform.localRotation = localRotation;
+        localRotation.eulerAngles = eulerAngles;
+        transform.localRotation = localRotation;
     }
 
     public virtual void Fire()
     {
         // Layer mask that excludes only layer 8.
-        int num = 256;
-        num = ~num;
-        float num2 = Time.time - lastShotTime;
+        int layerMask = 256;
+        layerMask = ~layerMask;
+        float sinceLastShot = Time.time - lastShotTime;
         lasH = bulletsInMag;
         // Tighter spread than the submachine gun: ±0.01 per unit forward, about 0.6 degrees.
         Vector3 direction = playerCam.TransformDirection(new Vector3(UnityEngine.Random.Range(0f - disaccuracy, disaccuracy), UnityEngine.Random.Range(0f - disaccuracy, disaccuracy), 1f));
@@ -161,16 +161,16 @@ public class ScarL : MonoBehaviour
         if (bulletsInMag > 0)
         {
             // Rate limit. At least 0.07 s must pass between shots.
-            if (!(num2 <= fireRate))
+            if (!(sinceLastShot <= fireRate))
             {
-                if (Physics.Raycast(playerCam.position, direction, out hitInfo, maxDistance, num))
+                if (Physics.Raycast(playerCam.position, direction, out hitInfo, maxDistance, layerMask))
                 {
                     // Looks up DamageReciever on every hit, with no caching.
-                    DamageReciever component = hitInfo.collider.gameObject.GetComponent<DamageReciever>();
-                    if (component)
+                    DamageReciever receiver = hitInfo.collider.gameObject.GetComponent<DamageReciever>();
+                    if (receiver)
                     {
                         DamageParams @params = new DamageParams(playerCam, hitInfo.point, 10, damage * weaponController.overallDamage);
-                        component.GetDamage(@params);
+                        receiver.GetDamage(@params);
                     }
                     else LevelControl.objPools.PlaceNewHole(hitInfo.point, Quaternion.LookRotation(direction));
                 }
@@ -215,8 +215,8 @@ public class ScarL : MonoBehaviour
 
     public virtual void CheckReloading()
     {
-        float num = Time.time - lastRealodTime;
-        if (!(num <= reloadAnimation.length))
+        float sinceReloadStart = Time.time - lastRealodTime;
+        if (!(sinceReloadStart <= reloadAnimation.length))
         {
             weaponController.state.EndReloading();
             reloading = false;
@@ -286,8 +286,8 @@ public class ScarL : MonoBehaviour
         flash.enabled = true;
         int z = UnityEngine.Random.Range(0, 360);
         Vector3 localEulerAngles = muzzle.localEulerAngles;
-        float z2 = localEulerAngles.z = z;
-        Vector3 vector = muzzle.localEulerAngles = localEulerAngles;
+        localEulerAngles.z = z;
+        muzzle.localEulerAngles = localEulerAngles;
         muzzleRenderer.enabled = true;
         Invoke("TurnLightOff", 0.05f);
     }
@@ -315,8 +315,8 @@ public class ScarL : MonoBehaviour
         {
             float z = owner.localScale.z * 0.95f;
             Vector3 localScale = owner.localScale;
-            float z2 = localScale.z = z;
-            Vector3 vector = owner.localScale = localScale;
+            localScale.z = z;
+            owner.localScale = localScale;
         }
         float time = 0.2f;
         weaponController.motionInput.ShakeCamera(force, horizontalShakeForce, verticalShakeForce, time);
