@@ -35,20 +35,17 @@ public class ArenaZil : ArenaBot
 
     public override void LegacyAwake()
     {
-        UnityEngine.AnimationState animationState;
-        if ((bool)(UnityEngine.Object)this.shootAnimation)
+        if ((bool)this.shootAnimation)
         {
-            this.thisAnimation.AddClip(this.shootAnimation, ((UnityEngine.Object)this.shootAnimation).name);
-            animationState = this.thisAnimation[((UnityEngine.Object)this.shootAnimation).name];
-            animationState.layer = 6;
+            this.thisAnimation.AddClip(this.shootAnimation, this.shootAnimation.name);
+            this.thisAnimation[this.shootAnimation.name].layer = 6;
         }
-        if ((bool)(UnityEngine.Object)this.punchAnimation)
+        if ((bool)this.punchAnimation)
         {
-            this.thisAnimation.AddClip(this.punchAnimation, ((UnityEngine.Object)this.punchAnimation).name);
-            animationState = this.thisAnimation[((UnityEngine.Object)this.punchAnimation).name];
-            animationState.layer = 7;
+            this.thisAnimation.AddClip(this.punchAnimation, this.punchAnimation.name);
+            this.thisAnimation[this.punchAnimation.name].layer = 7;
         }
-        this.sound = ((UnityEngine.Component)this).GetComponent<AudioSource>();
+        this.sound = this.GetComponent<AudioSource>();
     }
 
     public override void BotAttack() => this.ShootAction();
@@ -56,14 +53,14 @@ public class ArenaZil : ArenaBot
     public virtual void ShootAction()
     {
         // Targets closer than 1.5 units are punched at once instead of being thrown at.
-        if ((double)Vector3.Distance(this.thisTransform.position, this.targetObject.position) < 1.5)
+        if (Vector3.Distance(this.thisTransform.position, this.targetObject.position) < 1.5)
         {
             this.HitPlayer();
         }
         else
         {
-            this.thisAnimation.CrossFade(((UnityEngine.Object)this.shootAnimation).name, 0.1f);
-            if (((UnityEngine.Behaviour)this.navAgent).enabled)
+            this.thisAnimation.CrossFade(this.shootAnimation.name, 0.1f);
+            if (this.navAgent.enabled)
                 this.navAgent.Stop();
             this.lastMoveTimer.Reset();
             this.currentAction = this.ShootProcess;
@@ -77,7 +74,7 @@ public class ArenaZil : ArenaBot
     {
         this.RotateToTarget();
         // The bot stays turned toward the target for one throw clip, then follows again.
-        if ((double)this.lastMoveTimer.Seconds() <= (double)this.thisAnimation[((UnityEngine.Object)this.shootAnimation).name].length)
+        if (this.lastMoveTimer.Seconds() <= this.thisAnimation[this.shootAnimation.name].length)
             return;
         this.Follow();
     }
@@ -95,7 +92,7 @@ public class ArenaZil : ArenaBot
     {
         this.AssignAnimations();
         this.mainDamageRec.Revive();
-        ((UnityEngine.Behaviour)this.navAgent).enabled = true;
+        this.navAgent.enabled = true;
         this.FindTarget();
         this.Follow();
     }
@@ -106,7 +103,7 @@ public class ArenaZil : ArenaBot
             return;
         // Picks a random hit clip. Range with an int leaves out the length, so every index is
         // valid, but an empty array would fail.
-        this.thisAnimation.CrossFade(((UnityEngine.Object)this.getHitAnimations[UnityEngine.Random.Range(0, Extensions.get_length((Array)this.getHitAnimations))]).name, 0.1f);
+        this.thisAnimation.CrossFade(this.getHitAnimations[UnityEngine.Random.Range(0, Extensions.get_length(this.getHitAnimations))].name, 0.1f);
         this.soundManager.HitSound();
     }
 
@@ -119,7 +116,7 @@ public class ArenaZil : ArenaBot
 
     public override IEnumerator BackStab(Transform shooter)
     {
-        if (((UnityEngine.Behaviour)this.navAgent).enabled)
+        if (this.navAgent.enabled)
             this.navAgent.Stop();
         // Each stab takes 30 health. Only a value below zero kills, so exactly zero leaves the bot
         // alive and punching back.
@@ -133,7 +130,7 @@ public class ArenaZil : ArenaBot
 
     public virtual void HitPlayer()
     {
-        this.thisAnimation.CrossFade(((UnityEngine.Object)this.punchAnimation).name, 0.2f);
+        this.thisAnimation.CrossFade(this.punchAnimation.name, 0.2f);
         this.lastActionTimer.Reset();
         this.currentAction = this.BreakingOutProcess;
     }
@@ -141,7 +138,7 @@ public class ArenaZil : ArenaBot
     public virtual void BreakingOutProcess()
     {
         this.RotateToTarget();
-        if ((double)this.lastActionTimer.Seconds() <= (double)this.thisAnimation[((UnityEngine.Object)this.punchAnimation).name].length)
+        if (this.lastActionTimer.Seconds() <= this.thisAnimation[this.punchAnimation.name].length)
             return;
         this.Follow();
     }
@@ -153,10 +150,10 @@ public class ArenaZil : ArenaBot
         if (this.mainDamageRec.health < 0f)
             this.mainDamageRec.Kill();
         // The grenade is still spawned after Kill.
-        GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.bulletPrefab, this.fireSpot.position, this.fireSpot.rotation);
-        ArenaZilGrenade component = gameObject.GetComponent<ArenaZilGrenade>();
-        component.MakeActive();
+        GameObject grenadeObject = UnityEngine.Object.Instantiate<GameObject>(this.bulletPrefab, this.fireSpot.position, this.fireSpot.rotation);
+        ArenaZilGrenade grenade = grenadeObject.GetComponent<ArenaZilGrenade>();
+        grenade.MakeActive();
         // Thrown slower than the grenade gunman's throw (7 against 10).
-        component.Throw(this.fireSpot.forward * 7f);
+        grenade.Throw(this.fireSpot.forward * 7f);
     }
 }
