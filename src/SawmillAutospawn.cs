@@ -121,11 +121,11 @@ public void CheckIfNeedRespawn ()
 public void PlaceNewEnemyFromList()
 {
     LevelControl.enemiesWaitingForRespawn--;
-    string sp = spawnList[nextSpawnId];
-    spawnPathCode = sp;
+    string spawnPath = spawnList[nextSpawnId];
+    spawnPathCode = spawnPath;
     nextSpawnId++;
-    int curD1 = 0;
-    bool hasAlive = false;
+    int slot = 0;
+    bool foundReusable = false;
     // Random spawner per enemy; with no spawners the lookup below fails.
     randomSpawner = UnityEngine.Random.Range (0, spawners.Length);
     for (int i = 0; i < levelControl.enemiesOnSector.Length; i++)
@@ -133,48 +133,47 @@ public void PlaceNewEnemyFromList()
         damRec = levelControl.enemiesOnSector[i].GetComponent<MainDamageReciever>();
         if (damRec.readyToRespawn==true)
         {
-            curD1 = i;
+            slot = i;
 
-            if (damRec.respawnPath==sp)
+            if (damRec.respawnPath==spawnPath)
             {
-                hasAlive = true;
+                foundReusable = true;
                 break;
             }
         }
     }
-    if (hasAlive==true)
+    if (foundReusable==true)
     {
-        levelControl.enemiesOnSector[curD1].position = spawners[randomSpawner].position;
-        levelControl.enemiesOnSector[curD1].rotation = spawners[randomSpawner].rotation;
-        levelControl.enemiesOnSector[curD1].SendMessage ("MainRevive");
-        levelControl.enemiesOnSector[curD1].SendMessage ("makeEnemyRun");
+        levelControl.enemiesOnSector[slot].position = spawners[randomSpawner].position;
+        levelControl.enemiesOnSector[slot].rotation = spawners[randomSpawner].rotation;
+        levelControl.enemiesOnSector[slot].SendMessage ("MainRevive");
+        levelControl.enemiesOnSector[slot].SendMessage ("makeEnemyRun");
     }
     else
     {
-        Transform newEn = GenerateNewEnemy (sp);
+        Transform newEnemy = GenerateNewEnemy (spawnPath);
         // An entry with no prefab leaves the slot as it is.
-        if (!newEn) return;
-        newEn.SendMessage ("makeEnemyRun");
-        Destroy (levelControl.enemiesOnSector[curD1].gameObject);
-        levelControl.enemiesOnSector[curD1] = newEn;
+        if (!newEnemy) return;
+        newEnemy.SendMessage ("makeEnemyRun");
+        Destroy (levelControl.enemiesOnSector[slot].gameObject);
+        levelControl.enemiesOnSector[slot] = newEnemy;
     }
 }
 public Transform GenerateNewEnemy(string type)
 {
-    GameObject tempEn = ObjectPools.GetEnemyByType (type);
-    if (!tempEn)
+    GameObject prefab = ObjectPools.GetEnemyByType (type);
+    if (!prefab)
     {
-        tempEn = Resources.Load ("Prefabs/Enemies/" + type, typeof(GameObject)) as GameObject;
+        prefab = Resources.Load ("Prefabs/Enemies/" + type, typeof(GameObject)) as GameObject;
         Debug.LogWarning ("Loading enemy from Resources. It's very drastic!");
-        if (!tempEn)
+        if (!prefab)
         {
             Debug.LogWarning ("Can't spawn enemy. Check spawn list");
             return null;
         }
     }
-    GameObject spawn = Instantiate (tempEn, spawners[randomSpawner].position, spawners[randomSpawner].rotation);
-    Transform retrn = spawn.transform;
-    return retrn;
+    GameObject spawn = Instantiate (prefab, spawners[randomSpawner].position, spawners[randomSpawner].rotation);
+    return spawn.transform;
 }
 public bool AllEnemiesAreDead()
 {
