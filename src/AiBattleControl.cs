@@ -32,8 +32,8 @@ public class AiBattleControl : MonoBehaviour {
 			GetRandomCamera();
 		}
 	}
-	public virtual void SetAutoChange (bool bo) {
-		autoChange = bo;
+	public virtual void SetAutoChange (bool on) {
+		autoChange = on;
 	}
 	public virtual void RestartLevel () {
 		Application.LoadLevel (Application.loadedLevel);
@@ -79,11 +79,10 @@ public class AiBattleControl : MonoBehaviour {
 		}
 	}
 	public virtual bool CameraIsDead (GameObject cam) {
-		bool res = true;
 		// Each camera's root object must carry a MainDamageReciever.
-		damageRec = ((Component)cam.transform.root).gameObject.GetComponent<MainDamageReciever>();
+		damageRec = cam.transform.root.gameObject.GetComponent<MainDamageReciever>();
 		currentCamIsdead = damageRec.dead;
-		return damageRec.dead == res;
+		return damageRec.dead == true;
 	}
 	public virtual void Main () {
 	}
