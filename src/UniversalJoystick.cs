@@ -275,9 +275,9 @@ public partial class UniversalJoystick : MonoBehaviour
 		
 		// Pixels per degree: a 1080 width gives 3, so a 30-pixel drag at sensitivity 2 turns 20
 		// degrees.
-		float deg = Screen.width / 360f;
-		float xAngle = (motionInput.cameraVector.x + direction.x / deg * sensivity);
-		float yAngle = (motionInput.cameraVector.y - direction.y / deg * sensivity);
+		float pixelsPerDegree = Screen.width / 360f;
+		float xAngle = (motionInput.cameraVector.x + direction.x / pixelsPerDegree * sensivity);
+		float yAngle = (motionInput.cameraVector.y - direction.y / pixelsPerDegree * sensivity);
 		
 		aimingData = new Vector2(xAngle, yAngle);
 	}
