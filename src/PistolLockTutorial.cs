@@ -19,8 +19,8 @@ public class PistolLockTutorial : MonoBehaviour
     public virtual void GetDamage( DamageParams damage )
             {
 
-                GameObject sp = (GameObject) GameObject.Instantiate( sparks, transform.position, Quaternion.identity );
-                GameObject.Destroy( sp, 1 );
+                GameObject sparksInstance = GameObject.Instantiate( sparks, transform.position, Quaternion.identity );
+                GameObject.Destroy( sparksInstance, 1 );
 
                 // The lock breaks only once health drops below zero. Starting at 2, it takes three
                 // hits.
@@ -35,7 +35,7 @@ public class PistolLockTutorial : MonoBehaviour
     public virtual void KillTheLock()
             {
 
-                        GameObject parts = (GameObject) GameObject.Instantiate( breakParticles, transform.position, Quaternion.identity );
+                        GameObject parts = GameObject.Instantiate( breakParticles, transform.position, Quaternion.identity );
                         GameObject.Destroy( parts, 2 );
                         // Expects at least two doors. Both are unlocked by one break.
                         doors[0].UnlockDoor();
