@@ -62,9 +62,9 @@ public class MusicPlayer : MonoBehaviour
         MusicPlayer.aud.volume = this.maximumVolume;
     }
 
-    public static void PlayMusic(AudioClip mus)
+    public static void PlayMusic(AudioClip clip)
     {
-        MusicPlayer.aud.clip = mus;
+        MusicPlayer.aud.clip = clip;
         MusicPlayer.aud.Play();
     }
 
