@@ -241,11 +241,9 @@ public class SquareHeadBomber : MonoBehaviour {
 	public virtual void HearSound (SoundParemeters @params) {
 		if (mainDamageRec.dead) return;
 
-		bool flag1 = true;
-		
 		// Sounds only affect a bomber that is still calm and that did not make the sound itself.
 		// This stops its own death or explosion noise from confusing it.
-		if (@params.source != thisTransform && completelyCalm == flag1) {
+		if (@params.source != thisTransform && completelyCalm) {
 			// Noises with panicForce below 1 are ignored.
 			if (!(@params.panicForce >= 1)) return;
 			GetConfused ();
@@ -346,8 +344,8 @@ public class SquareHeadBomber : MonoBehaviour {
 	public virtual void HurtTarget () {
 		// Only targets closer than 2 units take damage. A distance of exactly 2 does nothing.
 		if (!(Vector3.Distance(thisTransform.position, targetObject.position) >= 2)) {
-		  DamageParams c = new DamageParams(thisTransform, targetObject.position + new Vector3(0, 1.5f, 0), 50, damage);
-		  targetObject.SendMessage ("GetDamage", c);
+		  DamageParams damageParams = new DamageParams(thisTransform, targetObject.position + new Vector3(0, 1.5f, 0), 50, damage);
+		  targetObject.SendMessage ("GetDamage", damageParams);
 		}
 	}
 	
@@ -392,9 +390,9 @@ public class SquareHeadBomber : MonoBehaviour {
 	}
 	
 	public virtual float GetYAngle (Vector3 from, Vector3 to) {
-		Vector3 d = new Vector3(from.x, 0, from.z);
-		Vector3 d1 = new Vector3(to.x, 0, to.z);
-		return Vector3.Angle(d, d1);
+		Vector3 flatFrom = new Vector3(from.x, 0, from.z);
+		Vector3 flatTo = new Vector3(to.x, 0, to.z);
+		return Vector3.Angle(flatFrom, flatTo);
 	}
 	
 	public virtual void TurningToPath () {
@@ -490,16 +488,14 @@ public class SquareHeadBomber : MonoBehaviour {
 	}
 	
 	public virtual void LoudSphere (float loudRadius) {
-		SoundParemeters c = new SoundParemeters(thisTransform, 1);
+		SoundParemeters soundParams = new SoundParemeters(thisTransform, 1);
 		// Only layer 13 receives the noise. The sound parameters carry panicForce 1, just enough
 		// to pass the HearSound threshold.
-		int c1 = (1 << 13);
+		int hearingMask = (1 << 13);
 
-		Collider[] collider3 = Physics.OverlapSphere (thisTransform.position, loudRadius, c1);
-		Collider ua = null;
-		foreach(Collider ua1 in collider3){
-			ua = ua1;
-			ua.SendMessage ("HearSound", c, SendMessageOptions.DontRequireReceiver);
+		Collider[] hearers = Physics.OverlapSphere (thisTransform.position, loudRadius, hearingMask);
+		foreach(Collider hearer in hearers){
+			hearer.SendMessage ("HearSound", soundParams, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 
@@ -558,16 +554,13 @@ public class SquareHeadBomber : MonoBehaviour {
 		// layer is in the mask. The bomber itself is not destroyed here, and alreadyExplode is
 		// only a flag.
 		Collider[] mayAffected = Physics.OverlapSphere(transform.position, explosionRadius, layer);
-		Collider ua = null;
-		float i;
-		foreach(Collider ua1 in mayAffected) {
-			ua = ua1;
-			i = Vector3.Distance(ua.transform.position, transform.position);
+		foreach(Collider affected in mayAffected) {
+			float distance = Vector3.Distance(affected.transform.position, transform.position);
 
 			// Damage and force scale with 1/distance: at 2 units with falloff 1.5, force is 10/2 =
 			// 5 and damage is 120/(2*1.5) = 40. A collider whose pivot sits exactly on the bomber
 			// gives a distance of 0 and an infinite result.
-			ua.SendMessage ("GetDamage", new DamageParams(transform, ua.transform.position, 10 / i, 120 / (i * explosionFalloff)), SendMessageOptions.DontRequireReceiver);
+			affected.SendMessage ("GetDamage", new DamageParams(transform, affected.transform.position, 10 / distance, 120 / (distance * explosionFalloff)), SendMessageOptions.DontRequireReceiver);
 		}
 		
 		alreadyExplode = true;
