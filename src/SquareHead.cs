@@ -396,8 +396,8 @@ Transform shooter)
 		{
 			audioSrc.PlayOneShot(hitSounds[UnityEngine.Random.Range(0, hitSounds.Length)]);
 			// Hit point is lifted 1.5 units above the target's origin.
-			DamageParams DPs = new DamageParams(transform,targetObject.position + new Vector3(0,1.5f,0),50,damage);
-			targetObject.SendMessage("GetDamage",DPs);
+			DamageParams damageParams = new DamageParams(transform,targetObject.position + new Vector3(0,1.5f,0),50,damage);
+			targetObject.SendMessage("GetDamage",damageParams);
 		}
 	}
 
@@ -433,10 +433,10 @@ Transform shooter)
 		float angle = GetYAngle(transform.forward,nextPoint - transform.position);
 		// The angle to the right axis picks the side: under 90 means the point lies to the right,
 		// so turns[1] is the right turn and turns[0] the left.
-		float witch = GetYAngle(transform.right,nextPoint - transform.position);
+		float rightAngle = GetYAngle(transform.right,nextPoint - transform.position);
 		if (angle > 20)
 		{
-			if (witch < 90)
+			if (rightAngle < 90)
 			{
 				thisAnimation.CrossFade(turns[1].name,0.2f);
 			} else
@@ -609,9 +609,9 @@ Transform shooter)
 		{
 			// Compares against the best point so far, so after the loop point is the nearest
 			// child.
-			float distEstimated = UnityEngine.Vector3.Distance(transform.position,point.position);
-			float distOverride = UnityEngine.Vector3.Distance(transform.position,level.GetChild(i).position);
-			if (distOverride < distEstimated)
+			float distToBest = UnityEngine.Vector3.Distance(transform.position,point.position);
+			float distToChild = UnityEngine.Vector3.Distance(transform.position,level.GetChild(i).position);
+			if (distToChild < distToBest)
 			{
 				point = level.GetChild(i);
 			}
