@@ -155,8 +155,8 @@ public class Mp5 : MonoBehaviour
         transform.localPosition = new Vector3(0f, 0f, 0f);
         Vector3 eulerAngles = new Vector3(0f, 90f, 90f);
         Quaternion localRotation = transform.localRotation;
-        Vector3 eulerAngles2 = localRotation.eulerAngles = eulerAngles;
-        Quaternion quaternion = transform.localRotation = localRotation;
+        localRotation.eulerAngles = eulerAngles;
+        transform.localRotation = localRotation;
         playerCam = MotorMotionInput.cameraObject;
         weaponController.SetAimToShooting();
         weaponController.state.aniCont.ReplaceAnimations(stayAnimation, walkAnimation, runAnimation, aimAnimation, shootAnimation, reloadAnimation);
@@ -180,16 +180,16 @@ public class Mp5 : MonoBehaviour
         transform.localPosition = new Vector3(0f, 0f, 0f);
         Vector3 eulerAngles = new Vector3(0f, 0f, 0f);
         Quaternion localRotation = transform.localRotation;
-        Vector3 eulerAngles2 = localRotation.eulerAngles = eulerAngles;
-        Quaternion quaternion = transform.localRotation = localRotation;
+        localRotation.eulerAngles = eulerAngles;
+        transform.localRotation = localRotation;
     }
 
     public virtual void Fire()
     {
         // Layer mask of every layer except layer 8, so rays pass through that layer.
-        int num = 256;
-        num = ~num;
-        float num2 = Time.time - lastShotTime;
+        int layerMask = 256;
+        layerMask = ~layerMask;
+        float sinceLastShot = Time.time - lastShotTime;
         // Spread: each axis gets up to ±0.03 per unit of forward travel, about 1.7 degrees off the
         // camera's aim.
         Vector3 direction = playerCam.TransformDirection(new Vector3(UnityEngine.Random.Range(0f - dis, dis), UnityEngine.Random.Range(0f - dis, dis), 1f));
@@ -199,9 +199,9 @@ public class Mp5 : MonoBehaviour
         {
             // Rate limit. A call within 0.07 s of the last shot does nothing, which caps fire at
             // about 14 shots per second.
-            if (!(num2 <= fireRate))
+            if (!(sinceLastShot <= fireRate))
             {
-                if (Physics.Raycast(playerCam.position, direction, out hitInfo, maxDistance, num))
+                if (Physics.Raycast(playerCam.position, direction, out hitInfo, maxDistance, layerMask))
                 {
                     // The DamageReciever lookup is cached per collider. It is fetched only when a
                     // different collider is hit, so repeat hits on one target skip GetComponent.
@@ -288,8 +288,8 @@ public class Mp5 : MonoBehaviour
     /// </summary>
     public virtual void CheckReloading()
     {
-        float num = Time.time - lastRealodTime;
-        if (!(num <= reloadAnimation.length))
+        float sinceReloadStart = Time.time - lastRealodTime;
+        if (!(sinceReloadStart <= reloadAnimation.length))
         {
             weaponController.state.EndReloading();
             reloading = false;
@@ -346,10 +346,10 @@ public class Mp5 : MonoBehaviour
         CancelInvoke();
         flash.enabled = true;
         // A random roll of the muzzle mesh makes consecutive flashes look different.
-        int z = UnityEngine.Random.Range(0, 360);
+        int roll = UnityEngine.Random.Range(0, 360);
         Vector3 localEulerAngles = muzzle.localEulerAngles;
-        float z2 = localEulerAngles.z = z;
-        Vector3 vector = muzzle.localEulerAngles = localEulerAngles;
+        localEulerAngles.z = roll;
+        muzzle.localEulerAngles = localEulerAngles;
         muzzleRenderer.enabled = true;
         Invoke("TurnLightOff", 0.05f);
     }
@@ -374,10 +374,10 @@ public class Mp5 : MonoBehaviour
     /// </summary>
     public virtual void Recoil()
     {
-        float horizontalShakeForce = 0.3f;
-        float verticalShakeForce = 1f;
-        float time = 0.2f;
-        weaponController.motionInput.ShakeCamera(force, horizontalShakeForce, verticalShakeForce, time);
+        float shakeTime = 0.3f;
+        float returnScale = 1f;
+        float kickShare = 0.2f;
+        weaponController.motionInput.ShakeCamera(force, shakeTime, returnScale, kickShare);
     }
 
     public virtual void Main()
