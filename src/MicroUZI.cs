@@ -142,26 +142,25 @@ public class MicroUZI : MonoBehaviour
 
 	public virtual void Fire()
 	{
-		int num = 256;
+		int layerMask = 256;
 		// Mask of all layers except layer 8, built again on each call.
-		num = ~num;
-		float num2 = Time.time - lastShotTime;
+		layerMask = ~layerMask;
+		float sinceLastShot = Time.time - lastShotTime;
 		lasH = bulletsInMag;
 		// Random cone of at most ±0.07 per unit forward, about 4 degrees.
-		Vector3 vector = playerCam.TransformDirection(new Vector3(UnityEngine.Random.Range(0f - disaccuracy, disaccuracy), UnityEngine.Random.Range(0f - disaccuracy, disaccuracy), 1f));
-		RaycastHit hitInfo;
-		hitInfo = default(RaycastHit);
+		Vector3 direction = playerCam.TransformDirection(new Vector3(UnityEngine.Random.Range(0f - disaccuracy, disaccuracy), UnityEngine.Random.Range(0f - disaccuracy, disaccuracy), 1f));
+		RaycastHit hitInfo = default(RaycastHit);
 		if (bulletsInMag > 0) {
 			// Must be strictly more than 0.05 s since the last shot, so the cap is under 20 shots
 			// per second, also limited by frame rate.
-			if (!(num2 <= fireRate)) {
-				if (Physics.Raycast(playerCam.position, vector, out hitInfo, maxDistance, num)) {
-					DamageReciever component = ((Component)hitInfo.collider).gameObject.GetComponent<DamageReciever>();
-					if ((bool)component) {
+			if (!(sinceLastShot <= fireRate)) {
+				if (Physics.Raycast(playerCam.position, direction, out hitInfo, maxDistance, layerMask)) {
+					DamageReciever receiver = hitInfo.collider.gameObject.GetComponent<DamageReciever>();
+					if (receiver) {
 						DamageParams damageParams = new DamageParams(playerCam, hitInfo.point, 10f, damage * weaponController.overallDamage);
-						component.GetDamage(damageParams);
+						receiver.GetDamage(damageParams);
 					}
-					else LevelControl.objPools.PlaceNewHole(hitInfo.point, Quaternion.LookRotation(vector));
+					else LevelControl.objPools.PlaceNewHole(hitInfo.point, Quaternion.LookRotation(direction));
 				}
 				// The noise radius is only 2, so firing alerts almost nobody, unlike the shotgun's
 				// 40.
@@ -202,8 +201,8 @@ public class MicroUZI : MonoBehaviour
 
 	public virtual void CheckReloading()
 	{
-		float num = Time.time - lastRealodTime;
-		if (!(num <= reloadAnimation.length)) {
+		float sinceReloadStart = Time.time - lastRealodTime;
+		if (!(sinceReloadStart <= reloadAnimation.length)) {
 			weaponController.state.EndReloading();
 			reloading = false;
 			LoadBullets();
@@ -254,9 +253,9 @@ public class MicroUZI : MonoBehaviour
 	{
 		CancelInvoke();
 		flash.enabled = true;
-		int num = UnityEngine.Random.Range(0, 360);
+		int roll = UnityEngine.Random.Range(0, 360);
 		Vector3 localEulerAngles = muzzle.localEulerAngles;
-		localEulerAngles.z = num;
+		localEulerAngles.z = roll;
 		muzzle.localEulerAngles = localEulerAngles;
 		muzzleRenderer.enabled = true;
 		Invoke("TurnLightOff", 0.05f);
@@ -276,18 +275,17 @@ public class MicroUZI : MonoBehaviour
 	public virtual void Recoil()
 	{
 		float speed = 4f;
-		float num = 0.3f;
+		float shakeTime = 0.3f;
 		float recovery = 1f;
 		if (lasH < bulletsInMag) {
 			// Runs only if the magazine grew during this shot, and then shrinks the owner's Z
 			// scale by 5%, which compounds each time.
-			float num2 = owner.localScale.z * 0.95f;
 			Vector3 localScale = owner.localScale;
-			localScale.z = num2;
+			localScale.z *= 0.95f;
 			owner.localScale = localScale;
 		}
-		float random = 0.2f;
-		weaponController.motionInput.ShakeCamera(speed, num, recovery, random);
+		float kickShare = 0.2f;
+		weaponController.motionInput.ShakeCamera(speed, shakeTime, recovery, kickShare);
 	}
 
 	public virtual void Main()
