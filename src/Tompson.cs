@@ -314,9 +314,9 @@ public class Tompson : MonoBehaviour {
 	}
 	public virtual  void Recoil () {
 		float amount = 15;
-		float dampening = .2f;
-		float frq = .3f;
-		float decay = .3f;
-		weaponController.motionInput.ShakeCamera(amount, dampening, frq, decay);
+		float shakeTime = .2f;
+		float returnScale = .3f;
+		float kickShare = .3f;
+		weaponController.motionInput.ShakeCamera(amount, shakeTime, returnScale, kickShare);
 	}
 }
