@@ -76,26 +76,21 @@ public class ArenaZilGrenade : MonoBehaviour
             lightObj.gameObject.SetActive( true );
                 Invoke( "LightOff", 0.1f );
 
-                GameObject gos =
-                    ( (GameObject) GameObject.Instantiate( explosionParticles, transform.position, Quaternion.identity ) );
+                GameObject blast =
+                    GameObject.Instantiate( explosionParticles, transform.position, Quaternion.identity );
 
-            GameObject.Destroy( gos, 2 );
+            GameObject.Destroy( blast, 2 );
 
           Collider[] collsList = Physics.OverlapSphere( transform.position, explosionRadius, layer );
 
-            Collider coll;
-            float dis;
-            float dmg;
-
-            foreach ( Collider coll_ in collsList )
+            foreach ( Collider coll in collsList )
                         {
-                coll = coll_;
-                dis = Vector3.Distance( coll.transform.position, transform.position );
+                float distance = Vector3.Distance( coll.transform.position, transform.position );
                 // Damage falls off with distance. With a falloff of 0.5, a target 2 units away
                 // takes 20 / (2 * 0.5) = 20, and one 4 units away takes 10.
-                dmg = 20 / ( dis * explosionFalloff );
+                float damage = 20 / ( distance * explosionFalloff );
                 // Receivers without GetDamage are skipped instead of raising an error.
-                coll.SendMessage( "GetDamage", new DamageParams( transform, coll.transform.position, 10 / dis, dmg ),
+                coll.SendMessage( "GetDamage", new DamageParams( transform, coll.transform.position, 10 / distance, damage ),
                     SendMessageOptions.DontRequireReceiver );
                         }
 
