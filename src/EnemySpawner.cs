@@ -21,7 +21,7 @@ public class EnemySpawner : MonoBehaviour {
 	public virtual void Awake () {
 		// Requires a _global object carrying LevelControl.
 		levelControl = ((LevelControl) GameObject.Find("_global").GetComponent(typeof(LevelControl)));
-		MeshRenderer render = ((MeshRenderer) ((Component)this).GetComponent(typeof(MeshRenderer)));
+		MeshRenderer render = ((MeshRenderer) GetComponent(typeof(MeshRenderer)));
 		// The marker mesh is only for the editor and is hidden in play.
 		render.enabled = false;
 		// Maps the spawn type to an enemy tag; other types leave the tag null.
@@ -46,10 +46,10 @@ public class EnemySpawner : MonoBehaviour {
 			GameObject enemy = ObjectPools.GetEnemyByType(generationType + "/" + firstGeneration);
 			if (!enemy) {
 				// Falls back to a synchronous Resources load when the pool has none.
-				enemy = ((GameObject)(object)Resources.Load("Prefabs/Enemies/" + generationType + "/" + firstGeneration, typeof(GameObject)));
+				enemy = ((GameObject)Resources.Load("Prefabs/Enemies/" + generationType + "/" + firstGeneration, typeof(GameObject)));
 				Debug.LogWarning("Loading enemy from Resources. It's very drastic!");
 			}
-			GameObject enemyClone = (GameObject) UnityEngine.Object.Instantiate (enemy, ((Component)this).transform.position, ((Component)this).transform.rotation);
+			GameObject enemyClone = UnityEngine.Object.Instantiate (enemy, transform.position, transform.rotation);
 			if (enemyStartsFrom == startAction.Wait) {
 				// SendMessage without options logs an error if no receiver handles it.
 				enemyClone.SendMessage("makeEnemyWait");
