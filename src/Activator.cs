@@ -12,10 +12,9 @@ public Transform[] toDeactivate;
 /// </summary>
 public void OnTriggerEnter(Collider col)
 {
-    int i = 0;
     if (toActivate.Length>0)
     {
-        for (i = 0; i < toActivate.Length; i++)
+        for (int i = 0; i < toActivate.Length; i++)
             toActivate[i].gameObject.SetActive (true);
     }
     if (toDeactivate.Length>0)

@@ -29,10 +29,10 @@ public void Awake ()
 /// <summary>
 /// Saves the chosen option's text as the language and reloads the current level to apply it.
 /// </summary>
-public void SetNewLang(int lng)
+public void SetNewLang(int optionIndex)
 {
     if (setTimer.Seconds ()<=1) return;
-    PlayerPrefs.SetString ("Language",ddwn.options[lng].text);
+    PlayerPrefs.SetString ("Language",ddwn.options[optionIndex].text);
     Application.LoadLevel (Application.loadedLevel);
 }
 }

@@ -26,9 +26,9 @@ public void Awake ()
         else thisToggle.isOn = false;
     }
 }
-public void SetLimit(bool val)
+public void SetLimit(bool limitOn)
 {
-    if (val==true) PlayerPrefs.SetInt ("LimFPS",40);
+    if (limitOn==true) PlayerPrefs.SetInt ("LimFPS",40);
     else PlayerPrefs.SetInt ("LimFPS",60);
 }
 }
