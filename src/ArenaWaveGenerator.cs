@@ -48,10 +48,10 @@ public class ArenaWaveGenerator : MonoBehaviour
 			wave[i] = spawners[i % spawners.Length];
 		levelControl.ManualPlaceEnemies(wave);
 		enemiesLeft = levelControl.enemiesOnSector.Length;
-		string text = "wave" + "\n" + currentWave + "/10";
-		InGameGUI.waveText.text = text;
+		string waveLabel = "wave" + "\n" + currentWave + "/10";
+		InGameGUI.waveText.text = waveLabel;
 		InGameGUI.enemyLeftText.text = "" + enemiesLeft;
-		InGameGUI.MakeWaveMessage(text, 0);
+		InGameGUI.MakeWaveMessage(waveLabel, 0);
 	}
 
 	public static void EnemyKilled()
