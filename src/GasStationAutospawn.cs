@@ -130,8 +130,8 @@ public void CheckIfNeedRespawn ()
 public void PlaceNewEnemyFromList()
 {
     LevelControl.enemiesWaitingForRespawn--;
-    string sp = spawnList[nextSpawnId];
-    spawnPathCode = sp;
+    string spawnPath = spawnList[nextSpawnId];
+    spawnPathCode = spawnPath;
     nextSpawnId++;
     int waitingSlot = 0;
     bool sameTypeFound = false;
@@ -146,7 +146,7 @@ public void PlaceNewEnemyFromList()
             // Keeps the last waiting slot seen; if none is waiting, slot 0 is used.
             waitingSlot = i;
 
-            if (damRec.respawnPath==sp)
+            if (damRec.respawnPath==spawnPath)
             {
                 sameTypeFound = true;
                 break;
@@ -164,11 +164,11 @@ public void PlaceNewEnemyFromList()
     {
         // The new enemy is made before the old one is destroyed, so the slot is never left empty;
         // an entry with no prefab leaves the slot as it is.
-        Transform newEn = GenerateNewEnemy (sp);
-        if (!newEn) return;
+        Transform newEnemy = GenerateNewEnemy (spawnPath);
+        if (!newEnemy) return;
         Destroy (levelControl.enemiesOnSector[waitingSlot].gameObject);
-        levelControl.enemiesOnSector[waitingSlot] = newEn;
-        newEn.SendMessage ("makeEnemyRun");
+        levelControl.enemiesOnSector[waitingSlot] = newEnemy;
+        newEnemy.SendMessage ("makeEnemyRun");
     }
 }
 /// <summary>
@@ -177,20 +177,19 @@ public void PlaceNewEnemyFromList()
 /// </summary>
 public Transform GenerateNewEnemy(string type)
 {
-    GameObject tempEn = ObjectPools.GetEnemyByType (type);
-    if (!tempEn)
+    GameObject prefab = ObjectPools.GetEnemyByType (type);
+    if (!prefab)
     {
-        tempEn = Resources.Load ("Prefabs/Enemies/" + type, typeof(GameObject)) as GameObject;
+        prefab = Resources.Load ("Prefabs/Enemies/" + type, typeof(GameObject)) as GameObject;
         Debug.LogWarning ("Loading enemy from Resources. It's very drastic!");
-        if (!tempEn)
+        if (!prefab)
         {
             Debug.LogWarning ("Can't spawn enemy. Check spawn list");
             return null;
         }
     }
-    GameObject spawn = Instantiate (tempEn, spawners[randomSpawner].position, spawners[randomSpawner].rotation);
-    Transform retrn = spawn.transform;
-    return retrn;
+    GameObject spawn = Instantiate (prefab, spawners[randomSpawner].position, spawners[randomSpawner].rotation);
+    return spawn.transform;
 }
 public bool AllEnemiesAreDead()
 {

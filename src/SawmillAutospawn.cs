@@ -124,8 +124,8 @@ public void PlaceNewEnemyFromList()
     string spawnPath = spawnList[nextSpawnId];
     spawnPathCode = spawnPath;
     nextSpawnId++;
-    int slot = 0;
-    bool foundReusable = false;
+    int waitingSlot = 0;
+    bool sameTypeFound = false;
     // Random spawner per enemy; with no spawners the lookup below fails.
     randomSpawner = UnityEngine.Random.Range (0, spawners.Length);
     for (int i = 0; i < levelControl.enemiesOnSector.Length; i++)
@@ -133,21 +133,21 @@ public void PlaceNewEnemyFromList()
         damRec = levelControl.enemiesOnSector[i].GetComponent<MainDamageReciever>();
         if (damRec.readyToRespawn==true)
         {
-            slot = i;
+            waitingSlot = i;
 
             if (damRec.respawnPath==spawnPath)
             {
-                foundReusable = true;
+                sameTypeFound = true;
                 break;
             }
         }
     }
-    if (foundReusable==true)
+    if (sameTypeFound==true)
     {
-        levelControl.enemiesOnSector[slot].position = spawners[randomSpawner].position;
-        levelControl.enemiesOnSector[slot].rotation = spawners[randomSpawner].rotation;
-        levelControl.enemiesOnSector[slot].SendMessage ("MainRevive");
-        levelControl.enemiesOnSector[slot].SendMessage ("makeEnemyRun");
+        levelControl.enemiesOnSector[waitingSlot].position = spawners[randomSpawner].position;
+        levelControl.enemiesOnSector[waitingSlot].rotation = spawners[randomSpawner].rotation;
+        levelControl.enemiesOnSector[waitingSlot].SendMessage ("MainRevive");
+        levelControl.enemiesOnSector[waitingSlot].SendMessage ("makeEnemyRun");
     }
     else
     {
@@ -155,8 +155,8 @@ public void PlaceNewEnemyFromList()
         // An entry with no prefab leaves the slot as it is.
         if (!newEnemy) return;
         newEnemy.SendMessage ("makeEnemyRun");
-        Destroy (levelControl.enemiesOnSector[slot].gameObject);
-        levelControl.enemiesOnSector[slot] = newEnemy;
+        Destroy (levelControl.enemiesOnSector[waitingSlot].gameObject);
+        levelControl.enemiesOnSector[waitingSlot] = newEnemy;
     }
 }
 public Transform GenerateNewEnemy(string type)
