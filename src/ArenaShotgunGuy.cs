@@ -194,9 +194,9 @@ public class ArenaShotgunGuy : ArenaBot
         if ((bool)(UnityEngine.Object)this.weaponReloadSound && (bool)(UnityEngine.Object)this.sound)
             this.sound.PlayOneShot(this.weaponReloadSound, 0.5f);
         this.thisAnimation.CrossFade(((UnityEngine.Object)this.reloadAnimation).name);
-        Animation component = ((UnityEngine.Component)this.weapon).GetComponent<Animation>();
-        if ((bool)(UnityEngine.Object)component)
-            component.CrossFade("Reload");
+        Animation weaponAnimation = this.weapon.GetComponent<Animation>();
+        if (weaponAnimation)
+            weaponAnimation.CrossFade("Reload");
         // Ammo is refilled at the start of the reload, not when the animation ends.
         this.bulletsLeft = 2;
         this.lastActionTimer.Reset();

@@ -119,10 +119,10 @@ public class ArenaTommy : ArenaBot
     public virtual void MakeSingleShot()
     {
         // bulletPrefab must carry a ZilGrenade component, or the calls below fail.
-        GameObject gameObject = UnityEngine.Object.Instantiate<GameObject>(this.bulletPrefab, this.fireSpot.position, this.fireSpot.rotation);
-        ZilGrenade component = gameObject.GetComponent<ZilGrenade>();
-        component.MakeActive();
+        GameObject bullet = UnityEngine.Object.Instantiate<GameObject>(this.bulletPrefab, this.fireSpot.position, this.fireSpot.rotation);
+        ZilGrenade grenade = bullet.GetComponent<ZilGrenade>();
+        grenade.MakeActive();
         // Throws along fireSpot's forward axis at 10 units of speed.
-        component.Throw(this.fireSpot.forward * 10f);
+        grenade.Throw(this.fireSpot.forward * 10f);
     }
 }

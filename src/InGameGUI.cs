@@ -670,17 +670,17 @@ public class InGameGUI : MonoBehaviour
 	public virtual void UpdateScreenBlood()
 	{
 		var alpha = screenBloodGui.color.a - 0.5f * Time.deltaTime;
-		var color1 = screenBloodGui.color;
-		color1.a = alpha;
-		screenBloodGui.color = color1;
+		var color = screenBloodGui.color;
+		color.a = alpha;
+		screenBloodGui.color = color;
 		// Blood ends at alpha 0.1, heal at 0.01. Below either threshold the alpha is set to
 		// exactly 0 and the update stops.
 		if (!((double)screenBloodGui.color.a < 0.100000001490116))
 			return;
 		screenBloodIsUpdating = false;
-		var color3 = screenBloodGui.color;
-		color3.a = 0;
-		screenBloodGui.color = color3;
+		var cleared = screenBloodGui.color;
+		cleared.a = 0;
+		screenBloodGui.color = cleared;
 	}
 
 	public virtual void ShowScreenHeal()
@@ -694,15 +694,15 @@ public class InGameGUI : MonoBehaviour
 	public virtual void UpdateScreenHeal()
 	{
 		var alpha = screenHealGui.color.a - 0.5f * Time.deltaTime;
-		var color1 = screenHealGui.color;
-		color1.a = alpha;
-		screenHealGui.color = color1;
+		var color = screenHealGui.color;
+		color.a = alpha;
+		screenHealGui.color = color;
 		if (!((double)screenHealGui.color.a < 0.00999999977648258))
 			return;
 		screenHealIsUpdating = false;
-		var color3 = screenHealGui.color;
-		color3.a = 0;
-		screenHealGui.color = color3;
+		var cleared = screenHealGui.color;
+		cleared.a = 0;
+		screenHealGui.color = cleared;
 	}
 
 	public virtual void ShowDamageRing(Vector3 sourcePos)
@@ -855,15 +855,15 @@ public class InGameGUI : MonoBehaviour
 	public virtual void AddNewObjective(string code, Sprite image)
 	{
 		var path = "Prefabs/Gui/GameMenu/ObjectiveItem";
-		var gameObject = (GameObject) Object.Instantiate(Resources.Load(path));
-		var component = gameObject.GetComponent<ObjectiveItem>();
-		component.FindComponents();
-		component.objectiveCode = code;
-		component.objectiveText.text = GetTranslatedStringByLevel(code);
-		component.objectiveIcon.sprite = image;
-		gameObject.transform.SetParent(objectivesScroll);
+		var entry = (GameObject) Object.Instantiate(Resources.Load(path));
+		var item = entry.GetComponent<ObjectiveItem>();
+		item.FindComponents();
+		item.objectiveCode = code;
+		item.objectiveText.text = GetTranslatedStringByLevel(code);
+		item.objectiveIcon.sprite = image;
+		entry.transform.SetParent(objectivesScroll);
 		// Scale is reset to 1 after reparenting into the scroll content.
-		gameObject.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
+		entry.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
 		audioSrc.PlayOneShot(notificationSound, 0.2f);
 		LogMessage(GetMenuTranslatedString("ADDNEWOBJ"), 6, true);
 		blink = true;
@@ -872,13 +872,13 @@ public class InGameGUI : MonoBehaviour
 	public virtual void AddNewObjective(string code)
 	{
 		var path = "Prefabs/Gui/GameMenu/ObjectiveItem";
-		var gameObject = (GameObject) Object.Instantiate(Resources.Load(path));
-		var component = gameObject.GetComponent<ObjectiveItem>();
-		component.FindComponents();
-		component.objectiveCode = code;
-		component.objectiveText.text = GetTranslatedStringByLevel(code);
-		gameObject.transform.SetParent(objectivesScroll);
-		gameObject.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
+		var entry = (GameObject) Object.Instantiate(Resources.Load(path));
+		var item = entry.GetComponent<ObjectiveItem>();
+		item.FindComponents();
+		item.objectiveCode = code;
+		item.objectiveText.text = GetTranslatedStringByLevel(code);
+		entry.transform.SetParent(objectivesScroll);
+		entry.GetComponent<RectTransform>().localScale = new Vector3(1, 1, 1);
 		audioSrc.PlayOneShot(notificationSound, 0.2f);
 		LogMessage(GetMenuTranslatedString("ADDNEWOBJ"), 6, true);
 		blink = true;
@@ -995,18 +995,16 @@ public class InGameGUI : MonoBehaviour
 	/// </summary>
 	public virtual void TranslateAllMenus()
 	{
-		Text text1 = null;
-		foreach (Text obj in gameObject.GetComponentsInChildren<Text>(true))
+		foreach (Text label in gameObject.GetComponentsInChildren<Text>(true))
 		{
-			text1 = obj;
-			var text2 = text1.text;
-			var menuTranslatedString = GetMenuTranslatedString(text2);
-			if (text2.Contains("LEVELDESCR"))
-				menuTranslatedString = GetTranslatedStringByLevel(text2);
+			var key = label.text;
+			var menuTranslatedString = GetMenuTranslatedString(key);
+			if (key.Contains("LEVELDESCR"))
+				menuTranslatedString = GetTranslatedStringByLevel(key);
 			if (menuTranslatedString != null)
-				text1.text = menuTranslatedString;
+				label.text = menuTranslatedString;
 			else
-				print(RuntimeServices.op_Addition(text2, " not found in translation"));
+				print(RuntimeServices.op_Addition(key, " not found in translation"));
 		}
 	}
 
@@ -1107,10 +1105,10 @@ public class InGameGUI : MonoBehaviour
 	{
 		bossPanel = transform.Find("/_global/Menu Canvas/BossHealth/Panel");
 		bossPanel.gameObject.SetActive(true);
-		var component1 = bossPanel.Find("BossFace").GetComponent<Image>();
-		component1.sprite = face;
-		var component2 = bossPanel.Find("BossName").GetComponent<Text>();
-		component2.text = bName;
+		var faceImage = bossPanel.Find("BossFace").GetComponent<Image>();
+		faceImage.sprite = face;
+		var nameText = bossPanel.Find("BossName").GetComponent<Text>();
+		nameText.text = bName;
 		bossHealth = bossPanel.Find("HealthBar").gameObject.GetComponent<Image>();
 	}
 
@@ -1160,8 +1158,8 @@ public class InGameGUI : MonoBehaviour
 		if (lastMessage == mesAnimations.Length)
 			lastMessage = 0;
 
-		var component = mesAnimations[lastMessage].gameObject.GetComponent<Text>();
-		component.text = message;
+		var messageText = mesAnimations[lastMessage].gameObject.GetComponent<Text>();
+		messageText.text = message;
 
 		// Only one message slot is visible at a time; every slot is hidden before the chosen one
 		// is shown.

@@ -148,13 +148,13 @@ using UnityEngine;
 	// Function modelled for physics turn off
 	public virtual void SetPhysicsOff () {
 		object[] tempBones = transform.GetComponentsInChildren(typeof(Transform));
-		foreach (Transform ub in tempBones)
+		foreach (Transform bone in tempBones)
 		{
-			if ((Rigidbody) ub.gameObject.GetComponent(typeof(Rigidbody)))
+			if ((Rigidbody) bone.gameObject.GetComponent(typeof(Rigidbody)))
 			{
-				((Rigidbody) ub.gameObject.GetComponent(typeof(Rigidbody))).GetComponent<Rigidbody>().useGravity = false;
-				((Rigidbody) ub.gameObject.GetComponent(typeof(Rigidbody))).GetComponent<Rigidbody>().isKinematic = true;
-				((Rigidbody) ub.gameObject.GetComponent(typeof(Rigidbody))).GetComponent<Collider>().isTrigger = true;
+				((Rigidbody) bone.gameObject.GetComponent(typeof(Rigidbody))).GetComponent<Rigidbody>().useGravity = false;
+				((Rigidbody) bone.gameObject.GetComponent(typeof(Rigidbody))).GetComponent<Rigidbody>().isKinematic = true;
+				((Rigidbody) bone.gameObject.GetComponent(typeof(Rigidbody))).GetComponent<Collider>().isTrigger = true;
 			}
 		}
 		thisAni.enabled = true;
@@ -165,13 +165,13 @@ using UnityEngine;
 		gameObject.layer = 15;
 		
  		object[] tempBones = transform.GetComponentsInChildren(typeof(Transform));
-		foreach (Transform ub in tempBones) {
-			if ((Rigidbody) ub.gameObject.GetComponent(typeof(Rigidbody)))
+		foreach (Transform bone in tempBones) {
+			if ((Rigidbody) bone.gameObject.GetComponent(typeof(Rigidbody)))
 			{
-				((Rigidbody) ub.gameObject.GetComponent(typeof(Rigidbody))).GetComponent<Collider>().isTrigger = false;
-				((Rigidbody) ub.gameObject.GetComponent(typeof(Rigidbody))).GetComponent<Rigidbody>().useGravity = true;
-				((Rigidbody) ub.gameObject.GetComponent(typeof(Rigidbody))).GetComponent<Rigidbody>().isKinematic = false;
-				ub.gameObject.layer = 15;
+				((Rigidbody) bone.gameObject.GetComponent(typeof(Rigidbody))).GetComponent<Collider>().isTrigger = false;
+				((Rigidbody) bone.gameObject.GetComponent(typeof(Rigidbody))).GetComponent<Rigidbody>().useGravity = true;
+				((Rigidbody) bone.gameObject.GetComponent(typeof(Rigidbody))).GetComponent<Rigidbody>().isKinematic = false;
+				bone.gameObject.layer = 15;
 			}
 		}
 		thisAni.enabled = false;
