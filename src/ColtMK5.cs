@@ -265,10 +265,10 @@ public class ColtMK5 : MonoBehaviour
 
     public virtual void CheckReloading()
         {
-    float sinceReload = Time.time - lastRealodTime;
+    float sinceReloadStart = Time.time - lastRealodTime;
 
             // The reload finishes only after the reload clip's length has passed since it started.
-            if ( sinceReload <= reloadAnimation.length )
+            if ( sinceReloadStart <= reloadAnimation.length )
     return;
 
         weaponController.state.EndReloading();

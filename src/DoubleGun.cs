@@ -251,10 +251,10 @@ public class DoubleGun : MonoBehaviour
 
 	public virtual void CheckReloading()
 	{
-		float sinceReload = Time.time - lastRealodTime;
+		float sinceReloadStart = Time.time - lastRealodTime;
 		// Reload finishes only after the full reload clip length has passed. Until then Update
 		// keeps polling.
-		if (!(sinceReload <= reloadAnimation.length)) {
+		if (!(sinceReloadStart <= reloadAnimation.length)) {
 			weaponController.state.EndReloading();
 			reloading = false;
 			LoadBullets();

@@ -127,9 +127,9 @@ public class SupportHeavy : SupportBot
 		// seconds.
 		CancelInvoke();
 		flash.enabled = true;
-		int randomRot = UnityEngine.Random.Range(0, 360);
+		int roll = UnityEngine.Random.Range(0, 360);
 		Vector3 muzzleAngles = muzzle.localEulerAngles;
-		muzzleAngles.z = randomRot;
+		muzzleAngles.z = roll;
 		muzzle.localEulerAngles = muzzleAngles;
 		muzzleRenderer.enabled = true;
 		Invoke("TurnLightOff", 0.05f);

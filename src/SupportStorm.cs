@@ -60,18 +60,18 @@ public class SupportStorm : SupportBot
 			int layer = 2560;
 			Quaternion rot = Quaternion.LookRotation(aimDirection);
 			Vector3 position = thisTransform.rotation * new Vector3(0, 1.6f, 0) + thisTransform.position;
-			Vector3 position1 = rot * new Vector3(0, 0, 0) + position;
+			Vector3 rayOrigin = rot * new Vector3(0, 0, 0) + position;
 			RaycastHit hit = new RaycastHit();
 			this.directions[0] = thisTransform.TransformDirection(new Vector3(UnityEngine.Random.Range(-disaccuracy, disaccuracy), UnityEngine.Random.Range(-disaccuracy, disaccuracy), 1));
 			TurnCollidersOff();
 			// directions holds one slot, so this is a single jittered ray.
 			for (int i = 0; i < this.directions.Length; i++) {
-				if (Physics.Raycast(position1, aimDirection + this.directions[i], out hit, 30, layer)) {
+				if (Physics.Raycast(rayOrigin, aimDirection + this.directions[i], out hit, 30, layer)) {
 					if (hit.collider.gameObject.layer == 9) {
 						continue;
 					}
-					DamageParams dams = new DamageParams(thisTransform, hit.point, 20, damage);
-					hit.collider.SendMessage("GetDamage", dams, SendMessageOptions.DontRequireReceiver);
+					DamageParams damageParams = new DamageParams(thisTransform, hit.point, 20, damage);
+					hit.collider.SendMessage("GetDamage", damageParams, SendMessageOptions.DontRequireReceiver);
 				}
 			}
 			TurnCollidersOn();
@@ -100,10 +100,10 @@ public class SupportStorm : SupportBot
 		// Restarts the flash timer so sustained fire keeps the light on.
 		CancelInvoke();
 		flash.enabled = true;
-		int r = UnityEngine.Random.Range(0, 360);
-		Vector3 rot = muzzle.localEulerAngles;
-		rot.z = r;
-		muzzle.localEulerAngles = rot;
+		int roll = UnityEngine.Random.Range(0, 360);
+		Vector3 muzzleAngles = muzzle.localEulerAngles;
+		muzzleAngles.z = roll;
+		muzzle.localEulerAngles = muzzleAngles;
 		muzzleRenderer.enabled = true;
 		Invoke("TurnLightOff", 0.05f);
 	}
