@@ -144,11 +144,11 @@ public class ArenaShotgunGuy : ArenaBot
         // up the cooldown.
         if (this.bulletsLeft > 0)
         {
-            int layerMask = 2816;
+            int hitMask = 2816;
             Quaternion aimRotation = Quaternion.LookRotation(aimDirection);
-            Vector3 gunPosition = this.thisTransform.rotation * new Vector3(0.0f, 1.6f, 0.0f) + this.thisTransform.position;
-            Vector3 rayOrigin = aimRotation * Vector3.zero + gunPosition;
-            RaycastHit hit = new RaycastHit();
+            Vector3 eyePoint = this.thisTransform.rotation * new Vector3(0.0f, 1.6f, 0.0f) + this.thisTransform.position;
+            Vector3 rayOrigin = aimRotation * Vector3.zero + eyePoint;
+            RaycastHit hitInfo = new RaycastHit();
             this.directions[0] = this.thisTransform.TransformDirection(new Vector3(UnityEngine.Random.Range(-this.disaccuracy, this.disaccuracy), UnityEngine.Random.Range(-this.disaccuracy, this.disaccuracy), 1f));
             this.TurnCollidersOff();
             if (Extensions.get_length((Array)this.directions) > 1)
@@ -170,11 +170,11 @@ public class ArenaShotgunGuy : ArenaBot
             {
                 // The pellet vectors have length around radius, so they outweigh aimDirection when
                 // the target is closer than that.
-                if (Physics.Raycast(rayOrigin, aimDirection + this.directions[index], out hit, 30f, layerMask) &&
-                    ((UnityEngine.Component)hit.collider).gameObject.layer != 9)
+                if (Physics.Raycast(rayOrigin, aimDirection + this.directions[index], out hitInfo, 30f, hitMask) &&
+                    hitInfo.collider.gameObject.layer != 9)
                 {
-                    DamageParams msg = new DamageParams(this.thisTransform, hit.point, 20, this.damage);
-                    ((UnityEngine.Component)hit.collider).SendMessage("GetDamage", (object)msg, SendMessageOptions.DontRequireReceiver);
+                    DamageParams msg = new DamageParams(this.thisTransform, hitInfo.point, 20, this.damage);
+                    hitInfo.collider.SendMessage("GetDamage", msg, SendMessageOptions.DontRequireReceiver);
                 }
             }
             this.TurnCollidersOn();
@@ -218,7 +218,7 @@ public class ArenaShotgunGuy : ArenaBot
         ((UnityEngine.Behaviour)this.flash).enabled = true;
         int roll = UnityEngine.Random.Range(0, 360);
         Vector3 eulerAngles = this.muzzle.localEulerAngles;
-        eulerAngles.z = (float)roll;
+        eulerAngles.z = roll;
         this.muzzle.localEulerAngles = eulerAngles;
         this.muzzleRenderer.enabled = true;
         this.Invoke("TurnLightOff", 0.05f);

@@ -119,8 +119,8 @@ public class ArenaTommy : ArenaBot
     public virtual void MakeSingleShot()
     {
         // bulletPrefab must carry a ZilGrenade component, or the calls below fail.
-        GameObject bullet = UnityEngine.Object.Instantiate<GameObject>(this.bulletPrefab, this.fireSpot.position, this.fireSpot.rotation);
-        ZilGrenade grenade = bullet.GetComponent<ZilGrenade>();
+        GameObject grenadeObject = UnityEngine.Object.Instantiate<GameObject>(this.bulletPrefab, this.fireSpot.position, this.fireSpot.rotation);
+        ZilGrenade grenade = grenadeObject.GetComponent<ZilGrenade>();
         grenade.MakeActive();
         // Throws along fireSpot's forward axis at 10 units of speed.
         grenade.Throw(this.fireSpot.forward * 10f);

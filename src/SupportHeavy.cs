@@ -69,11 +69,11 @@ public class SupportHeavy : SupportBot
 		if (bulletsLeft > 0) {
 			// Raycast layer bitmask 2560, bits 9 and 11; hits on layer 9 are skipped below and do
 			// no damage.
-			int mask = 2560;
+			int hitMask = 2560;
 			Quaternion aimRotation = Quaternion.LookRotation(aimDirection);
 			// Rays start 1.6 units above the bot's origin, along its own up axis.
-			Vector3 raisedPosition = thisTransform.rotation * new Vector3(0, 1.6f, 0) + thisTransform.position;
-			Vector3 rayOrigin = aimRotation * new Vector3(0, 0, 0) + raisedPosition;
+			Vector3 eyePoint = thisTransform.rotation * new Vector3(0, 1.6f, 0) + thisTransform.position;
+			Vector3 rayOrigin = aimRotation * new Vector3(0, 0, 0) + eyePoint;
 			RaycastHit hit = new RaycastHit();
 			this.directions[0] = thisTransform.TransformDirection(new Vector3(UnityEngine.Random.Range(-disaccuracy, disaccuracy), UnityEngine.Random.Range(-disaccuracy, disaccuracy), 1));
 			TurnCollidersOff();
@@ -91,7 +91,7 @@ public class SupportHeavy : SupportBot
 			for (int i = 0; i < this.directions.Length; i++) {
 				// Spread offsets are added to the raw aim vector, whose length is the target
 				// distance, so closer targets get a wider spread.
-				if (Physics.Raycast(rayOrigin, aimDirection + this.directions[i], out hit, 30, mask)) {
+				if (Physics.Raycast(rayOrigin, aimDirection + this.directions[i], out hit, 30, hitMask)) {
 					if (hit.collider.gameObject.layer == 9) {
 						continue;
 					}
