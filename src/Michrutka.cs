@@ -660,9 +660,9 @@ public class Michrutka : UnityEngine.MonoBehaviour
             var nearestGroup = currentPoint.GetChild(0);
             for (int i = 0; i < currentPoint.childCount; i++)
             {
-                var nearestDistance = UnityEngine.Vector3.Distance(this.transform.position, nearestGroup.position);
-                var childDistance = UnityEngine.Vector3.Distance(this.transform.position, currentPoint.GetChild(i).position);
-                if (childDistance < nearestDistance) nearestGroup = currentPoint.GetChild(i);
+                var distToBest = UnityEngine.Vector3.Distance(this.transform.position, nearestGroup.position);
+                var distToChild = UnityEngine.Vector3.Distance(this.transform.position, currentPoint.GetChild(i).position);
+                if (distToChild < distToBest) nearestGroup = currentPoint.GetChild(i);
             }
             this.patrolPoints = nearestGroup.gameObject;
         }

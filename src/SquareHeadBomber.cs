@@ -522,10 +522,10 @@ public class SquareHeadBomber : MonoBehaviour {
 			Transform childPoint = points.GetChild (0);
 
 			for (int i = 0; i < points.childCount; i++) {
-				float distToChild = Vector3.Distance(thisTransform.position, childPoint.position);
-				float distToPoint = Vector3.Distance(thisTransform.position, points.GetChild(i).position);
+				float distToBest = Vector3.Distance(thisTransform.position, childPoint.position);
+				float distToChild = Vector3.Distance(thisTransform.position, points.GetChild(i).position);
 
-				if (!(distToPoint >= distToChild)) childPoint = points.GetChild(i);
+				if (!(distToChild >= distToBest)) childPoint = points.GetChild(i);
 			}
 
 			patrolPoints = childPoint.gameObject;
